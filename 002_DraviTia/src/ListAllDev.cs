@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+
+namespace DraviTia
+{
+    public class ListAllDev : CAMessage
+    {
+        private OperationMode opmode;
+
+        public OperationMode Operation
+        {
+            get { return opmode; }
+        }
+
+        private List<string> deviceList;
+
+        public List<string> DeviceList
+        {
+            get { return deviceList; }
+        }
+
+        public ListAllDev(OperationMode op)
+        {
+            opmode = op;
+            InitializeMessage();
+
+            System.Xml.XmlElement root = Doc.CreateElement(Type.ToString());
+            root.SetAttribute("responseType", "Response");
+
+            System.Xml.XmlElement Operation = Doc.CreateElement("Operation");
+            System.Xml.XmlText Ch = Doc.CreateTextNode(Enum.GetName(typeof(OperationMode), opmode));
+            Operation.AppendChild(Ch);
+            root.AppendChild(Operation);
+
+            Doc.FirstChild.AppendChild(root);
+        }
+        public ListAllDev(System.Xml.XmlDocument DocIn)
+        {
+            Doc = DocIn;
+
+            System.Xml.XmlNode Operation = Doc.GetElementsByTagName("Operation").Item(0);
+            opmode = (OperationMode)Enum.Parse(typeof(OperationMode), Operation.FirstChild.Value.ToString());
+        }
+
+        public override CAMessageType Type
+        {
+            get { return CAMessageType.ListAllDev; }
+        }
+    }
+}

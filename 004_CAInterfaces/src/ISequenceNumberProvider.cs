@@ -1,0 +1,10 @@
+namespace CAInterfaces
+{
+    public interface ISequenceNumberProvider
+    {
+        int CurrentSequenceNumber { get; }
+
+        void IncrementSequenceNumber();
+        void NewBatch();
+    }
+}

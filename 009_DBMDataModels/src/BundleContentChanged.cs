@@ -1,0 +1,4 @@
+namespace DBMDataModels
+{
+    public delegate void BundleContentChanged(CheckInfoModel c, bool b);
+}

@@ -1,0 +1,9 @@
+namespace DBMDataModels
+{
+    public enum SubmissionResults
+    {
+        Failed,
+        Waiting,
+        Complete,
+    }
+}

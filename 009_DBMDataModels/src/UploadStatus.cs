@@ -1,0 +1,9 @@
+namespace DBMDataModels
+{
+    public enum UploadStatus
+    {
+        NotUploaded,
+        UploadFailed,
+        UploadSucceeded
+    }
+}

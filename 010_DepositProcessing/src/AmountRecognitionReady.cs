@@ -1,0 +1,4 @@
+namespace DepositProcessing
+{
+    internal delegate void AmountRecognitionReady();
+}

@@ -1,0 +1,9 @@
+namespace DepositProcessing
+{
+    public enum ConnectionState
+    {
+        Disconnected,
+        Connecting,
+        Connected
+    } 
+}

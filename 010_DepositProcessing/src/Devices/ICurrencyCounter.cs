@@ -1,0 +1,9 @@
+using System;
+
+namespace DepositProcessing.Devices
+{
+    public interface ICurrencyCounter
+    {
+        event Action<DenominationTotals> CashValueUpdated;
+    }
+}

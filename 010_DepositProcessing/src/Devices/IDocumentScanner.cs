@@ -1,0 +1,11 @@
+using System;
+
+namespace DepositProcessing.Devices
+{   
+    public interface  IDocumentScanner
+    {
+        event Action<ScannerDocument> IncomingDocument;
+        void StartCounting();
+        void StopCounting();
+    }
+}

@@ -1,0 +1,9 @@
+namespace ICLBuilder
+{
+    public class ASCIINBField : ASCIITextField
+    {
+        public ASCIINBField(uint length, Usage usage) :
+            base(length, usage, false)
+        { }
+    }
+}

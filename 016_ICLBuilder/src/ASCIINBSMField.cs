@@ -1,0 +1,11 @@
+namespace ICLBuilder
+{
+    public class ASCIINBSMField : ASCIITextField
+    {
+
+        public ASCIINBSMField(uint length, Usage usage ) : base(length, usage, false)
+        {
+        }
+
+   }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace ICLBuilder
+{
+    public static class DecimalExtensions 
+    {
+        public static string ToImpliedDecimal(this decimal number)
+        {
+            return number.ToString("F2").Replace(".", string.Empty);
+        }
+    }
+}

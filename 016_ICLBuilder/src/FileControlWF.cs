@@ -1,0 +1,10 @@
+namespace ICLBuilder
+{
+    public class FileControlWF : FileControl
+    {
+        public FileControlWF()
+        {
+            writeRecordLength = false;
+        }
+    }
+}

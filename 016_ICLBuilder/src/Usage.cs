@@ -1,0 +1,9 @@
+namespace ICLBuilder
+{
+    public enum Usage
+    {
+        Mandatory,
+        Conditional
+    };
+
+}

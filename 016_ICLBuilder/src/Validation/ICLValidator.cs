@@ -1,0 +1,10 @@
+namespace ICLBuilder.Validation
+{
+    class ICLValidator
+    {
+        public void validateICL(ICLFile icl)
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System.IO;
+using System.Text;
+
+namespace ICLBuilder
+{
+    public static class readAssistant
+    {
+        /// <summary>
+        /// Determines the next record type in Ebcdic
+        /// </summary>
+        /// <returns>Next record type in Ebcdic</returns>
+        public static string peakNextRecordTypeE(Stream stream, bool readLength)
+        {           
+            Encoding ebcdic = Encoding.GetEncoding("IBM500");
+
+            byte[] buffer = getNextRecordBytes(stream, readLength);
+
+            string returnString = ebcdic.GetString(buffer);
+            return returnString;
+        }
+
+        /// <summary>
+        /// Determines the next record type in ASCII
+        /// </summary>
+        /// <returns>Next record type in ASCII</returns>
+        public static string peakNextRecordTypeA(Stream stream, bool readLength)
+        {
+            byte[] buffer = getNextRecordBytes(stream, readLength);
+
+            string returnString = Encoding.ASCII.GetString(buffer);
+            return returnString;
+        }
+
+        private static byte[] getNextRecordBytes(Stream stream, bool readLength)
+        {
+            byte[] buffer;
+            if (readLength)
+            {
+                buffer = new byte[4];
+                stream.Read(buffer, 0, 4); // read record length field
+            }
+
+            buffer = new byte[2];
+            stream.Read(buffer, 0, 2); // read recordType
+            stream.Position = stream.Position - (2 + (readLength ? 4 : 0)); // push back to original position
+
+            return buffer;
+        }
+    }
+}

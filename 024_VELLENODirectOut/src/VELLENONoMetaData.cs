@@ -1,0 +1,10 @@
+namespace VELLENODirectOut
+{
+    class VELLENONoMetaData : VELLENODirectOut
+    {
+        protected override void WriteThreadMain()
+        {
+            
+        }
+    }
+}
