@@ -1,7 +1,7 @@
 using System;
 using System.ServiceModel;
 using System.Xml;
-using FlexLog;
+using static DraviTia.FlexLog;
 
 namespace DraviTia
 {

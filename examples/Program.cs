@@ -1,0 +1,23 @@
+using System;
+
+namespace Examples
+{
+    /// <summary>
+    /// Each library's example does the host's part for one job: mono examples/bin/Examples.exe COMMAND ARGS.
+    /// </summary>
+    static class Program
+    {
+        static int Main(string[] args)
+        {
+            string command = args.Length > 0 ? args[0] : "";
+            string[] rest = args.Length > 0 ? System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(args, 1)) : args;
+            switch (command)
+            {
+                case "dravitia": return DraviTiaExample.Run(rest);
+                default:
+                    Console.Error.WriteLine("usage: Examples.exe dravitia");
+                    return 2;
+            }
+        }
+    }
+}
