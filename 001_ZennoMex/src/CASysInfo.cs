@@ -42,6 +42,15 @@ namespace ZennoMex
         public static int GetCompositeCPU()
         {
             int sum = 0;
+            if (System.Environment.OSVersion.Platform == System.PlatformID.Unix)
+            {
+                // No WMI here: the processor's identity (vendor, family, model, stepping) from /proc/cpuinfo.
+                foreach (byte bIter in Encoding.ASCII.GetBytes(LinuxProcessorID()))
+                {
+                    sum = sum + bIter;
+                }
+                return sum;
+            }
             ManagementObjectSearcher MyMOS = new ManagementObjectSearcher("select ProcessorID from Win32_Processor where ProcessorType = 3");
 
             foreach (ManagementObject MyMO in MyMOS.Get())
@@ -59,5 +68,20 @@ namespace ZennoMex
             return sum;
         }
         #endregion
+
+        private static string LinuxProcessorID()
+        {
+            StringBuilder id = new StringBuilder();
+            foreach (string line in System.IO.File.ReadAllLines("/proc/cpuinfo"))
+            {
+                if (line.Trim().Length == 0)
+                    break;
+                string[] pair = line.Split(new[] { ':' }, 2);
+                string key = pair[0].Trim();
+                if (key == "vendor_id" || key == "cpu family" || key == "model" || key == "stepping" || key == "model name")
+                    id.Append(pair[1].Trim());
+            }
+            return id.ToString();
+        }
     }
 }
