@@ -67,7 +67,7 @@ namespace DuplicateDetection
 
             switch(ddD.Action)
             {
-              case DocumentAction.CheckedClear:
+              case DocumentAction.Clear:
                 {
                   ProcessedDocument newDoc = new ProcessedDocument();
 
@@ -84,7 +84,7 @@ namespace DuplicateDetection
                   }
                 }
                 break;
-              case DocumentAction.CheckedSuspect:
+              case DocumentAction.DuplicateDetected:
                 {
                   ProcessedDocument newDoc = new ProcessedDocument();
 
@@ -122,7 +122,7 @@ namespace DuplicateDetection
 
             switch(ddB.Action)
             {
-              case BatchAction.CompleteAck:
+              case BatchAction.Complete:
                 batchEndWait.Release();
                 break;
             }
@@ -141,7 +141,7 @@ namespace DuplicateDetection
     {
       if(duplicateServer.Connected)
       {
-        duplicateServer.Send(new DuplicateDetectDocument(DocumentAction.CheckForDuplicate, doc.key, doc.SequenceNumber, doc.Image, doc.processed, doc.BatchNumber, doc.AppInstance));
+        duplicateServer.Send(new DuplicateDetectDocument(DocumentAction.Submit, doc.key, doc.SequenceNumber, doc.Image, doc.processed, doc.BatchNumber, doc.AppInstance));
         return true;
       }
       return false;
@@ -151,7 +151,7 @@ namespace DuplicateDetection
     {
       if(duplicateServer.Connected)
       {
-        duplicateServer.Send(new DuplicateDetectDocument(DocumentAction.CancelCheck, doc.key, doc.SequenceNumber, doc.Image, doc.processed, doc.BatchNumber, doc.AppInstance));
+        duplicateServer.Send(new DuplicateDetectDocument(DocumentAction.Remove, doc.key, doc.SequenceNumber, doc.Image, doc.processed, doc.BatchNumber, doc.AppInstance));
         return true;
       }
       return false;
@@ -161,7 +161,7 @@ namespace DuplicateDetection
     {
       if(duplicateServer.Connected)
       {
-        duplicateServer.Send(new DuplicateDetectBatch(BatchAction.CheckFromDuplicates));
+        duplicateServer.Send(new DuplicateDetectBatch(BatchAction.End));
         batchEndWait.WaitOne();
       }
     }
@@ -170,7 +170,7 @@ namespace DuplicateDetection
     {
       if(duplicateServer.Connected)
       {
-        duplicateServer.Send(new DuplicateDetectBatch(BatchAction.CancelCheckFromDuplicates));
+        duplicateServer.Send(new DuplicateDetectBatch(BatchAction.Clear));
       }
     }
 
