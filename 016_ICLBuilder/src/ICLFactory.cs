@@ -698,7 +698,8 @@ namespace ICLBuilder
 
         protected virtual String getTimeZoneID()
         {
-            return "Eastern Standard Time";
+            // the Windows zone id; systems with IANA zone ids know it as America/New_York
+            return TimeZoneInfo.GetSystemTimeZones().Any(z => z.Id == "Eastern Standard Time") ? "Eastern Standard Time" : "America/New_York";
         }
 
         /// <summary>

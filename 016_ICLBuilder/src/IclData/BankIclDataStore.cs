@@ -8,7 +8,7 @@ using System.ComponentModel;
 using System.Collections.Specialized;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Reflection;
-using ICLFactory;
+using static ICLBuilder.ICLFactory;
 
 namespace ICLBuilder.IclData
 {

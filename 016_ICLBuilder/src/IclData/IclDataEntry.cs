@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
-using ICLFactory;
+using static ICLBuilder.ICLFactory;
 using System.Diagnostics.Contracts;
 
 namespace ICLBuilder.IclData
