@@ -93,7 +93,15 @@ namespace DraviTia
         GetParameter,
         Response,
         Broadcast,
-        Perform
+        Perform,
+        // used by the receiver (008) for a client's logging socket report and device-lost notices
+        Init,
+        // sender tags of the receiver, its device adapters (019) and the client API (017)
+        ModeELROLIA,
+        L1_UPGRADE,
+        L3_EMBEDDED,
+        Single,
+        Count
     }
 
     public enum LoggingVerbosity
