@@ -14,7 +14,6 @@ namespace Examples
             switch (command)
             {
                 case "dravitia": return DraviTiaExample.Run(rest);
-                case "report": return CalroRioReportsExample.Run(rest);
                 case "icl": return IclExample.Run(rest);
                 default:
                     Console.Error.WriteLine("usage: Examples.exe dravitia [port] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT]");
