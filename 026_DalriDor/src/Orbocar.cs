@@ -286,7 +286,7 @@ namespace DalriDor
         /// <param name="rc"></param>
         /// <param name="errMsg"></param>
         /// <param name="ErrmsgSize"></param>
-        public static void orbocar_perror(int rc, out string errMsg, int ErrmsgSize)
+        public static int orbocar_perror(int rc, out string errMsg, int ErrmsgSize)
         {
 
             errMsg = "";
@@ -294,6 +294,7 @@ namespace DalriDor
             local_errmsg.Length = ErrmsgSize;
             Orbocapi.OrbocarPerror(rc, local_errmsg, local_errmsg.Length);
             errMsg = local_errmsg.ToString();
+            return 0;
         }
 
         public int orbocar_ppay_send(IntPtr p_cfd, s_ppay_params ppay_params)

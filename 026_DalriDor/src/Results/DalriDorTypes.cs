@@ -8,6 +8,8 @@ namespace DalriDor.Results
 
 namespace DalriDor.Types
 {
+	using DalriDor.Const;
+
 	public enum e_vldtref
 	{
 		REF_MIN_PAY = 1,        
@@ -21,6 +23,7 @@ namespace DalriDor.Types
 	{
 		ORBOCAR_RESET_RUNMODE = 0       
 		,ORBOCAR_RUNMODE_MULTI = 0x10      
+		,PIPE_MODE_IQA = ORBOCAR_RUNMODE_MULTI	/* several documents in the pipe at once */
 	};
 
 	public enum e_doc_sign
@@ -39,7 +42,8 @@ namespace DalriDor.Types
 		ORBOCAR_APPTYPE_POD_ORBOCAR_ONLY = 5, 
 		ORBOCAR_APPTYPE_RPS_ORBOCAR_ONLY = 6, 
 		ORBOCAR_APPTYPE_IQA_ONLY = 7,    
-		ORBOCAR_APPTYPE_LAST = 8        
+		ORBOCAR_APPTYPE_LAST = 8,        
+		APP_TYPE_CHECK = ORBOCAR_APPTYPE_POD	/* checks taken at the deposit desk */
 	};
 
 	public enum e_cour_grades
@@ -93,7 +97,10 @@ namespace DalriDor.Types
 	{
 		IQA_MODE_OFF = 0,		/* Don't use image quality here... */
 		IQA_MODE_SUSPECT = 1,	/* ... or just for suspecious */
-		IQA_MODE_FULL = 2		/* Default... */
+		IQA_MODE_FULL = 2,		/* Default... */
+		NONE = IQA_MODE_OFF,
+		IQA_MODE_DISABLE = IQA_MODE_OFF,
+		E_IQAM_DETAILED = IQA_MODE_FULL
 	}
 
 
@@ -101,7 +108,8 @@ namespace DalriDor.Types
 	{
 		IQA_DETECTION_LIGHT_MODE	= 0,
 		IQA_DETECTION_STANDARD_MODE	= 1,
-		IQA_DETECTION_FULL_MODE		= 2
+		IQA_DETECTION_FULL_MODE		= 2,
+		E_IQADM_AUTO = IQA_DETECTION_STANDARD_MODE
 	}
 
 
@@ -109,7 +117,8 @@ namespace DalriDor.Types
 	{
 		IQA_PERFORMANCE_COST_EFFECTIVE_MODE	= 0,
 		IQA_PERFORMANCE_FAST_MODE			= 1,
-		IQA_PERFORMANCE_ACCURATE_MODE		= 2
+		IQA_PERFORMANCE_ACCURATE_MODE		= 2,
+		E_IQAP_SPEED = IQA_PERFORMANCE_FAST_MODE
 	}
 
 
@@ -210,7 +219,40 @@ namespace DalriDor.Types
 		IQ_FIELD_REAR_ENDORSEMENT        = 0x0200,
 		IQ_FIELD_ALL                     = (IQ_FIELD_CAR | IQ_FIELD_LAR | IQ_FIELD_MICR |
 											IQ_FIELD_PAYEE | IQ_FIELD_PAYER | IQ_FIELD_SIGNATURE |
-											IQ_DOCUMENT | IQ_FIELD_DATE | IQ_FIELD_REAR_ENDORSEMENT)
+											IQ_DOCUMENT | IQ_FIELD_DATE | IQ_FIELD_REAR_ENDORSEMENT),
+		E_IQAF_NONE                      = 0,
+		E_IQAF_AMOUNT                    = IQ_FIELD_CAR,
+		E_IQAF_LEGAL_AMOUNT              = IQ_FIELD_LAR,
+		E_IQAF_MICR                      = IQ_FIELD_MICR,
+		E_IQAF_PAYEE                     = IQ_FIELD_PAYEE,
+		E_IQAF_PAYER                     = IQ_FIELD_PAYER,
+		E_IQAF_SIGNATURE                 = IQ_FIELD_SIGNATURE,
+		E_IQAF_QUALITY                   = IQ_DOCUMENT,
+		E_IQAF_DATE                      = IQ_FIELD_DATE,
+		E_IQAF_ENDORSEMENT               = IQ_FIELD_REAR_ENDORSEMENT,
+		// detector masks (Const/OrbocarConst.cs IQA_*_DETECTOR)
+		IQA_FIELD_MISSING                = OrbocarConst.IQA_MISS_FIELD_DETECTOR,
+		IQA_FIELD_TOO_DARK               = OrbocarConst.IQA_TOO_DARK_DETECTOR,
+		IQA_FIELD_TOO_BRIGHT             = OrbocarConst.IQA_TOO_BRIGHT_DETECTOR,
+		IQA_FIELD_PIGGY_BACK             = OrbocarConst.IQA_PIGGY_BACK_DETECTOR,
+		IQA_FIELD_MIN_SIZE               = OrbocarConst.IQA_MIN_SIZE_DETECTOR,
+		IQA_FIELD_MAX_SIZE               = OrbocarConst.IQA_MAX_SIZE_DETECTOR,
+		IQA_FIELD_SKEWED                 = OrbocarConst.IQA_SKEW_DETECTOR,
+		IQA_FIELD_LONG_STREAKS           = OrbocarConst.IQA_LONG_STREAKS_DETECTOR,
+		IQA_FIELD_UPSIDE_DOWN            = OrbocarConst.IQA_UPSIDE_DOWN_DETECTOR,
+		IQA_FIELD_DOGS_EAR               = OrbocarConst.IQA_DOGS_EAR_DETECTOR,
+		IQA_FIELD_GEN_UNREADABILITY      = OrbocarConst.IQA_GEN_UNREADABILITY_DETECTOR,
+		IQA_FIELD_TORN_EDGES             = OrbocarConst.IQA_TORN_EDGES_DETECTOR,
+		IQA_FIELD_FRAMING_ERROR          = OrbocarConst.IQA_FRAMING_ERROR_DETECTOR,
+		IQA_FIELD_EXCESSIVE_SPOT         = OrbocarConst.IQA_EXCESSIVE_SPOT_DETECTOR,
+		IQA_FIELD_FRONT_REAR_SWAP        = OrbocarConst.IQA_FRONT_REAR_DETECTOR,
+		IQA_FIELD_CARBON_STRIP           = OrbocarConst.IQA_CARBON_STRIP_DETECTOR,
+		IQA_FIELD_MIN_COMPRESSED_SIZE    = OrbocarConst.IQA_MIN_COMPRESSED_SIZE_DETECTOR,
+		IQA_FIELD_MAX_COMPRESSED_SIZE    = OrbocarConst.IQA_MAX_COMPRESSED_SIZE_DETECTOR,
+		IQA_FIELD_BACKSIDE_TOO_DARK      = OrbocarConst.IQA_BACKSIDE_TOO_DARK_DETECTOR,
+		IQA_FIELD_BACKSIDE_TOO_BRIGHT    = OrbocarConst.IQA_BACKSIDE_TOO_BRIGHT_DETECTOR,
+		IQA_FIELD_BACKSIDE_LONG_STREAKS  = OrbocarConst.IQA_BACKSIDE_LONG_STREAKS_DETECTOR,
+		IQA_FIELD_BACKSIDE_EXCESSIVE_SPOT = OrbocarConst.IQA_BACKSIDE_EXCESSIVE_SPOT_DETECTOR
 	};
 
 	public enum e_IQAFieldCfgFlags
