@@ -14,9 +14,11 @@ namespace Examples
             switch (command)
             {
                 case "dravitia": return DraviTiaExample.Run(rest);
+                case "report": return CalroRioReportsExample.Run(rest);
+                case "serviceconnection": return ServiceConnectionExample.Run(rest);
                 case "icl": return IclExample.Run(rest);
                 default:
-                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT]");
+                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT] | serviceconnection [PORT]");
                     return 2;
             }
         }

@@ -42,7 +42,7 @@ namespace CalroRio.Reports {
             PdfWriter.CellColumnSpan = 0;
             PdfWriter.EndTable();
 
-            PdfWriter.CellColor = BaseColor.WHITE;
+            PdfWriter.CellColor = BaseColor.White;
             PdfWriter.CellFont = PdfReportWriter.DefaultFont;
             PdfWriter.CellTextPadding = new CellPadding( PdfReportWriter.DefaultCellPadding );
         }
@@ -61,8 +61,8 @@ namespace CalroRio.Reports {
         /// </summary>
         protected override void AddDocumentTableHeader() {
             PdfWriter.CellAlignment = Element.ALIGN_CENTER;
-            PdfWriter.CellColor = BaseColor.GRAY;
-            PdfWriter.CellFont = new Font( PdfReportWriter.StandardTimesRoman ) { Color = BaseColor.WHITE };
+            PdfWriter.CellColor = BaseColor.Gray;
+            PdfWriter.CellFont = new Font( PdfReportWriter.StandardTimesRoman ) { Color = BaseColor.White };
 
             PdfWriter.AddTextCell( FieldData.SourceBatchNumber );
             PdfWriter.AddTextCell( FieldData.SourceSerialNumber );
@@ -70,10 +70,10 @@ namespace CalroRio.Reports {
             PdfWriter.AddTextCell( FieldData.TargetSerialNumber );
             PdfWriter.AddTextCell( FieldData.TargetImage );
             PdfWriter.AddTextCell( FieldData.TargetBatchNumber );
-            PdfWriter.AddTextCell( FieldData.Differences, new Font( PdfReportWriter.StandardTimesRoman ) { Color = BaseColor.WHITE, Size = 10 } );
+            PdfWriter.AddTextCell( FieldData.Differences, new Font( PdfReportWriter.StandardTimesRoman ) { Color = BaseColor.White, Size = 10 } );
 
             PdfWriter.CellAlignment = Element.ALIGN_LEFT;
-            PdfWriter.CellColor = BaseColor.WHITE;
+            PdfWriter.CellColor = BaseColor.White;
             PdfWriter.CellFont = PdfReportWriter.DefaultFont;
         }
 
@@ -83,8 +83,8 @@ namespace CalroRio.Reports {
         /// </summary>
         protected override void WriteDocumentTableRows() {
             PdfWriter.CellAlignment = Element.ALIGN_CENTER;
-            Font blueFont = new Font( PdfReportWriter.DefaultFont ) { Color = BaseColor.BLUE };
-            Font redFont = new Font( PdfReportWriter.DefaultFont ) { Color = BaseColor.RED };
+            Font blueFont = new Font( PdfReportWriter.DefaultFont ) { Color = BaseColor.Blue };
+            Font redFont = new Font( PdfReportWriter.DefaultFont ) { Color = BaseColor.Red };
             foreach( DataRow row in DocumentData ) {
                 SetColors();
                 PdfWriter.AddTextCell( row["BatchNumber1"].ToString(), blueFont );

@@ -110,7 +110,7 @@ namespace CalroRio.Reports
             }
 
             PdfWriter.EndTable();
-            PdfWriter.CellColor = BaseColor.WHITE;
+            PdfWriter.CellColor = BaseColor.White;
             PdfWriter.CellFont = PdfReportWriter.DefaultFont;
             PdfWriter.CellTextPadding = new CellPadding(PdfReportWriter.DefaultCellPadding);
         }
@@ -133,8 +133,8 @@ namespace CalroRio.Reports
 
         protected override void AddDocumentTableHeader()
         {
-            PdfWriter.CellColor = BaseColor.GRAY;
-            PdfWriter.CellFont = new Font(PdfReportWriter.LargeTimesRoman) { Color = BaseColor.WHITE };
+            PdfWriter.CellColor = BaseColor.Gray;
+            PdfWriter.CellFont = new Font(PdfReportWriter.LargeTimesRoman) { Color = BaseColor.White };
             PdfWriter.AddTextCell(FieldData.DocumentType);
             PdfWriter.AddTextCell(FieldData.Micr);
 
@@ -150,7 +150,7 @@ namespace CalroRio.Reports
                 PdfWriter.AddTextCell(FieldData.Image, 1);
             }
 
-            PdfWriter.CellColor = BaseColor.WHITE;
+            PdfWriter.CellColor = BaseColor.White;
             PdfWriter.CellFont = PdfReportWriter.DefaultFont;
         }
 

@@ -51,7 +51,7 @@ namespace CalroRio.Reports
             // header
             float headerLeftX = document.PageSize.GetLeft(document.LeftMargin);
             float headerY = document.PageSize.GetTop(document.TopMargin - 10f);
-            _contentByte.SetRGBColorFill(100, 100, 100);
+            _contentByte.SetRgbColorFill(100, 100, 100);
           
             if (!String.IsNullOrEmpty(HeaderLeft) && writer.PageNumber > 1 || ShowFirstPageHeader)
             {
@@ -85,7 +85,7 @@ namespace CalroRio.Reports
             textBase = document.PageSize.GetRight(document.RightMargin) - 100;
             string text = "Page " + writer.PageNumber + " of ";
             _contentByte.BeginText();
-            _contentByte.SetRGBColorFill(0, 0, 0);
+            _contentByte.SetRgbColorFill(0, 0, 0);
             _contentByte.SetFontAndSize(_baseFont, 10);
             _contentByte.SetTextMatrix(textBase, footerLeftY);
             _contentByte.ShowText(text);

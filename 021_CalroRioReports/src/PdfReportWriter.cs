@@ -60,17 +60,17 @@ namespace CalroRio.Reports
         /// Large, small and standard variants of the three base families, all normal style and
         /// black, the same as CreateNormalFont returns for that family and size.
         /// </summary>
-        public static readonly Font LargeCourier = new Font(Font.FontFamily.COURIER, PdfReportWriter.LargeFontSize, Font.NORMAL, BaseColor.BLACK);
-        public static readonly Font LargeHelvetica = new Font(Font.FontFamily.HELVETICA, PdfReportWriter.LargeFontSize, Font.NORMAL, BaseColor.BLACK);
-        public static readonly Font LargeTimesRoman = new Font(Font.FontFamily.TIMES_ROMAN, PdfReportWriter.LargeFontSize, Font.NORMAL, BaseColor.BLACK);
+        public static readonly Font LargeCourier = new Font(Font.COURIER, PdfReportWriter.LargeFontSize, Font.NORMAL, BaseColor.Black);
+        public static readonly Font LargeHelvetica = new Font(Font.HELVETICA, PdfReportWriter.LargeFontSize, Font.NORMAL, BaseColor.Black);
+        public static readonly Font LargeTimesRoman = new Font(Font.TIMES_ROMAN, PdfReportWriter.LargeFontSize, Font.NORMAL, BaseColor.Black);
 
-        public static readonly Font SmallCourier = new Font(Font.FontFamily.COURIER, PdfReportWriter.SmallFontSize, Font.NORMAL, BaseColor.BLACK);
-        public static readonly Font SmallHelvetica = new Font(Font.FontFamily.HELVETICA, PdfReportWriter.SmallFontSize, Font.NORMAL, BaseColor.BLACK);
-        public static readonly Font SmallTimesRoman = new Font(Font.FontFamily.TIMES_ROMAN, PdfReportWriter.SmallFontSize, Font.NORMAL, BaseColor.BLACK);
+        public static readonly Font SmallCourier = new Font(Font.COURIER, PdfReportWriter.SmallFontSize, Font.NORMAL, BaseColor.Black);
+        public static readonly Font SmallHelvetica = new Font(Font.HELVETICA, PdfReportWriter.SmallFontSize, Font.NORMAL, BaseColor.Black);
+        public static readonly Font SmallTimesRoman = new Font(Font.TIMES_ROMAN, PdfReportWriter.SmallFontSize, Font.NORMAL, BaseColor.Black);
 
-        public static readonly Font StandardCourier = new Font(Font.FontFamily.COURIER, PdfReportWriter.StandardFontSize, Font.NORMAL, BaseColor.BLACK);
-        public static readonly Font StandardHelvetica = new Font(Font.FontFamily.HELVETICA, PdfReportWriter.StandardFontSize, Font.NORMAL, BaseColor.BLACK);
-        public static readonly Font StandardTimesRoman = new Font(Font.FontFamily.TIMES_ROMAN, PdfReportWriter.StandardFontSize, Font.NORMAL, BaseColor.BLACK);
+        public static readonly Font StandardCourier = new Font(Font.COURIER, PdfReportWriter.StandardFontSize, Font.NORMAL, BaseColor.Black);
+        public static readonly Font StandardHelvetica = new Font(Font.HELVETICA, PdfReportWriter.StandardFontSize, Font.NORMAL, BaseColor.Black);
+        public static readonly Font StandardTimesRoman = new Font(Font.TIMES_ROMAN, PdfReportWriter.StandardFontSize, Font.NORMAL, BaseColor.Black);
 
         /// <summary>
         /// Backing fields for the properties below. Initialize assigns every one of them, so their
@@ -395,7 +395,7 @@ namespace CalroRio.Reports
             this.Alignment = Element.ALIGN_LEFT;
             this.CellAlignment = Element.ALIGN_LEFT;
             this.CellBorder = PdfPCell.BOX;
-            this.CellColor = BaseColor.WHITE;
+            this.CellColor = BaseColor.White;
             this.CellColumnSpan = 1;
             this.CellFitImage = false;
             this.CellFont = PdfReportWriter.DefaultFont;
@@ -439,12 +439,12 @@ namespace CalroRio.Reports
         /// <param name="fontFamily">Font family.</param>
         /// <param name="size">Font size.</param>
         /// <returns>A font.</returns>
-        public static Font CreateNormalFont(Font.FontFamily fontFamily, float size)
+        public static Font CreateNormalFont(int fontFamily, float size)
         {
             // Each call builds a new Font, so callers may change it without touching the shared
-            // static fonts. Example: CreateNormalFont(Font.FontFamily.COURIER, 10) gives a
+            // static fonts. Example: CreateNormalFont(Font.COURIER, 10) gives a
             // 10-point normal black Courier.
-            return (new Font(fontFamily, size, Font.NORMAL, BaseColor.BLACK));
+            return (new Font(fontFamily, size, Font.NORMAL, BaseColor.Black));
         }
 
         /// <summary>
@@ -985,7 +985,7 @@ namespace CalroRio.Reports
         {
             // Plain text takes the paragraph's own font, the one set when it was started.
             this.CheckIfParagraphNotStarted();
-            this.Paragraph.Add(text);
+            this.Paragraph.Add(GetNewChunk(text, this.Paragraph.Font));
             return;
         }
 
@@ -1010,7 +1010,7 @@ namespace CalroRio.Reports
         {
             // Environment.NewLine is appended so the next write starts on a new line.
             this.CheckIfParagraphNotStarted();
-            this.Paragraph.Add(text + Environment.NewLine);
+            this.Paragraph.Add(GetNewChunk(text + Environment.NewLine, this.Paragraph.Font));
             return;
         }
 
@@ -1063,7 +1063,7 @@ namespace CalroRio.Reports
             // paragraph font.
             this.CheckIfParagraphNotStarted();
             this.Paragraph.Add(GetNewChunk(image, DefaultImageOffset, DefaultImageOffset));
-            this.Paragraph.Add(Environment.NewLine);
+            this.Paragraph.Add(GetNewChunk(Environment.NewLine, this.Paragraph.Font));
             return;
         }
 
@@ -1078,7 +1078,7 @@ namespace CalroRio.Reports
             // Same as WriteLine(Image), with the given offsets for the image chunk.
             this.CheckIfParagraphNotStarted();
             this.Paragraph.Add(GetNewChunk(image, offsetX, offsetY));
-            this.Paragraph.Add(Environment.NewLine);
+            this.Paragraph.Add(GetNewChunk(Environment.NewLine, this.Paragraph.Font));
             return;
         }
 
@@ -1269,7 +1269,11 @@ namespace CalroRio.Reports
             // the widths still decide the restarted table.
             this.CheckIfTableNotStarted();
             this.CellNumColumns = newColCount;
-            this.Table.ResetColumnCount(newColCount);
+            // iTextSharp.LGPLv2.Core has no ResetColumnCount: a table of equal columns takes over
+            // the pending table's rows and settings.
+            PdfPTable table = new PdfPTable(newColCount) { SpacingBefore = this.Table.SpacingBefore, SpacingAfter = this.Table.SpacingAfter, WidthPercentage = this.Table.WidthPercentage };
+            table.Rows.AddRange(this.Table.Rows);
+            this.Table = table;
             return;
         }
 

@@ -40,7 +40,7 @@ namespace CalroRio.Reports {
         protected CellPadding DefaultPadding = new CellPadding( PdfReportWriter.DefaultCellPadding );
         protected BaseColor GrayBackground = new BaseColor( 0xDDDDDD );
         protected CellPadding NoPadding = new CellPadding( 0 );
-        protected BaseColor WhiteBackground = BaseColor.WHITE;
+        protected BaseColor WhiteBackground = BaseColor.White;
 
         /// <summary>
         /// Number of rows styled so far. SetColors reads it for alternating colours, and subclasses
@@ -231,7 +231,7 @@ namespace CalroRio.Reports {
         /// FileName is not null.
         /// </summary>
         protected virtual void OpenPdfDocument() {
-            Rectangle letterSize = new Rectangle( PageSize.LETTER );
+            Rectangle letterSize = new Rectangle( PageSize.Letter );
             if( FileName != null ) {
                 PdfWriter.Open( FileName, letterSize, 50, 50, 60, 50 );
             } else {
@@ -388,8 +388,11 @@ namespace CalroRio.Reports {
                     // GetThumbnailImage requires the abort callback; this one returns false, so it
                     // never aborts.
                     using( System.Drawing.Image thumbnail = image.GetThumbnailImage( width, height, () => false, IntPtr.Zero ) ) {
-                        Image jpg = Image.GetInstance( thumbnail, ImageFormat.Jpeg );
-                        PdfWriter.AddImageCell( jpg, true );
+                        using( MemoryStream jpegStream = new MemoryStream() ) {
+                            thumbnail.Save( jpegStream, ImageFormat.Jpeg );
+                            Image jpg = Image.GetInstance( jpegStream.ToArray() );
+                            PdfWriter.AddImageCell( jpg, true );
+                        }
                     }
                 }
             } catch( Exception ) {
@@ -496,7 +499,7 @@ namespace CalroRio.Reports {
         /// </summary>
         protected virtual void WriteException( Exception exception ) {
             PdfWriter.AddParagraph( exception.ToString(),
-                FontFactory.GetFont( FontFactory.COURIER_BOLD, 8, BaseColor.BLUE ) );
+                FontFactory.GetFont( FontFactory.COURIER_BOLD, 8, BaseColor.Blue ) );
         }
     }
 }
