@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 
 
-using DBMDataModels;
 
 using System.Text;
 
@@ -104,13 +103,13 @@ namespace EvbeVio
             FlexLog.WriteLine("HandleControlMessage : DEVINIT : " + DeviceID, FlexLog.LogLevel.INFORMATION, DeviceID);
 
             sDeviceDirPath = DetermineOutputPath();
-            if (!sDeviceDirPath.EndsWith("\\"))
+            if (!sDeviceDirPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
             {
-                sDeviceDirPath += "\\";
+                sDeviceDirPath += Path.DirectorySeparatorChar;
             }
             string sBaseDirPath = sDeviceDirPath;
             sDeviceDirPath += DeviceID;
-            sDeviceDirPath += "\\";
+            sDeviceDirPath += Path.DirectorySeparatorChar;
 
             if (!IsPathUnderFolder(sBaseDirPath, sDeviceDirPath))
             {
@@ -202,7 +201,7 @@ namespace EvbeVio
 
                             if (ActiveBatch.BatchEndTime == null || ActiveBatch.BatchEndTime.Equals(""))
                             {
-                                ActiveBatch.sBatchDirPath = finalSubDir + "\\";
+                                ActiveBatch.sBatchDirPath = finalSubDir + Path.DirectorySeparatorChar;
                                 ActiveBatch.sBatchInformationFilePath = files[0];
                                 FlexLog.WriteLine(DeviceID + " :  Batch ReStarted : " + finalSubDir, FlexLog.LogLevel.INFORMATION, DeviceID);
 
@@ -251,7 +250,7 @@ namespace EvbeVio
 
                                 if (ActiveBatch.ActiveSubBatch.SubBatchEndTime == null || ActiveBatch.ActiveSubBatch.SubBatchEndTime.Equals(""))
                                 {
-                                    ActiveBatch.ActiveSubBatch.sSubBatchDirPath = finalSubDir + "\\";
+                                    ActiveBatch.ActiveSubBatch.sSubBatchDirPath = finalSubDir + Path.DirectorySeparatorChar;
                                     ActiveBatch.ActiveSubBatch.sSubBatchInformationFilePath = lastFileAccessed;
 
                                     FlexLog.WriteLine(DeviceID + " : SubBatch ReStarted : " + finalSubDir, FlexLog.LogLevel.INFORMATION, DeviceID);

@@ -309,7 +309,7 @@ namespace EvbeVio
                     return true;
                 }
                 numberOfDspPackets++;
-                outMsg = new CACollectionDataMessage(default(OperationMode), LearnDataType.CURRENCY_IMAGE, PickDocumentNumber(msg).ToString(), GetDeviceName(), msg);
+                outMsg = new CACollectionDataMessage(default(OperationMode), LearnDataType.IMAGE, PickDocumentNumber(msg).ToString(), GetDeviceName(), msg);
                 return true;
             }
             return false;
@@ -368,7 +368,7 @@ namespace EvbeVio
         {
             string id = data[1];
             string mag = data[2].TrimEnd(new char[] { ';' });
-            CAMessage retCaMessage = new CACollectionDataMessage(default(OperationMode), LearnDataType.CURRENCY_MAG, id, GetDeviceName(), Encoding.ASCII.GetBytes(mag));
+            CAMessage retCaMessage = new CACollectionDataMessage(default(OperationMode), LearnDataType.MAG, id, GetDeviceName(), Encoding.ASCII.GetBytes(mag));
             return retCaMessage;
         }
 
@@ -800,11 +800,11 @@ namespace EvbeVio
 
             // Set the paths and look for previous batches and sub-batches
             string sOutputPath = DetermineOutputPath();
-            if (!sOutputPath.EndsWith("\\"))
+            if (!sOutputPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
             {
-                sOutputPath += "\\";
+                sOutputPath += Path.DirectorySeparatorChar;
             }
-            string sNewDeviceDirPath = sOutputPath + sDeviceIDIn + "\\";
+            string sNewDeviceDirPath = sOutputPath + sDeviceIDIn + Path.DirectorySeparatorChar;
             if (!IsPathInsideFolder(sNewDeviceDirPath, sOutputPath))
             {
                 FlexLog.WriteLine("HandleControlMessage : DEVINIT : Bad Device ID : " + messageIn, FlexLog.LogLevel.ERROR, DeviceID);
@@ -930,7 +930,7 @@ namespace EvbeVio
 
                             if ((ActiveBatch.BatchEndTime == null) || (ActiveBatch.BatchEndTime.Equals("")))
                             {
-                                ActiveBatch.sBatchDirPath = batchpath + "\\";
+                                ActiveBatch.sBatchDirPath = batchpath + Path.DirectorySeparatorChar;
                                 ActiveBatch.sBatchInformationFilePath = files[0];
                                 FlexLog.WriteLine(DeviceID + " :  Batch ReStarted : " + batchpath, FlexLog.LogLevel.DMPKT, DeviceID);
                                 ActiveBatch.BatchDone += new CABatchComplete(CurrentBatch_BatchDone);
@@ -973,7 +973,7 @@ namespace EvbeVio
 
                                 if ((ActiveBatch.ActiveSubBatch.SubBatchEndTime == null) || (ActiveBatch.ActiveSubBatch.SubBatchEndTime.Equals("")))
                                 {
-                                    ActiveBatch.ActiveSubBatch.sSubBatchDirPath = subbatchpath+"\\";
+                                    ActiveBatch.ActiveSubBatch.sSubBatchDirPath = subbatchpath+Path.DirectorySeparatorChar;
                                     ActiveBatch.ActiveSubBatch.sSubBatchInformationFilePath = subbatchfilepath;
                                     FlexLog.WriteLine(DeviceID + " : SubBatch ReStarted : " + subbatchpath, FlexLog.LogLevel.DMPKT, DeviceID);
 
@@ -1199,7 +1199,7 @@ namespace EvbeVio
             CurrentSubBatch.SubBatchEndTime = "";
             CurrentSubBatch.SubBatchDocumentCount = "";
 
-            CurrentSubBatch.sSubBatchDirPath = ActiveBatch.sBatchDirPath + System.DateTime.Now.Ticks + "\\";
+            CurrentSubBatch.sSubBatchDirPath = ActiveBatch.sBatchDirPath + System.DateTime.Now.Ticks + Path.DirectorySeparatorChar;
 
             if (msgElements.Length > 6)
             {
@@ -1308,7 +1308,7 @@ namespace EvbeVio
                 FlexLog.WriteLine("HandleControlMessage : STARTBATCH : No Device ID", FlexLog.LogLevel.ERROR, DeviceID);
                 return "NAK,STARTBATCH," + Convert.ToInt32(BatchRejection.NoDeviceID) + ";";
             }
-            CurrentBatch.sBatchDirPath = sDeviceDirPath + System.DateTime.Now.Ticks + "\\";
+            CurrentBatch.sBatchDirPath = sDeviceDirPath + System.DateTime.Now.Ticks + Path.DirectorySeparatorChar;
 
             if (msgElements.Length > 5)
             {

@@ -399,10 +399,10 @@ namespace EvbeVio
 
 				// setup the output directory structure
 				sDeviceDirPath = DetermineOutputPath();
-				if (!sDeviceDirPath.EndsWith("\\"))
-					sDeviceDirPath += "\\";
+				if (!sDeviceDirPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
+					sDeviceDirPath += Path.DirectorySeparatorChar;
 				sDeviceDirPath += DeviceID;
-				sDeviceDirPath += "\\";
+				sDeviceDirPath += Path.DirectorySeparatorChar;
 
                 FlexLog.WriteLine("File outpath will be " + sDeviceDirPath, FlexLog.LogLevel.DEBUG, DeviceID);
 
@@ -447,7 +447,7 @@ namespace EvbeVio
                     {
                         bool bBatchFound = true;
                         string sBatch = dt.Rows[0].ItemArray[dt.Columns.IndexOf("LastBatch")].ToString();
-                        string sBatchDir = sDeviceDirPath + sBatch + "\\";
+                        string sBatchDir = sDeviceDirPath + sBatch + Path.DirectorySeparatorChar;
                         devDir = new DirectoryInfo(sBatchDir);
                         if (devDir.Exists)
                         {
@@ -469,10 +469,10 @@ namespace EvbeVio
                         {
                             string sSubBatch = dt.Rows[0].ItemArray[dt.Columns.IndexOf("LastSubBatch")].ToString();
                             string sSubBatchDir = sBatchDir;
-                            if (!sSubBatchDir.EndsWith("\\"))
-                                sSubBatchDir += "\\";
+                            if (!sSubBatchDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                                sSubBatchDir += Path.DirectorySeparatorChar;
                             sSubBatchDir += sSubBatch;
-                            sSubBatchDir += "\\";
+                            sSubBatchDir += Path.DirectorySeparatorChar;
                             devDir = new DirectoryInfo(sSubBatchDir);
                             if (devDir.Exists)
                             {
@@ -571,7 +571,7 @@ namespace EvbeVio
 				}
 
 				// Append the batch number to the directory
-				sBatchDirPath = sDeviceDirPath + BatchNumber + "\\";
+				sBatchDirPath = sDeviceDirPath + BatchNumber + Path.DirectorySeparatorChar;
 
 				// create the batch directory (if it doesn't already exist)
 				batchDir = new DirectoryInfo(sBatchDirPath);
@@ -670,10 +670,10 @@ namespace EvbeVio
 
                 // Create the subbatch directory
                 sSubBatchDirPath = sBatchDirPath;
-                if (!sSubBatchDirPath.EndsWith("\\"))
-                    sSubBatchDirPath += "\\";
+                if (!sSubBatchDirPath.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                    sSubBatchDirPath += Path.DirectorySeparatorChar;
                 sSubBatchDirPath += SubBatchNumber;
-                sSubBatchDirPath += "\\";
+                sSubBatchDirPath += Path.DirectorySeparatorChar;
 
                 subBatchDir = new DirectoryInfo(sSubBatchDirPath);
 				if (!subBatchDir.Exists)

@@ -1,11 +1,9 @@
-using DBMDataModels;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
-using Device_Processing;
 
 using DraviTia;
 using PribeDex;

@@ -5,8 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using VELLENODataBase;
-using DBMDataModels;
-using DepositManager;
 using DraviTia;
 using PribeDex;
 using System.Data;
@@ -333,7 +331,7 @@ namespace EvbeVio
             sub.SubBatchEndTime = "";
             sub.SubBatchDocumentCount = "";
 
-            sub.sSubBatchDirPath = ActiveBatch.sBatchDirPath + System.DateTime.Now.Ticks + @"\";
+            sub.sSubBatchDirPath = ActiveBatch.sBatchDirPath + System.DateTime.Now.Ticks + System.IO.Path.DirectorySeparatorChar;
 
             if (msgElements.Length > 6)
             {
@@ -480,7 +478,7 @@ namespace EvbeVio
                 return "NAK,STARTBATCH," + (int)BatchRejection.NoDeviceID + ";";
             }
 
-            newBatch.sBatchDirPath = sDeviceDirPath + System.DateTime.Now.Ticks + @"\";
+            newBatch.sBatchDirPath = sDeviceDirPath + System.DateTime.Now.Ticks + System.IO.Path.DirectorySeparatorChar;
 
             if (msgElements.Length > 5)
             {
