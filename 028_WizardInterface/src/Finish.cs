@@ -125,8 +125,9 @@ namespace Wizard_Interface
         {
             string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu);
             // Keeps only the first character, which is the drive letter. For example, a path on C:
-            // yields "C", and ":\ProgramData\..." is then added to it.
-            specialFolder = specialFolder.Substring(0, 1);
+            // yields "C", and ":\ProgramData\..." is then added to it. Where the folder is unknown
+            // (Linux gives ""), C is taken.
+            specialFolder = specialFolder.Length > 0 ? specialFolder.Substring(0, 1) : "C";
             OperatingSystem oSInfo = Environment.OSVersion;
             if (oSInfo.Version.Major == 5)
             {
@@ -137,6 +138,7 @@ namespace Wizard_Interface
                 specialFolder = specialFolder + @":\ProgramData\Microsoft\Windows\Start Menu\Programs\";
             }
             specialFolder = specialFolder + @"Torlalor Cynono";
+            specialFolder = specialFolder.Replace('\\', Path.DirectorySeparatorChar);
 
             if(!Directory.Exists(specialFolder))
                 Directory.CreateDirectory(specialFolder);
@@ -160,7 +162,7 @@ namespace Wizard_Interface
             try
             {
                 String specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.Startup);
-                specialFolder = specialFolder.Substring(0, 1);
+                specialFolder = specialFolder.Length > 0 ? specialFolder.Substring(0, 1) : "C";
                 OperatingSystem oSInfo = Environment.OSVersion;
                 // Here every version up to 5 uses the Documents and Settings layout, while
                 // startmenu picks that layout only for exactly 5.
@@ -172,7 +174,7 @@ namespace Wizard_Interface
                 {
                     specialFolder = specialFolder + @":\ProgramData\Microsoft\Windows\Start Menu\Programs\Startup";
                 }
-                DirectoryInfo startupDir = new DirectoryInfo(specialFolder);
+                DirectoryInfo startupDir = new DirectoryInfo(specialFolder.Replace('\\', Path.DirectorySeparatorChar));
                 FileInfo[] lnks = startupDir.GetFiles("*.lnk");
                 foreach (FileInfo lnkFile in lnks)
                 {

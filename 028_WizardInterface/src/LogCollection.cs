@@ -96,7 +96,7 @@ namespace Wizard_Interface
                 SimpleLogger.closeUpShop();
 
                 // Takes only the files directly in this folder; subfolders are not searched.
-                String[] filenames = System.IO.Directory.GetFiles(@"C:\CAIMS");
+                String[] filenames = System.IO.Directory.GetFiles(SimpleLogger.LogFolder);
 
                 using (ZipOutputStream OutputStream = new ZipOutputStream(File.Create(this.saveLog.FileName)))
                 {

@@ -238,7 +238,7 @@ namespace Wizard_Interface
 		{
 			try
 			{
-                receiverClient.Send(new CALicenseMessage(OperationMode.GetOnly));
+                receiverClient.Send(new CALicenseMessage(OperationMode.GetParameter));
 			}
 			catch(Exception e)
 			{
@@ -250,14 +250,14 @@ namespace Wizard_Interface
 		}
 
 		/// <summary>
-		/// Only licenseInformation messages whose Operation is Response are used; they copy the
+		/// Only CALicenseMessage messages whose Operation is Response are used; they copy the
 		/// license fields and set licenseCheck to 1, which ends the wait in bob_Tick.
 		/// </summary>
 		CAMessage receiverClient_MessageReceived(CAMessage msg)
 		{
 			switch(msg.Type)
 			{
-				case CAMessageType.licenseInformation:
+				case CAMessageType.CALicenseMessage:
 					if(((CALicenseMessage)msg).Operation == OperationMode.Response)
 					{
 				        licenseCheck = 1;
@@ -338,7 +338,7 @@ namespace Wizard_Interface
 		{
 			try
 			{
-                receiverClient.Send(new CALicenseMessage(OperationMode.GetOnly));
+                receiverClient.Send(new CALicenseMessage(OperationMode.GetParameter));
 			}
 			catch(Exception e)
 			{
@@ -492,7 +492,7 @@ namespace Wizard_Interface
 			if(licenseutil.HasExited)
 			{
 				licenseCheck = 0;
-				receiverClient.Send(new CALicenseMessage(OperationMode.GetOnly));
+				receiverClient.Send(new CALicenseMessage(OperationMode.GetParameter));
 				while(licenseCheck == 0)
 				{
 					Thread.Sleep(500);

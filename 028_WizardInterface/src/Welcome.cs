@@ -82,7 +82,7 @@ namespace Wizard_Interface
         {
             try
             {
-                CAInserterStatusMessage msg = new CAInserterStatusMessage(OperationMode.REQUEST);
+                CAInserterStatusMessage msg = new CAInserterStatusMessage(OperationMode.GetParameter);
                 client.Send(msg);
                 return null;
             }
@@ -122,7 +122,7 @@ namespace Wizard_Interface
                 }
                 try
                 {
-                    CAInserterStatusMessage msg = new CAInserterStatusMessage(OperationMode.REQUEST);
+                    CAInserterStatusMessage msg = new CAInserterStatusMessage(OperationMode.GetParameter);
                     client.Send(msg);
                 }
                 catch { }
@@ -137,7 +137,7 @@ namespace Wizard_Interface
         {
             switch (msg.Type)
             {
-                case CAMessageType.INSERTER_STATUS:
+                case CAMessageType.CAInserterStatusMessage:
                     response = true;
                     if (((CAInserterStatusMessage)msg).DeviceCount >= 1)
                     {
