@@ -13,7 +13,6 @@ using System.Threading;
 
 using Microsoft.Win32;
 
-using CAInstallHelper;
 using DraviTia;
 using ZennoMex;
 using VELLENODataBase;
@@ -204,8 +203,8 @@ namespace DataReceiver
                         {
                             string s = string.Format(dataDeviceID + "StartCommandSocket : No Adapter NAK : WriteReplySocketException : {0}", x);
                             FlexLog.WriteLine(s, FlexLog.LogLevel.E, "Device Interface");
-                            return false;
                         }
+                        return false;
                     }
                     else
                     {
@@ -269,6 +268,8 @@ namespace DataReceiver
                                 ack.CopyTo(returnmessage, 4);
 
                                 SocketRef.Send(returnmessage);
+                                StopSockets();
+                                return false;
                             }
 
                         }

@@ -16,7 +16,7 @@ namespace DataReceiver
         private uint QUEUE_HIGH_WM = 40;
         private uint QUEUE_LOW_WM = 8;
         private bool processingPaused;
-        private SafeQueue<CAMessage> packages = new SafeQueue<CAMessage>();
+        private VELLENODirectOut.BlockingQueue<CAMessage> packages = new VELLENODirectOut.BlockingQueue<CAMessage>();
         private object theLock = new object();
         public delegate void EventHandler();
         public event EventHandler QueueFullEvent;

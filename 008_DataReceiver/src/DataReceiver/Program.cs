@@ -72,7 +72,7 @@ namespace DataReceiver
             if (Registry.LocalMachine.OpenSubKey("SOFTWARE\\LanviTo\\VELLENO\\Receiver\\StoragePaths") == null)
             {
                 RegistryKey rk = Registry.LocalMachine.CreateSubKey("SOFTWARE\\LanviTo\\VELLENO\\Receiver\\StoragePaths");
-                rk.SetValue("StoragePath0", exePath + @"\TempData");
+                rk.SetValue("StoragePath0", Path.Combine(exePath, "TempData"));
                 rk.Close();
             }
 
@@ -85,7 +85,7 @@ namespace DataReceiver
                 rkQueueing.Close();
             }
 
-            host = new CAHost(ServicePorts.ReceiverControl);
+            host = new CAHost(ServicePorts.DataReceiver);
 
             host.MessageReceived += host_MessageReceived;
             host.ClientLost += host_ClientLost;
@@ -120,6 +120,8 @@ namespace DataReceiver
                 {
                     s.Close();
                 }
+                // ends the loop of DeviceListenThread
+                listenList.Clear();
             }
 
             if (devices.Count > 0)
@@ -501,7 +503,7 @@ namespace DataReceiver
             device.AddListener(client, msg.DisableWriteData);
             client.AssociatedDevice = device.DeviceName();
             FlexLog.WriteLine(client +" has reseserved device " + device.DeviceName(),FlexLog.LogLevel.Debug, "Data Receiver");
-            return new DevConnected(OperationMode.Notification, msg.Device);
+            return new DevConnected(OperationMode.Response, msg.Device);
         }
 
         private CAMessage processDisconnectDev(DisconnectDev msg, CAClientConnection client)
@@ -527,7 +529,7 @@ namespace DataReceiver
                 deviceList.Add(device.DeviceName());
             }
 
-            return new DevList(OperationMode.Notification, deviceList);
+            return new DevList(OperationMode.Response, deviceList);
         }
 
         private CAMessage processListAvailDevices(ListAvailDev msg, CAClientConnection client)
@@ -541,7 +543,7 @@ namespace DataReceiver
                     availDeviceList.Add(device.DeviceName());
                 }
             }
-            return new AvailDevList(OperationMode.Notification, availDeviceList);
+            return new AvailDevList(OperationMode.Response, availDeviceList);
 
         }
 
@@ -712,7 +714,7 @@ namespace DataReceiver
         }
         private CAMessage processClientInit(ClientInit msg, CAClientConnection client)
         {
-            return new ReceiverInit(OperationMode.Notification, "1.0");
+            return new ReceiverInit(OperationMode.Response, "1.0");
         }
 
         private CAMessage processPauseProcessing(PauseProcessing msg, CAClientConnection client)
@@ -790,50 +792,50 @@ namespace DataReceiver
             switch (msg.Type)
             {
                 // process the different types of messages:
-                case CAMessageType.BRIRARACommandMessage:
+                case CAMessageType.CAiFXCommandMessage:
                     processiFXCommandMessage((CAiFXCommandMessage)msg);
                     break;
-                case CAMessageType.ClientRequestReadytoFeed:
+                case CAMessageType.ReadyToFeed:
                     return processReadyToFeed((ReadyToFeed)msg, client);
-                case CAMessageType.ClientRequestPauseProcessing:
+                case CAMessageType.PauseProcessing:
                     return processPauseProcessing((PauseProcessing)msg, client);
-                case CAMessageType.ClientRequestResumeProcessing:
+                case CAMessageType.ResumeProcessing:
                     return processResumeProcessing((ResumeProcessing)msg, client);
-                case CAMessageType.ClientCommandConnectDevice:
+                case CAMessageType.ConnectDev:
                     return processConnectDev((ConnectDev)msg, client);
-                case CAMessageType.ClientCommandDisconnectDevice:
+                case CAMessageType.DisconnectDev:
                     return processDisconnectDev((DisconnectDev)msg, client);
-                case CAMessageType.ClientRequestAllDevices:
+                case CAMessageType.ListAllDev:
                     return processListAllDevices((ListAllDev)msg, client);
-                case CAMessageType.ClientRequestAvailableDevices:
+                case CAMessageType.ListAvailDev:
                     return processListAvailDevices((ListAvailDev)msg, client);
-                case CAMessageType.ClientCommandStartCounting:
+                case CAMessageType.StartCounting:
                     return processStartCounting((StartCounting)msg, client);
-                case CAMessageType.ClientCommandStopCounting:
+                case CAMessageType.StopCounting:
                     return processStopCounting((StopCounting)msg, client);
-                case CAMessageType.ClientRequestMachineStatus:
+                case CAMessageType.GetMachineStatus:
                     return processGetMachineStatus((GetMachineStatus)msg, client);
-                case CAMessageType.ClientCommandSetDeviceConfig:
+                case CAMessageType.SetDevCfg:
                     return processSetDevCfg((SetDevCfg)msg, client);
-                case CAMessageType.ClientRequestDeviceConfig:
+                case CAMessageType.GetDevCfg:
                     return processGetDevCfg((GetDevCfg)msg, client);
-                case CAMessageType.ClientRequestCounts:
+                case CAMessageType.GetCounts:
                     return processGetCounts((GetCounts)msg, client);
-                case CAMessageType.ClientCommandInitialize:
+                case CAMessageType.ClientInit:
                     return processClientInit((ClientInit)msg, client);
-                case CAMessageType.ClientCommandSetDeviceConfigEx:
+                case CAMessageType.SetDevCfgEx:
                     return processSetDevCfgEx((SetDevCfgEx)msg, client);
-                case CAMessageType.ClientRequestDeviceConfigEx:
+                case CAMessageType.GetDevCfgEx:
                     return processGetDevCfgEx((GetDevCfgEx)msg, client);
-                case CAMessageType.ClientCommandSetDoubleDetect:
+                case CAMessageType.SetDoubleDetect:
                     return processSetDoubleDetection((SetDoubleDetect)msg, client);
-                case CAMessageType.ClientCommandStartCountingN:
+                case CAMessageType.StartCountingN:
                     return processStartCountingN((StartCountingN)msg, client);
 
-                case CAMessageType.ClientCommandService:
+                case CAMessageType.CAReceiverStatusMessage:
                     {
                         //Pause and Resume operation
-                        if (((CAReceiverStatusMessage)msg).Operation == OperationMode.Command)
+                        if (((CAReceiverStatusMessage)msg).Operation == OperationMode.SetParameter)
                         {
                             if (((CAReceiverStatusMessage)msg).ServiceStatus.Equals("Pause"))
                             {
@@ -863,8 +865,8 @@ namespace DataReceiver
                         {
                             if (pflag)
                             {
-                                var serviceMsg = new CAReceiverStatusMessage(OperationMode.Notification, "Service Paused");
-                                return serviceMsg;
+                                var pausedMsg = new CAReceiverStatusMessage(OperationMode.Response, "Service Paused");
+                                return pausedMsg;
                             }
                             //If it is ServiceQuery then respond with status message
                             int activeBatch = 0;
@@ -883,17 +885,17 @@ namespace DataReceiver
                             }
                             
                             var licenseMsg = Licensing.Instance;
-                            var serviceMsg = new CAReceiverStatusMessage(OperationMode.Notification, "Service Running", devices.Count, activeBatch, activeSubBatch, licenseMsg.ConnectionLimit, licenseMsg.DemoMode, licenseMsg.DemoDurationRemaining);
+                            var serviceMsg = new CAReceiverStatusMessage(OperationMode.Response, "Service Running", devices.Count, activeBatch, activeSubBatch, licenseMsg.ConnectionLimit, licenseMsg.DemoMode, licenseMsg.DemoDurationRemaining);
                             return serviceMsg;
 
 
                         }
                         break;
                     }
-                case CAMessageType.ClientCommandLogging:
+                case CAMessageType.CALogConfigMessage:
                     {
                         //CMD
-                        if (((CALogConfigMessage)msg).Operation == OperationMode.Command)
+                        if (((CALogConfigMessage)msg).Operation == OperationMode.SetParameter)
                         {
                             //Parse the log level and send to the socket logger     
                             FlexLog.SetLoggingFromMessage((CALogConfigMessage)msg);
@@ -914,10 +916,10 @@ namespace DataReceiver
                         }
                         break;
                     }
-                case CAMessageType.ClientCommandStoragePath:
+                case CAMessageType.CAPathsMessage:
                     {
                         //CMD
-                        if (((CAPathsMessage)msg).Operation == OperationMode.Command)
+                        if (((CAPathsMessage)msg).Operation == OperationMode.SetParameter)
                         {
                             //If command then write the paths to the registry, and send notification
                             RegistryKey rk = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LanviTo\VELLENO\Receiver\StoragePaths");
@@ -966,26 +968,26 @@ namespace DataReceiver
 
                                 if (paths.Count == 1)
                                 {
-                                    var pathsMsg = new CAPathsMessage(OperationMode.Notification, paths[0]);
+                                    var pathsMsg = new CAPathsMessage(OperationMode.Response, paths[0]);
                                     return pathsMsg;
                                 }
                                 else
                                 {
-                                    var pathsMsg = new CAPathsMessage(OperationMode.Notification, paths.ToArray());
+                                    var pathsMsg = new CAPathsMessage(OperationMode.Response, paths.ToArray());
                                     return pathsMsg;
                                 }
                             }
                             else
                             {
-                                var pathsMsg = new CAPathsMessage(OperationMode.Notification);
+                                var pathsMsg = new CAPathsMessage(OperationMode.Response);
                                 return pathsMsg;
                             }
                         }
                     }
-                case CAMessageType.ClientCommandLicensing:
+                case CAMessageType.CALicenseMessage:
                     {
                         //CMD
-                        if (((CALicenseMessage)msg).Operation == OperationMode.Command)
+                        if (((CALicenseMessage)msg).Operation == OperationMode.SetParameter)
                         {
                             FlexLog.WriteLine("Attempting to the license the server now!!!!", FlexLog.LogLevel.Always, "Data Receiver");
                             //If command the send license to checker
@@ -993,7 +995,7 @@ namespace DataReceiver
                             license.SetLicensing(((CALicenseMessage)msg).LicenseKey);
 
                             //broadcast notification of new liceesing stats
-                            host.Broadcast(new CALicenseMessage(OperationMode.Notification, license.ConnectionLimit, license.DemoMode, license.DemoDurationRemaining));
+                            host.Broadcast(new CALicenseMessage(OperationMode.Response, license.ConnectionLimit, license.DemoMode, license.DemoDurationRemaining));
                             FlexLog.WriteLine("Server now licensed", FlexLog.LogLevel.Always, "Data Receiver");
                             break;
                         }
@@ -1002,14 +1004,14 @@ namespace DataReceiver
                         {
                             //if a query, respond with a notification of the current status
                             Licensing license = Licensing.Instance;
-                            var licenseMsg = new CALicenseMessage(OperationMode.Notification, license.ConnectionLimit, license.DemoMode, license.DemoDurationRemaining);
+                            var licenseMsg = new CALicenseMessage(OperationMode.Response, license.ConnectionLimit, license.DemoMode, license.DemoDurationRemaining);
                             return licenseMsg;
                         }
                     }
-                case CAMessageType.ReceiverEnhancedStatusMessage:
+                case CAMessageType.CAReceiverEnhancedStatusMessage:
                     {
                         //Commanding to receiver to send enhanced status
-                        if (((CAReceiverEnhancedStatusMessage)msg).Operation == OperationMode.Query)
+                        if (((CAReceiverEnhancedStatusMessage)msg).Operation == OperationMode.GetParameter)
                         {
                             StringBuilder sb = new StringBuilder();
                             
@@ -1030,7 +1032,7 @@ namespace DataReceiver
                                 sb.Append("\r\r");
                                 
                             }
-                            return new CAReceiverEnhancedStatusMessage(OperationMode.Notification,sb.ToString());
+                            return new CAReceiverEnhancedStatusMessage(OperationMode.Response,sb.ToString());
                         }
                         //Not processing notifications from clients etc. 
                        

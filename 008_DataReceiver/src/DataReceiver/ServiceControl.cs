@@ -30,13 +30,17 @@ namespace DataReceiver
         {
             FlexLog.WriteLine("OnStart", FlexLog.LogLevel.Always, "Data Receiver");
 
-            DeviceListener dListener = new DeviceListener();
+            dListener = new DeviceListener();
             dListener.StartListening();
         }
+
+        private DeviceListener dListener;
 
         protected override void OnStop()
         {
             FlexLog.WriteLine("OnStop", FlexLog.LogLevel.Always, "Data Receiver");
+            if (dListener != null)
+                dListener.StopListening();
         }
 
         static void ServiceControl_PowerStatusChanged(object sender, EventArgs e)
