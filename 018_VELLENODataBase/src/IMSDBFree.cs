@@ -578,12 +578,9 @@ namespace VELLENODataBase
 
 				sReturnPath = sDocumentReferencePath + DeviceID + "/" + BatchNumber + "/" + SubBatchNumber + "/";
 
-				if (DstPath.EndsWith("\\") == false)
-					DstPath += "\\";
-
 				string OutputRoot = DstPath;
 
-				DstPath = DstPath + DeviceID + "\\" + BatchNumber + "\\" + SubBatchNumber + "\\";
+				DstPath = Path.Combine(DstPath, DeviceID, BatchNumber, SubBatchNumber);
 
 				string TargetFile = Path.Combine(DstPath, FileName);
 

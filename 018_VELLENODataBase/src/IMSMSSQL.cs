@@ -4,7 +4,6 @@ using System.Text;
 using System.Data.SqlClient;
 using System.Data;
 using DraviTia;
-using CalroRio;
 
 namespace VELLENODataBase
 {
@@ -1281,8 +1280,7 @@ namespace VELLENODataBase
             {
                 string sReferencePath = sDocumentReferencePath + DeviceID + @"/" + BatchNumber + @"/" + SubBatchNumber + @"/";
 
-                string fHome = System.IO.Path.Combine(sDocumentStorageDirPath,
-                                        DeviceID + @"\" + BatchNumber + @"\" + SubBatchNumber + @"\");
+                string fHome = System.IO.Path.Combine(sDocumentStorageDirPath, DeviceID, BatchNumber, SubBatchNumber);
                 string sFilePath = System.IO.Path.Combine(fHome, FileName);
                 if (!IsInsideFolder(sDocumentStorageDirPath, sFilePath))
                 {

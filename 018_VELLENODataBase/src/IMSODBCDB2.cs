@@ -983,18 +983,18 @@ namespace VELLENODataBase
         public override Int64 WriteCompleteImageRecord(int height, int width, System.IO.MemoryStream ms, string filetype, string DeviceID,
                                                     string BatchNumber, string SubBatchNumber, string FileName)
         {
-            string imgRepositoryNetPath = "";
+            string imgRepositoryNetPath = sDocumentStorageDirPath;
             
             try
             {
                 // Build the document storage directory and reference paths
                 string DeviceBatch_ReferencePath = sDocumentReferencePath + DeviceID + "/" + BatchNumber + "/" + SubBatchNumber + "/";
-                if (!imgRepositoryNetPath.EndsWith(@"\"))
+                if (!imgRepositoryNetPath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
                 {
-                    imgRepositoryNetPath += @"\";
+                    imgRepositoryNetPath += System.IO.Path.DirectorySeparatorChar;
                 }
                 string repositoryRoot = System.IO.Path.GetFullPath(imgRepositoryNetPath);
-                imgRepositoryNetPath += DeviceID + @"\" + BatchNumber + @"\" + SubBatchNumber + @"\";
+                imgRepositoryNetPath = System.IO.Path.Combine(imgRepositoryNetPath, DeviceID, BatchNumber, SubBatchNumber);
 
                 // The target directory and file must stay inside the image repository.
                 string targetDirectory = System.IO.Path.GetFullPath(imgRepositoryNetPath);

@@ -5,7 +5,6 @@ using System.Data;
 using System.Linq;
 using System.Threading;
 using DraviTia;
-using CalroRio;
 using Microsoft.Win32;
 
 namespace VELLENODirectOut

@@ -9,7 +9,6 @@ using DraviTia;
 using System.Data.Odbc;
 using Microsoft.Win32;
 using System.Runtime.InteropServices;
-using CalroRio;
 
 
 namespace VELLENODirectOut

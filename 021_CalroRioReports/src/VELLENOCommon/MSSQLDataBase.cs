@@ -174,7 +174,7 @@ namespace VELLENOCommon
                     standardTimeout = int.Parse((string)rk.GetValue("StandardTimeout", "30"));
                     rk.Close();
 
-                    sqlConn = new System.Data.SqlClient.SqlConnection(sConnString + ";async=true");
+                    sqlConn = new System.Data.SqlClient.SqlConnection(sConnString);
                     sqlConn.Open();
                 }
             }
@@ -197,7 +197,7 @@ namespace VELLENOCommon
 
         private void ConnectAsynchronous(string ConnectionString)
         {
-            sqlConn = new System.Data.SqlClient.SqlConnection(ConnectionString + ";async=true");
+            sqlConn = new System.Data.SqlClient.SqlConnection(ConnectionString);
             sqlConn.Open();
         }
 
