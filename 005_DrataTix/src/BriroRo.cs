@@ -133,7 +133,6 @@ namespace DrataTix
                 client.Credentials = new NetworkCredential(myProfile.EmailUsername, myProfile.EmailPassword);
                 client.EnableSsl = true;
                 client.Port = myProfile.SmtpPort;
-                client.UseDefaultCredentials = true;
 
                 ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(
                         delegate(
@@ -224,7 +223,6 @@ namespace DrataTix
                 client.Credentials = new NetworkCredential(myProfile.EmailUsername, myProfile.EmailPassword);
                 client.EnableSsl = true;
                 client.Port = myProfile.SmtpPort;
-                client.UseDefaultCredentials = true;
 
                 ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(
                         delegate(
@@ -311,7 +309,6 @@ namespace DrataTix
                 client.Credentials = new NetworkCredential(myProfile.EmailUsername, myProfile.EmailPassword);
                 client.EnableSsl = true;
                 client.Port = myProfile.SmtpPort;
-                client.UseDefaultCredentials = true;
 
                 ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(
                         delegate(
