@@ -150,7 +150,7 @@ namespace VELLENODataBase
 
         public override long WriteCompleteImageRecord(int height, int width, MemoryStream ms, string filetype, string DeviceID, string BatchNumber, string SubBatchNumber, string FileName)
         {
-            byte[] myByteArray = (byte[])ms.GetBuffer();
+            byte[] myByteArray = ms.ToArray();
             long ImageID = ipush.WriteCompleteImageRecord(height, width, myByteArray, filetype, DeviceID, BatchNumber, SubBatchNumber, FileName);
             return ImageID;
         }
