@@ -11,8 +11,10 @@ namespace InstallHelper
     {
         public static void Log(string s)
         {
-            if (!Directory.Exists("c:\\RENBENO"))
-                Directory.CreateDirectory("c:\\RENBENO");
+            // On Linux, where a backslash is no separator, the folder is c:/RENBENO in the working
+            // directory, which is where MONO_IOMAP maps the file paths below.
+            if (!Directory.Exists("c:\\RENBENO".Replace('\\', Path.DirectorySeparatorChar)))
+                Directory.CreateDirectory("c:\\RENBENO".Replace('\\', Path.DirectorySeparatorChar));
 
             StreamWriter sw;
             if (!File.Exists("c:\\RENBENO\\InstallLog.txt"))
