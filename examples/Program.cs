@@ -17,8 +17,10 @@ namespace Examples
                 case "report": return CalroRioReportsExample.Run(rest);
                 case "serviceconnection": return ServiceConnectionExample.Run(rest);
                 case "icl": return IclExample.Run(rest);
+                case "tiff": return PribeDexExample.Run(rest);
+                case "vdocs": return PribeDexExample.RunVirtualDocs(rest);
                 default:
-                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT] | serviceconnection [PORT]");
+                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT] | serviceconnection [PORT] | tiff RAW.tif STRIPS.tif OUTDIR | vdocs OUTDIR [ORIGINAL.tif]");
                     return 2;
             }
         }
