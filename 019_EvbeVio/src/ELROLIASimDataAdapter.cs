@@ -1052,7 +1052,7 @@ namespace EvbeVio
 		{
 			try
 			{
-				long DeviceRef = Database.FindDevice(DeviceID);
+				bool DeviceRef = Database.FindDevice(DeviceID);
 				return Database.SetDeviceInfo(DeviceRef, DeviceID, DeviceType, i64CurrentBatch, SignedOn, SignedOff);
 			}
 			catch (Exception wedsdv)
@@ -1263,7 +1263,7 @@ namespace EvbeVio
                 string filename = Path.GetFileNameWithoutExtension(sFilePath);
                 MemoryStream jpegMemStream = this.WriteToJpeg(dataFileObj);
 
-                long imageRecord = Database.WriteCompleteImageRecord((int)dataFileObj.diagDat.height, (int)dataFileObj.diagDat.width, jpegMemStream, "Note", DeviceID, ActiveBatch.BatchNumber, ActiveBatch.ActiveSubBatch.SubBatchNumber, filename);
+                long imageRecord = Database.WriteCompleteImageRecord((int)dataFileObj.diagDat.height, (int)dataFileObj.diagDat.width, jpegMemStream, "Note", DeviceID, BatchNumber, SubBatchNumber, filename);
                 if(imageRecord == 0)
                     return false;
 
@@ -1272,7 +1272,7 @@ namespace EvbeVio
                 if(dataFileObj.diagDat.denomination == 0)
                     dataFileObj.diagDat.denomination = 10;
 
-                Database.InsertNote("", 0, imageRecord, 0, i64CurrentSubBatch, Encoding.UTF8.GetString(dataFileObj.diagDat.serialNumber), dataFileObj.diagDat.denomination.ToString(), 0, 0, "");
+                Database.InsertNote("", -1, imageRecord, 0, i64CurrentSubBatch, Encoding.UTF8.GetString(dataFileObj.diagDat.serialNumber), dataFileObj.diagDat.denomination.ToString(), 0, 0, "");
                 return true;
             }
             catch (Exception e)
