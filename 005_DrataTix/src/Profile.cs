@@ -162,7 +162,7 @@ namespace DrataTix
                     // Used only when resolving the entry assembly's location throws; in that case
                     // the folder goes under the machine-wide common application data folder.
                     string appDataPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
-                    return Path.Combine(appDataPath, @"Torlalor Cynono\Profiles");
+                    return Path.Combine(appDataPath, "Torlalor Cynono", "Profiles");
                 }
             }
         }
