@@ -101,7 +101,10 @@ namespace DraviTia
         L1_UPGRADE,
         L3_EMBEDDED,
         Single,
-        Count
+        Count,
+        // sender tags of the deposit device layer (010)
+        VELLENO,
+        None
     }
 
     public enum LoggingVerbosity

@@ -18,8 +18,6 @@ using System.Xml;
 using System.Drawing;
 
 
-using AssemblyInfo;
-
 using DalriDor;
 using DalriDor.Results;
 using DalriDor.Types;
@@ -353,7 +351,7 @@ namespace DepositProcessing
             // Assembly.GetEntryAssembly returns null when the process is started from unmanaged
             // code. The resulting exception here is logged by connect, and the open still goes
             // ahead.
-            DirectoryInfo appDir = new DirectoryInfo(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + @"\Orbograph\Engine\bin");
+            DirectoryInfo appDir = new DirectoryInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Orbograph", "Engine", "bin"));
             DirectoryInfo deviceDir = new DirectoryInfo(@"C:\Orbograph\Engine\bin");
             if( appDir.Exists )
             {
@@ -513,7 +511,7 @@ namespace DepositProcessing
             // Profiles come from an IQUA folder next to the entry assembly, not from the engine
             // folder SetGlobalState made current. If the folder is missing, only default-eltalin
             // exists.
-            DirectoryInfo assemblyDir = new DirectoryInfo(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + @"\IQUA");
+            DirectoryInfo assemblyDir = new DirectoryInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "IQUA"));
             if (assemblyDir.Exists)
             {
                 foreach (FileInfo iquaXmlFile in assemblyDir.GetFiles("*.xml"))

@@ -62,13 +62,13 @@ namespace DepositProcessing
                 return;
             }
 
-            if (_amountRecognition.Status.State == DeviceConnectedState.Disconnected)
+            if (_amountRecognition.Status.State == ConnectionState.Disconnected)
             {
                 ForwardDocumentWithoutCarLar(doc, micr);
                 return;
             }
 
-            if (CarLarEnabled && DepositLicense.License.EngineStatus != DepositLicense.CarLarState.Faulted)
+            if (CarLarEnabled && DepositLicense.License.EngineStatus != DepositLicense.CarLarState.Expired)
             {
                 _amountRecognition.CarLarDocument(doc);
                 return;

@@ -200,7 +200,7 @@ namespace DepositLicensing
 
         private void destoryKey(string reason)
         {
-            File.WriteAllText(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\licenseError.txt", reason);
+            File.WriteAllText(Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "licenseError.txt"), reason);
             key.RemainingChecks = 0;
             key.PurchasedChecks = 0;
             key.DemoStartDate = DateTime.MinValue;

@@ -26,4 +26,10 @@ namespace DepositProcessing.Annotations
         /// <summary> Entity marked with attribute and all its members considered used</summary>
         WithMembers = Itself | Members
     }
+
+    /// <summary>Marks the method that raises PropertyChanged with the changed property's name.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute
+    {
+    }
 }

@@ -60,7 +60,7 @@ namespace DepositProcessing.Devices
 
         public void ClearImagePipeline()
         {
-            comms.Send(new CarLarStream(OperationMode.VELLENO, CarLarStream.Info.Clear));
+            comms.Send(new CarLarStream(OperationMode.VELLENO, CarLarStream.Info.Flush));
         }
 
         public bool ImagePipelineEmpty
@@ -70,7 +70,7 @@ namespace DepositProcessing.Devices
                 if (comms.Connected)
                 {
                     imagePipelineEmpty = null;
-                    comms.Send(new CarLarStream(OperationMode.VELLENO, CarLarStream.Info.Empty));
+                    comms.Send(new CarLarStream(OperationMode.VELLENO, CarLarStream.Info.IsEmpty));
                     int waitCounter = 0;
                     while (waitCounter < 100 && imagePipelineEmpty.HasValue == false)
                     {

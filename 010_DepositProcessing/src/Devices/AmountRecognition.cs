@@ -96,7 +96,7 @@ namespace DepositProcessing.Devices
         /// </summary>
         private void CheckScannerOnCheckEvent(ProcessedCheck document)
         {
-            _dispatcher.BeginInvoke(callback, document);
+            _dispatcher.BeginInvoke(DispatcherPriority.Normal, callback, document);
         }
 
         public DeviceStatus Status

@@ -207,7 +207,7 @@ namespace DepositProcessing.Devices
 
         private void ProcessDevCfgEx(DevCfgEx msg)
         {
-            var mode = msg.CheckEnabled ? ProcessingMode.Check : ProcessingMode.Cash;
+            var mode = msg.CheckEnabled ? ProcessingMode.CHECK : ProcessingMode.CURRENCY;
             ModeChanged(mode);
         }
 

@@ -83,6 +83,11 @@ namespace DepositProcessing.Devices
             {
                 if (_serialPort.IsOpen && _serialPort.PortName == _settings.JetScanPort)
                 {
+                    // Mono never raises DataReceived: bytes waiting at a poll are handed to its handler.
+                    if (Type.GetType("Mono.Runtime") != null && _serialPort.BytesToRead > 0)
+                    {
+                        SerialPortOnDataReceived(_serialPort, null);
+                    }
                     return;
                 }
 
@@ -149,7 +154,7 @@ namespace DepositProcessing.Devices
             var count = int.Parse(messageLengths[1].Substring(5, 4));
             var value = int.Parse(messageLengths[1].Substring(9));
 
-            _dispatcher.BeginInvoke(callback, new DenominationTotals(count, value, counts));
+            _dispatcher.BeginInvoke(DispatcherPriority.Normal, callback, new DenominationTotals(count, value, counts));
         }
     }
 }

@@ -320,7 +320,7 @@ namespace DepositProcessing.Devices
                         codelineWithoutSeparators,
                         rawFrontImg,
                         rawBackImg);
-                    _dispatcher.BeginInvoke(IncomingDocument, document);
+                    _dispatcher.BeginInvoke(DispatcherPriority.Normal, IncomingDocument, document);
 
                     _sequenceNumberProvider.IncrementSequenceNumber();
                 }
