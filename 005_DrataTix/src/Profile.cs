@@ -199,11 +199,10 @@ namespace DrataTix
 
         private static Type GetTypeByName(string typeName)
         {
-            // Returns the first type in any loaded assembly whose Name matches, ignoring
-            // namespace, or null when none does.
-            return AppDomain.CurrentDomain.GetAssemblies().
-            SelectMany(assembly => assembly.GetTypes()).
-            FirstOrDefault(assemblyType => (assemblyType.Name == typeName));
+            // Returns the first profile type in any loaded assembly whose Name matches, ignoring
+            // namespace, or null when none does. GetProfileTypes skips assemblies whose types
+            // cannot all be loaded.
+            return GetProfileTypes().FirstOrDefault(assemblyType => (assemblyType.Name == typeName));
         }
 
         private static Type[] GetProfileTypes()
