@@ -57,7 +57,11 @@ namespace DraviTia
         public CAClientConnection(Socket skt)
         {
             MySocket = skt;
+            // Mono cannot tell the remote end point once the socket is shut down, so it is kept here.
+            remoteEndPoint = skt.RemoteEndPoint;
         }
+
+        private readonly System.Net.EndPoint remoteEndPoint;
 
         public void startRead()
         {
@@ -206,7 +210,7 @@ namespace DraviTia
         }
         public override string ToString()
         {
-            return MySocket.RemoteEndPoint.ToString();
+            return remoteEndPoint.ToString();
         }
 
         public string AssociatedDevice
