@@ -17,10 +17,14 @@ namespace Examples
                 case "report": return CalroRioReportsExample.Run(rest);
                 case "serviceconnection": return ServiceConnectionExample.Run(rest);
                 case "icl": return IclExample.Run(rest);
+                case "brirara": return BriraraApiExample.Run(rest);
                 case "tiff": return PribeDexExample.Run(rest);
                 case "vdocs": return PribeDexExample.RunVirtualDocs(rest);
+                case "licensing": return DepositLicensingExample.Run(rest);
+                case "duplicates": return DuplicateDetectionExample.Run(rest);
+                case "engine": return EngineExample.Run(rest);
                 default:
-                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT] | serviceconnection [PORT] | tiff RAW.tif STRIPS.tif OUTDIR | vdocs OUTDIR [ORIGINAL.tif]");
+                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT] | serviceconnection [PORT] | tiff RAW.tif STRIPS.tif OUTDIR | vdocs OUTDIR [ORIGINAL.tif] | licensing [status|use N|request|authorize CODE] | duplicates [--central HOST:PORT] [--items-limit N] BATCH.txt... | brirara [HOST] [PORT] | engine [--host HOST] CHECK.tif...");
                     return 2;
             }
         }

@@ -115,9 +115,9 @@ namespace quareDor
                 commClient.HostLost += new CAHostLost(DataReceiverLost);
 
                 expResp = RcvrRespType.Command;
+                respRcvEvent.Reset();
                 commClient.connect(rcvrIpAddr, rcvrPortNum);
                 // Wait until event is set by message handling thread
-                respRcvEvent.Reset();
                 if (respRcvEvent.WaitOne(ApiConst.RECEIVER_RESPONSE_TIMEOUT) == false)
                     return ApiResultCode.RcvrNotResp;       // Sync loss with receiver
                 // Check if connection conditions have been matched
@@ -173,9 +173,9 @@ namespace quareDor
                 lock (cmdExeLock)
                 {
                     expResp = RcvrRespType.Command;
+                    respRcvEvent.Reset();
                     commClient.Send(new ListAllDev(OperationMode.Single));
                     // Wait until event is set by message handling thread
-                    respRcvEvent.Reset();
                     if (respRcvEvent.WaitOne(ApiConst.RECEIVER_RESPONSE_TIMEOUT) == false)
                         return ApiResultCode.RcvrNotResp;       // Sync loss with receiver
 
@@ -224,9 +224,9 @@ namespace quareDor
                 lock (cmdExeLock)
                 {
                     expResp = RcvrRespType.Command;
+                    respRcvEvent.Reset();
                     commClient.Send(new ListAvailDev(OperationMode.Single));
                     // Wait until event is set by message handling thread
-                    respRcvEvent.Reset();
                     if (respRcvEvent.WaitOne(ApiConst.RECEIVER_RESPONSE_TIMEOUT) == false)
                         return ApiResultCode.RcvrNotResp;       // Sync loss with receiver
 
@@ -269,9 +269,9 @@ namespace quareDor
                 lock (cmdExeLock)
                 {
                     expResp = RcvrRespType.Command;
+                    respRcvEvent.Reset();
                     commClient.Send(new ConnectDev(OperationMode.Count, deviceName, false));
                     // Wait until event is set by message handling thread
-                    respRcvEvent.Reset();
                     if (respRcvEvent.WaitOne(ApiConst.RECEIVER_RESPONSE_TIMEOUT) == false)
                         return ApiResultCode.RcvrNotResp;       // Sync loss with receiver
 
@@ -304,9 +304,9 @@ namespace quareDor
                 lock (cmdExeLock)
                 {
                     expResp = RcvrRespType.AckNak;
+                    respRcvEvent.Reset();
                     commClient.Send(new DisconnectDev(OperationMode.Single, deviceName));
                     // Wait until event is set by message handling thread
-                    respRcvEvent.Reset();
                     if (respRcvEvent.WaitOne(ApiConst.RECEIVER_RESPONSE_TIMEOUT) == false)
                         return ApiResultCode.RcvrNotResp;       // Sync loss with receiver
 
@@ -334,9 +334,9 @@ namespace quareDor
                 lock (cmdExeLock)
                 {
                     expResp = RcvrRespType.Command;
+                    respRcvEvent.Reset();
                     commClient.Send(new GetDevCfgEx(OperationMode.Count));
                     // Wait until event is set by message handling thread
-                    respRcvEvent.Reset();
                     if (respRcvEvent.WaitOne(ApiConst.RECEIVER_RESPONSE_TIMEOUT) == false)
                         return ApiResultCode.RcvrNotResp;       // Sync loss with receiver
 
@@ -405,6 +405,7 @@ namespace quareDor
                 lock (cmdExeLock)
                 {
                     expResp = RcvrRespType.AckNak;
+                    respRcvEvent.Reset();
                     commClient.Send(new SetDevCfgEx(OperationMode.Count, cfg.Speed, 
                         cfg.AutoStart, cfg.Mode, cfg.Currency,
                         // Attributes for each type of document
@@ -414,7 +415,6 @@ namespace quareDor
                         cfg.GenDocEnabled ? "ON" : "OFF", cfg.GenDocDpi, cfg.GenDocSize, cfg.GenDocFacing, cfg.GenDocDepth,
                         cfg.SlipEnabled ? "ON" : "OFF"));
                     // Wait until event is set by message handling thread
-                    respRcvEvent.Reset();
                     if (respRcvEvent.WaitOne(ApiConst.RECEIVER_RESPONSE_TIMEOUT) == false)
                         return ApiResultCode.RcvrNotResp;       // Sync loss with receiver
 
@@ -442,9 +442,9 @@ namespace quareDor
                 lock (cmdExeLock)
                 {
                     expResp = RcvrRespType.AckNak;
+                    respRcvEvent.Reset();
                     commClient.Send(new StartCounting(OperationMode.Count));
                     // Wait until event is set by message handling thread
-                    respRcvEvent.Reset();
                     if (respRcvEvent.WaitOne(ApiConst.RECEIVER_RESPONSE_TIMEOUT) == false)
                         return ApiResultCode.RcvrNotResp;       // Sync loss with receiver
 
