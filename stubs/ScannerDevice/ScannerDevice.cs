@@ -31,6 +31,8 @@ namespace ScannerDeviceStandIn
         public List<string> ImageFiles = new List<string>();
         public int SubBatchesPerCount = 2;
         public int DocumentsPerSubBatch = 2;
+        /// <summary>Time a document takes to reach the pocket; it is validated (VALDOC) after that.</summary>
+        public int StackingMilliseconds = 100;
         /// <summary>Every command the receiver sent, as received.</summary>
         public readonly List<string> CommandsReceived = new List<string>();
         public event Action<string> Log;
@@ -129,6 +131,7 @@ namespace ScannerDeviceStandIn
                         Thread.Sleep(50);
                     uint seq = ++sequenceNumber;
                     SendDocument(seq, sent);
+                    Thread.Sleep(StackingMilliseconds);
                     valid.Add(seq.ToString());
                     sent++;
                     documentsCounted++;
