@@ -22,7 +22,7 @@ namespace Installers
     /// </remarks>
     public InstallHelper()
     {
-      controller = new ServiceController();
+      controller = new ServiceController("Argent Data Receiver: Multi-Echo");
     }
 
     /// <summary>
