@@ -290,7 +290,7 @@ namespace DalriDor
         {
 
             errMsg = "";
-            StringBuilder local_errmsg = new StringBuilder();
+            StringBuilder local_errmsg = new StringBuilder(ErrmsgSize);
             local_errmsg.Length = ErrmsgSize;
             Orbocapi.OrbocarPerror(rc, local_errmsg, local_errmsg.Length);
             errMsg = local_errmsg.ToString();
