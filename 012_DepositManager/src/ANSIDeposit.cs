@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using GarnoVexProject;
 using DBMDataModels;
 using ICLBuilder;
-using CalroRio;
 
 namespace DepositManager
 {
@@ -11,7 +9,7 @@ namespace DepositManager
     {
         public ANSIDeposit()
         {
-            iclFactory = new ICLFactory(EDepositManager.iclConfigPath + "\\ICL.ini");
+            iclFactory = new ICLFactory(System.IO.Path.Combine(EDepositManager.iclConfigPath, "ICL.ini"));
         }
 
         protected override FileTransfer getFileTransfer()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DBMDataModels;
+using DrataTix;
 using PribeDex;
 using ICLBuilder;
 using System.Linq;
@@ -15,7 +16,7 @@ namespace DepositManager
     {
         public AmericanNationalTexasDeposit()
         {
-            iclFactory = new ICLFactoryANBT(EDepositManager.iclConfigPath + @"\ANBTICL.ini");
+            iclFactory = new ICLFactoryANBT(System.IO.Path.Combine(EDepositManager.iclConfigPath, "ANBTICL.ini"));
         }
 
         protected override FileTransfer getFileTransfer()
@@ -33,9 +34,9 @@ namespace DepositManager
 
         private void overrideICLValues(ANBTConfig cfg)
         {
-            iclFactory.setValue(ICLFactory.Section.OG_HEADER_0001, "TestFileIndicator", cfg.TestFile ? "T" : "P");
-            iclFactory.setValue(ICLFactory.Section.OG_BOFD_PROCESSING_0026, "DepositAccountNumberBOFD", cfg.AccountNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_HEADER_0001, "ImmediateOriginName", cfg.CustomerName);
+            iclFactory.setValue(ICLFactory.Section.File, "TestFileIndicator", cfg.TestFile ? "T" : "P");
+            iclFactory.setValue(ICLFactory.Section.Item, "DepositAccountNumberBOFD", cfg.AccountNumber);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginName", cfg.CustomerName);
         }
 
         protected override void CreateDepositEx(List<Batch> batches)

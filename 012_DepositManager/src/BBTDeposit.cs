@@ -1,11 +1,10 @@
 using System;
 using System.IO;
-using GarnoVexProject;
 using System.Collections.Generic;
 using DBMDataModels;
+using DrataTix;
 using ICLBuilder;
 using System.Security;
-using CalroRio;
 
 namespace DepositManager
 {
@@ -13,7 +12,7 @@ namespace DepositManager
     {
         public BBTDeposit()
         {
-            iclFactory = new ICLFactoryBBT(EDepositManager.iclConfigPath + "\\BBTICL.ini");
+            iclFactory = new ICLFactoryBBT(System.IO.Path.Combine(EDepositManager.iclConfigPath, "BBTICL.ini"));
         }
 
         /// <summary>
@@ -23,10 +22,10 @@ namespace DepositManager
         /// </summary>
         private void overrideICLValues(BBTConfig cfg)
         {
-            iclFactory.setValue(ICLFactory.Section.header, "ECEInstitutionRoutingNumber", cfg.ClientID);
-            iclFactory.setValue(ICLFactory.Section.header, "WorkAndClientID", getWorkAndClientID(cfg));
-            iclFactory.setValue(ICLFactory.Section.header, "UseAscii", cfg.UseAscii.ToString());
-            iclFactory.setValue(ICLFactory.Section.fileControl, "TestFileIndicator", cfg.TestFile ? "T" : "P");
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ECEInstitutionRoutingNumber", cfg.ClientID);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "WorkAndClientID", getWorkAndClientID(cfg));
+            iclFactory.setValue(ICLFactory.Section.Bundle, "UseAscii", cfg.UseAscii.ToString());
+            iclFactory.setValue(ICLFactory.Section.File, "TestFileIndicator", cfg.TestFile ? "T" : "P");
         }
 
         private string getWorkAndClientID(BBTConfig cfg)

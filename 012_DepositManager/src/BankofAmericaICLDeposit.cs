@@ -18,7 +18,7 @@ namespace DepositManager
         RTLookupDictionary rtd;
 
         public BankofAmericaICLDeposit()
-            : base() { iclFactory = new BofAICLFactory(EDepositManager.iclConfigPath + "BofAICL.ini"); }
+            : base() { iclFactory = new BofAICLFactory(System.IO.Path.Combine(EDepositManager.iclConfigPath, "BofAICL.ini")); }
 
 
         /// <summary>
@@ -280,10 +280,10 @@ namespace DepositManager
 
         private void overrideICLValues(BankofAmericaICLConfig cfg)
         {
-            iclFactory.setValue(ICLFactory.Section.ICLHead, "SyviRiaClientID", cfg.ClientID);
-            iclFactory.setValue(ICLFactory.Section.ICLHead, "TforTestPforProd", cfg.TestFile ? "T" : "P");
-            iclFactory.setValue(ICLFactory.Section.BOFD, "BOFD_Required", cfg.Include26.ToString());
-            iclFactory.setValue(ICLFactory.Section.BOFD, "BOFD_RT", cfg.BoFD);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "SyviRiaClientID", cfg.ClientID);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "TforTestPforProd", cfg.TestFile ? "T" : "P");
+            iclFactory.setValue(ICLFactory.Section.Item, "BOFD_Required", cfg.Include26.ToString());
+            iclFactory.setValue(ICLFactory.Section.Item, "BOFD_RT", cfg.BoFD);
         }
 
 
@@ -355,7 +355,7 @@ namespace DepositManager
             {
                 if (b.IsMultiDeposit)
                 {
-                    foreach (Bundle bundle in b.AllBundles)
+                    foreach (DBMDataModels.Bundle bundle in b.AllBundles)
                     {
 
                         BankofAmericaICLConfig cfg = (BankofAmericaICLConfig)b.BatchProfile;
@@ -461,7 +461,7 @@ namespace DepositManager
                     }
                     ticketSequenceNumberOverall += 100000;
                     ticketSequenceNumberOverall++;
-                    Bundle currentBundle = b.firstBundle();
+                    DBMDataModels.Bundle currentBundle = b.firstBundle();
                     do
                     {
                         foreach (CheckInfoModel i in currentBundle.Checks)

@@ -34,14 +34,14 @@ namespace DepositManager
         /// <param name="cfg"></param>
         private void OverrideIclValues(ChaseConfig cfg)
         {
-            iclFactory.setValue(ICLFactory.Section.CashLetterHeader, "TestFileIndicator", cfg.TestFile ? "T" : "P");
-            iclFactory.setValue(ICLFactory.Section.CashLetterHeader, "ImmediateOriginRoutingNumber", cfg.ImmediateOriginRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.CashLetterHeader, "ImmediateOriginName", cfg.ImmediateOriginName);
+            iclFactory.setValue(ICLFactory.Section.File, "TestFileIndicator", cfg.TestFile ? "T" : "P");
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginRoutingNumber", cfg.ImmediateOriginRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginName", cfg.ImmediateOriginName);
 
-            iclFactory.setValue(ICLFactory.Section.BundleHeader, "ECEInstitutionRoutingNumber", cfg.UniqueCustomerIdentifier);
-            iclFactory.setValue(ICLFactory.Section.BundleHeader, "OriginatorContactPhoneNumber", cfg.OriginPhoneNumber);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ECEInstitutionRoutingNumber", cfg.UniqueCustomerIdentifier);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "OriginatorContactPhoneNumber", cfg.OriginPhoneNumber);
 
-            iclFactory.setValue(ICLFactory.Section.BundleControl, "ECEInstitutionRoutingNumber", cfg.UniqueCustomerIdentifier);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ECEInstitutionRoutingNumber", cfg.UniqueCustomerIdentifier);
         }
 
         /// <summary>

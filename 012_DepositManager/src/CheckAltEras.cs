@@ -21,10 +21,10 @@ namespace DepositManager
             return typeof(CheckAltErasConfig);
         }
 
-        public override MicrValidation ValidateMicr(string micr)
+        public override ICLValidation ValidateMicr(string micr)
         {
             ICLValidation valid = validateMicr(micr);
-            return new MicrValidation(valid.validMicr, valid.reason);
+            return new ICLValidation(valid.validMicr, valid.reason);
         }
 
         #region CashManagement
@@ -335,7 +335,7 @@ namespace DepositManager
                                 else
                                 {
                                     OnUploadFailed("File Transfer failure!");
-                                    d.uploadStatus = UploadStatus.Failed;
+                                    d.uploadStatus = UploadStatus.UploadFailed;
                                     return;
                                 }
                             }
@@ -343,7 +343,7 @@ namespace DepositManager
                             if (proxy.FileComplete(depositID, relativePath, getMD5(tif)) == false)
                             {
                                 OnUploadFailed("File Transfer failure!");
-                                d.uploadStatus = UploadStatus.Failed;
+                                d.uploadStatus = UploadStatus.UploadFailed;
                                 return;
                             }
                         }
@@ -364,7 +364,7 @@ namespace DepositManager
                                 else
                                 {
                                     OnUploadFailed("File Transfer failure!");
-                                    d.uploadStatus = UploadStatus.Failed;
+                                    d.uploadStatus = UploadStatus.UploadFailed;
                                     return;
                                 }
                             }
@@ -372,26 +372,26 @@ namespace DepositManager
                             if (proxy.FileComplete(depositID, xml.Replace(getDepositPath(d), ""), getMD5(xml)) == false)
                             {
                                 OnUploadFailed("File Transfer failure!");
-                                d.uploadStatus = UploadStatus.Failed;
+                                d.uploadStatus = UploadStatus.UploadFailed;
                                 return;
                             }
                         }
                     }
                     OnUploadProgress(100);
                     DateTime now = DateTime.Now;
-                    d.uploadStatus = UploadStatus.Success;
+                    d.uploadStatus = UploadStatus.UploadSucceeded;
                     d.UploadTime = now;
                     OnUploadSuccess(d);
                 }
                 else
                 {
                     OnUploadFailed("File upload failure!");
-                    d.uploadStatus = UploadStatus.Failed;
+                    d.uploadStatus = UploadStatus.UploadFailed;
                 }
             }
             catch (Exception ex)
             {
-                d.uploadStatus = UploadStatus.Failed;
+                d.uploadStatus = UploadStatus.UploadFailed;
                 OnUploadFailed(ex.Message);
             }
         }
@@ -414,7 +414,7 @@ namespace DepositManager
                     File.Copy(file, Path.Combine(Config.DestinationPath, Path.GetFileName(file)));
                 }
             }
-            info.uploadStatus = UploadStatus.Success;
+            info.uploadStatus = UploadStatus.UploadSucceeded;
             info.UploadTime = DateTime.Now;
             OnUploadSuccess(info);
         }

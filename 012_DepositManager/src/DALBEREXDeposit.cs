@@ -18,7 +18,7 @@ namespace DepositManager
 
         public DALBEREXDeposit() : base()
         {
-            iclFactory = new ICLFactoryDALBEREX(EDepositManager.iclConfigPath + @"\PNCICL.ini");
+            iclFactory = new ICLFactoryDALBEREX(System.IO.Path.Combine(EDepositManager.iclConfigPath, "PNCICL.ini"));
         }
 
         private SFTPtransfer sftp2;
@@ -39,15 +39,15 @@ namespace DepositManager
         /// <param name="cfg">DALBEREX Bank Configuration</param>
         private void overrideICLValues(DALBEREXConfig cfg)
         {
-            iclFactory.setValue(ICLFactory.Section.FileCreditRecord, "ECEInstitutionRoutingNumber", cfg.SenderECE);
-            iclFactory.setValue(ICLFactory.Section.FileTotalRecord, "ECEInstitutionRoutingNumber", cfg.SenderECE);
-            iclFactory.setValue(ICLFactory.Section.CashLetterCreditRecord, "ECEInstitutionRoutingNumber", cfg.SenderECE);
-            iclFactory.setValue(ICLFactory.Section.FileHeaderRecord, "ImmediateOriginRoutingNumber", cfg.SenderECE);
-            iclFactory.setValue(ICLFactory.Section.FileCreditRecord, "ECEInstitutionName", cfg.OriginName);
-            iclFactory.setValue(ICLFactory.Section.FileHeaderRecord, "ImmediateOriginName", cfg.OriginName);
-            iclFactory.setValue(ICLFactory.Section.BundleCreditRecord, "DepositAccountNumberBOFD", cfg.DepositAccountNumber);
-            iclFactory.setValue(ICLFactory.Section.BundleCreditRecord, "PostingBankRoutingNumber", cfg.Posting);
-            iclFactory.setValue(ICLFactory.Section.FileHeaderRecord, "TestFileIndicator", cfg.TestFile ? "T" : "P");
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "ECEInstitutionRoutingNumber", cfg.SenderECE);
+            iclFactory.setValue(ICLFactory.Section.ImageView, "ECEInstitutionRoutingNumber", cfg.SenderECE);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ECEInstitutionRoutingNumber", cfg.SenderECE);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginRoutingNumber", cfg.SenderECE);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "ECEInstitutionName", cfg.OriginName);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginName", cfg.OriginName);
+            iclFactory.setValue(ICLFactory.Section.Item, "DepositAccountNumberBOFD", cfg.DepositAccountNumber);
+            iclFactory.setValue(ICLFactory.Section.Item, "PostingBankRoutingNumber", cfg.Posting);
+            iclFactory.setValue(ICLFactory.Section.File, "TestFileIndicator", cfg.TestFile ? "T" : "P");
         }
 
         /// <summary>

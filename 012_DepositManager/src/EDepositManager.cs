@@ -4,16 +4,13 @@ using System.Linq;
 using DBMDataModels;
 using System.IO;
 using DrataTix;
-using DrataTix.Configuration;
 using System.Reflection;
-using CalroRio;
 using DepositManager.DepositProxyService;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using VELLENOCommon;
 using Microsoft.Win32;
 using System.Security.Cryptography;
-using DBMDataModels.Configuration;
 
 namespace DepositManager
 {
@@ -34,7 +31,7 @@ namespace DepositManager
         //Uploads the deposit file. This must be implemented by any inheriting EDepositManager classes.
         public abstract void Upload(Deposit info);
         //Most EDepositManagers are done through the grid. So you may or may not care about validating the micr. So we just need to return a good validation.
-        public abstract MicrValidation ValidateMicr(string micr);
+        public abstract ICLBuilder.ICLValidation ValidateMicr(string micr);
 
         public abstract void RequestCancelUpload();
         public abstract Type GetProfileType();
@@ -271,7 +268,7 @@ namespace DepositManager
                     this.OnUploadProgress(100.0);
 
                     DateTime UploadTime = DateTime.Now;
-                    d.uploadStatus = UploadStatus.uploaded;
+                    d.uploadStatus = UploadStatus.UploadSucceeded;
                     d.UploadTime = UploadTime;
 
                     this.OnUploadSuccess(d);
@@ -279,12 +276,12 @@ namespace DepositManager
                 else
                 {
                     this.OnUploadFailed("Checksum failure!");
-                    d.uploadStatus = UploadStatus.failed;
+                    d.uploadStatus = UploadStatus.UploadFailed;
                 }
             }
             catch (Exception Ex)
             {
-                d.uploadStatus = UploadStatus.failed;
+                d.uploadStatus = UploadStatus.UploadFailed;
                 this.OnUploadFailed(Ex.Message);
             }
         }

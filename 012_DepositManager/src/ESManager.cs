@@ -17,7 +17,7 @@ namespace DepositManager
     {
         public ETDeposit()
         {
-            iclFactory = new ICLFactoryET(iclConfigPath + @"\ETICL.ini");
+            iclFactory = new ICLFactoryET(System.IO.Path.Combine(iclConfigPath, "ETICL.ini"));
         }
 
         protected override FileTransfer getFileTransfer()

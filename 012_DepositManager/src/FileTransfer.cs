@@ -119,8 +119,6 @@ namespace DepositManager
                 xfer.OperationTimeout = TimeSpan.FromSeconds(5);
                 xfer.ConnectionInfo.Timeout = TimeSpan.FromSeconds(5);
                 xfer.BufferSize = 2048;
-                xfer.Connect();
-                ThrowIfCancelled();
 
                 //if an encryption type is defined, clear the list of encrpytions and only use the specified type.
                 if (!string.IsNullOrEmpty(encryptionType))
@@ -129,6 +127,8 @@ namespace DepositManager
                     xfer.ConnectionInfo.Encryptions.Clear();
                     xfer.ConnectionInfo.Encryptions[encryptionType] = item;
                 }
+                xfer.Connect();
+                ThrowIfCancelled();
 
                 using (Stream fs = new MemoryStream(VELLENOCommon.FileManager.ReadAllBytes(filePath)))
                 {

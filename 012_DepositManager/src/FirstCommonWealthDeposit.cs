@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DBMDataModels;
 using ICLBuilder;
-using CalroRio;
 
 namespace DepositManager
 {
@@ -17,7 +16,7 @@ namespace DepositManager
 
         public FirstCommonWealthDeposit()
         {
-            iclFactory = new ICLFactoryFCW(EDepositManager.iclConfigPath + "\\FCWICL.ini");
+            iclFactory = new ICLFactoryFCW(System.IO.Path.Combine(EDepositManager.iclConfigPath, "FCWICL.ini"));
         }
 
         protected override FileTransfer getFileTransfer()
@@ -36,7 +35,7 @@ namespace DepositManager
 
         private void overrideICLValues(FCWConfig cfg)
         {
-            iclFactory.setValue(ICLFactory.Section.fileControl, "TestFileIndicator", cfg.TestFile ? "T" : "P");
+            iclFactory.setValue(ICLFactory.Section.File, "TestFileIndicator", cfg.TestFile ? "T" : "P");
         }
 
         protected override void CreateDepositEx(List<Batch> batches)

@@ -18,18 +18,18 @@ namespace DepositManager
         
         public FiservICLSFTP()
         {
-            iclFactory = new ICLFactoryFiserv(iclConfigPath + @"FiservICL.ini");
+            iclFactory = new ICLFactoryFiserv(System.IO.Path.Combine(iclConfigPath, "FiservICL.ini"));
         }
 
         private void overrideICLValues(FiservICLSFTPCfg cfg)
         {
-            iclFactory.setValue(ICLFactory.Section.FileHeader, "ImmediateOriginName", cfg.OriginatorName);
-            iclFactory.setValue(ICLFactory.Section.FileHeader, "TestFileIndicator", cfg.TestFileIndicator ? "T" : "P");
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginName", cfg.OriginatorName);
+            iclFactory.setValue(ICLFactory.Section.File, "TestFileIndicator", cfg.TestFileIndicator ? "T" : "P");
 
-            iclFactory.setValue(ICLFactory.Section.FileHeader, "ImmediateOriginPhoneNumber", cfg.OriginatorContactNumber);
-            iclFactory.setValue(ICLFactory.Section.FileHeader, "ImmediateDestinationRoutingNumber", cfg.DestinationRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.FileHeader, "ImmediateOriginContactName", cfg.OriginatorContactName);
-            iclFactory.setValue(ICLFactory.Section.FileHeader, "ImmediateDestinationName", cfg.DestBankName);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginPhoneNumber", cfg.OriginatorContactNumber);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateDestinationRoutingNumber", cfg.DestinationRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginContactName", cfg.OriginatorContactName);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateDestinationName", cfg.DestBankName);
 
             iclFactory.setValue(ICLFactory.Section.CashLetter, "ECEInstitutionRoutingNumber", cfg.ECERoutingNumber);
             iclFactory.setValue(ICLFactory.Section.CashLetter, "DestinationRoutingNumber", cfg.DestinationRoutingNumber);
@@ -37,12 +37,12 @@ namespace DepositManager
             iclFactory.setValue(ICLFactory.Section.CashLetter, "OriginatorContactPhoneNumber", cfg.OriginatorContactNumber);
             iclFactory.setValue(ICLFactory.Section.CashLetter, "ECEInstitutionName", cfg.DestBankName);
 
-            iclFactory.setValue(ICLFactory.Section.Check, "ECEInstitutionRoutingNumber", cfg.ECERoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.Check, "DestinationRoutingNumber", cfg.DestinationRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.Check, "ReturnLocationRoutingNumber", cfg.ReturnLocationRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ECEInstitutionRoutingNumber", cfg.ECERoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "DestinationRoutingNumber", cfg.DestinationRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ReturnLocationRoutingNumber", cfg.ReturnLocationRoutingNumber);
 
-            iclFactory.setValue(ICLFactory.Section.CreditRecord, "ECEInstitutionRoutingNumber", cfg.ECERoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.CreditRecord, "ImageCreatorRoutingNumber", cfg.ECERoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.ImageView, "ECEInstitutionRoutingNumber", cfg.ECERoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.ImageView, "ImageCreatorRoutingNumber", cfg.ECERoutingNumber);
         }
         
 

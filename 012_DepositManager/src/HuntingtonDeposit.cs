@@ -13,7 +13,7 @@ namespace DepositManager
 
         public HuntingtonDeposit()
         {
-            iclFactory = new ICLFactoryHNB(EDepositManager.iclConfigPath + @"\" + IniPath);
+            iclFactory = new ICLFactoryHNB(System.IO.Path.Combine(EDepositManager.iclConfigPath, IniPath));
         }
 
         /// <summary>
@@ -22,20 +22,20 @@ namespace DepositManager
         /// <param name="cfg"></param>
         private void overrideICLValues(HuntingtonConfig cfg)
         {
-            iclFactory.setValue(ICLFactory.Section.CashLetterHeader,"ImmediateOriginName", cfg.OriginName);
-            iclFactory.setValue(ICLFactory.Section.CashLetterHeader, "TestFileIndicator", cfg.TestFile ? "T" : "P");
-            iclFactory.setValue(ICLFactory.Section.CashLetterHeader, "ImmediateOriginPhoneNumber", cfg.OriginPhoneNumber);
-            iclFactory.setValue(ICLFactory.Section.CashLetterHeader, "ImmediateDestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.CashLetterHeader, "ImmediateOriginContactName", cfg.ContactName);
+            iclFactory.setValue(ICLFactory.Section.File,"ImmediateOriginName", cfg.OriginName);
+            iclFactory.setValue(ICLFactory.Section.File, "TestFileIndicator", cfg.TestFile ? "T" : "P");
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginPhoneNumber", cfg.OriginPhoneNumber);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateDestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginContactName", cfg.ContactName);
 
-            iclFactory.setValue(ICLFactory.Section.BundleHeader, "ECEInstitutionRoutingNumber", cfg.ECEInstitutionRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.BundleHeader, "DestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.BundleHeader, "OriginatorContactName", cfg.ContactName);
-            iclFactory.setValue(ICLFactory.Section.BundleHeader, "OriginatorContactPhoneNumber", cfg.OriginPhoneNumber);
-            iclFactory.setValue(ICLFactory.Section.BundleHeader, "ECEInstitutionName", cfg.OriginName);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ECEInstitutionRoutingNumber", cfg.ECEInstitutionRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "DestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "OriginatorContactName", cfg.ContactName);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "OriginatorContactPhoneNumber", cfg.OriginPhoneNumber);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "ECEInstitutionName", cfg.OriginName);
 
-            iclFactory.setValue(ICLFactory.Section.BundleControl, "ECEInstitutionRoutingNumber", cfg.ECEInstitutionRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.BundleControl, "DestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ECEInstitutionRoutingNumber", cfg.ECEInstitutionRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "DestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
         }
 
         protected override void CreateDepositEx(List<DBMDataModels.Batch> batchList)
@@ -56,7 +56,7 @@ namespace DepositManager
 
         private void AddDepositForAccount(IEnumerable<DBMDataModels.Batch> batchList, string accountNumber)
         {
-            iclFactory.setValue(ICLFactory.Section.CheckDetail, "DepositAccountNumberBOFD", accountNumber);
+            iclFactory.setValue(ICLFactory.Section.Item, "DepositAccountNumberBOFD", accountNumber);
 
             decimal totalAmount = batchList.Sum(batch => batch.Totals.CountedCheckTotal);
             int itemCount = batchList.Sum(batch => batch.allChecks.Count);

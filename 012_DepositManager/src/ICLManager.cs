@@ -121,22 +121,22 @@ namespace DepositManager
             {
                 DateTime uploadTime = DateTime.Now;
 
-                deposit.uploadStatus = UploadStatus.Succeeded;
+                deposit.uploadStatus = UploadStatus.UploadSucceeded;
                 deposit.UploadTime = uploadTime;
 
                 OnUploadSuccess(deposit);
             }
             else
             {
-                deposit.uploadStatus = UploadStatus.Failed;
+                deposit.uploadStatus = UploadStatus.UploadFailed;
                 OnUploadFailed(failureMessage);
             }
         }
 
-        public override MicrValidation ValidateMicr(string micr)
+        public override ICLValidation ValidateMicr(string micr)
         {
             ICLValidation result = iclFactory.validateMicr(micr);
-            return new MicrValidation(result.validMicr, result.reason);
+            return new ICLValidation(result.validMicr, result.reason);
         }
 
         protected CheckInfoModel CreateVirtualDepositSlip(int itemCount, decimal totalAmount, DrataTix.Profile cfg, bool drawMicr)

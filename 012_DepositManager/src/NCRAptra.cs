@@ -24,10 +24,10 @@ using System.Threading;
             return typeof(NCRAptraConfig);
         }
 
-        public override MicrValidation ValidateMicr(string micr)
+        public override ICLValidation ValidateMicr(string micr)
         {
             ICLValidation v = validateMicr(micr);
-            return new MicrValidation(v.validMicr, v.reason);
+            return new ICLValidation(v.validMicr, v.reason);
         }
 
         
@@ -291,16 +291,16 @@ using System.Threading;
                                 else
                                 {
                                     this.OnUploadFailed("File Transfer failure!");
-                                    d.uploadStatus = UploadStatus.Failed;
+                                    d.uploadStatus = UploadStatus.UploadFailed;
                                     return;
                                 }
                             }
                             reader.Close();
 
-                            if (!proxy.FileComplete(depositId, f.Replace(serializedDeposit, ""), getMD5(f)))
+                            if (!proxy.FileComplete(depositId, f.Replace(getDepositPath(deposit), ""), getMD5(f)))
                             {
                                 this.OnUploadFailed("File Transfer failure!");
-                                d.uploadStatus = UploadStatus.Failed;
+                                d.uploadStatus = UploadStatus.UploadFailed;
                                 return;
                             }
                         }
@@ -322,16 +322,16 @@ using System.Threading;
                                 else
                                 {
                                     this.OnUploadFailed("File Transfer failure!");
-                                    d.uploadStatus = UploadStatus.Failed;
+                                    d.uploadStatus = UploadStatus.UploadFailed;
                                     return;
                                 }
                             }
                             reader.Close();
 
-                            if (!proxy.FileComplete(depositId, f.Replace(serializedDeposit, ""), getMD5(f)))
+                            if (!proxy.FileComplete(depositId, f.Replace(getDepositPath(deposit), ""), getMD5(f)))
                             {
                                 this.OnUploadFailed("File Transfer failure!");
-                                d.uploadStatus = UploadStatus.Failed;
+                                d.uploadStatus = UploadStatus.UploadFailed;
                                 return;
                             }
                         }
@@ -339,19 +339,19 @@ using System.Threading;
 
                     this.OnUploadProgress(100.0);
                     DateTime now = DateTime.Now;
-                    d.uploadStatus = UploadStatus.UploadSuccessful;
+                    d.uploadStatus = UploadStatus.UploadSucceeded;
                     d.UploadTime = now;
                     this.OnUploadSuccess(d);
                 }
                 else
                 {
                     this.OnUploadFailed("File upload failure!");
-                    d.uploadStatus = UploadStatus.Failed;
+                    d.uploadStatus = UploadStatus.UploadFailed;
                 }
             }
             catch (Exception up)
             {
-                d.uploadStatus = UploadStatus.Failed;
+                d.uploadStatus = UploadStatus.UploadFailed;
                 OnUploadFailed(up.Message);
             }
         }
@@ -380,7 +380,7 @@ using System.Threading;
                     File.Copy(xmlFile, Path.Combine(cfg.DestinationPath, Path.GetFileName(xmlFile)));
                 }
             }
-            info.uploadStatus = UploadStatus.UploadSuccessful;
+            info.uploadStatus = UploadStatus.UploadSucceeded;
             info.UploadTime = DateTime.Now;
             OnUploadSuccess(info);
 

@@ -24,22 +24,22 @@ namespace DepositManager
 
         private void overrideICLValues(USBankConfig cfg)
         {
-            iclFactory.setValue(ICLFactory.Section.OG_HEADER_0001, "TestFileIndicator", cfg.TestFile ? "T" : "P");
-            iclFactory.setValue(ICLFactory.Section.OG_HEADER_0001, "ImmediateDestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_HEADER_0001, "ImmediateOriginRoutingNumber", cfg.ImmediateOriginRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_HEADER_0001, "ImmediateOriginName", cfg.OriginName);
-            iclFactory.setValue(ICLFactory.Section.OG_HEADER_0001, "ImmediateOriginContactName", cfg.ContactName);
-            iclFactory.setValue(ICLFactory.Section.OG_HEADER_0001, "ImmediateOriginPhoneNumber", cfg.OriginPhoneNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_CASHLETTER_HEADER_0001, "DestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_CASHLETTER_HEADER_0001, "ECEInstitutionRoutingNumber", cfg.ECEInstitutionRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_CASHLETTER_HEADER_0001, "OriginatorContactName", cfg.ContactName);
-            iclFactory.setValue(ICLFactory.Section.OG_CASHLETTER_HEADER_0001, "OriginatorContactPhoneNumber", cfg.OriginPhoneNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_BOFD_PROCESSING_0026, "ReturnLocationRoutingNumber", cfg.ReturnLocationRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_CHECK_0031, "DestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_CHECK_0031, "ECEInstitutionRoutingNumber", cfg.ECEInstitutionRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_CHECK_0031, "ReturnLocationRoutingNumber", cfg.ReturnLocationRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_IMAGE_VIEW_DATA_0001_ICON, "ImageCreatorRoutingNumber", cfg.ImageCreatorRoutingNumber);
-            iclFactory.setValue(ICLFactory.Section.OG_IMAGE_VIEW_DATA_0001_ICON, "ECEInstitutionRoutingNumber", cfg.ECEInstitutionRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.File, "TestFileIndicator", cfg.TestFile ? "T" : "P");
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateDestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginRoutingNumber", cfg.ImmediateOriginRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginName", cfg.OriginName);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginContactName", cfg.ContactName);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginPhoneNumber", cfg.OriginPhoneNumber);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "DestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "ECEInstitutionRoutingNumber", cfg.ECEInstitutionRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "OriginatorContactName", cfg.ContactName);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "OriginatorContactPhoneNumber", cfg.OriginPhoneNumber);
+            iclFactory.setValue(ICLFactory.Section.Item, "ReturnLocationRoutingNumber", cfg.ReturnLocationRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "DestinationRoutingNumber", cfg.ImmediateDestinationRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ECEInstitutionRoutingNumber", cfg.ECEInstitutionRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ReturnLocationRoutingNumber", cfg.ReturnLocationRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.ImageView, "ImageCreatorRoutingNumber", cfg.ImageCreatorRoutingNumber);
+            iclFactory.setValue(ICLFactory.Section.ImageView, "ECEInstitutionRoutingNumber", cfg.ECEInstitutionRoutingNumber);
         }
         protected override void CreateDepositEx(List<Batch> batchList)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DBMDataModels;
+using DrataTix;
 using PribeDex;
 using ICLBuilder;
 
@@ -15,25 +16,25 @@ namespace DepositManager
 
         public UnionBank() 
         {
-            iclFactory = new ICLFactoryUB(EDepositManager.iclConfigPath + "UnionBank.ini");
+            iclFactory = new ICLFactoryUB(System.IO.Path.Combine(EDepositManager.iclConfigPath, "UnionBank.ini"));
         }
 
         private void overrideICLValues(UnionBankCfg cfg)
         {
-            iclFactory.setValue(ICLFactory.Section.OG_HEADER_0001, "ImmediateOriginName", cfg.ImmediateOriginName);
-            iclFactory.setValue(ICLFactory.Section.OG_HEADER_0001, "ImmediateDestinationRoutingNumber", cfg.DpseudoRT);
-            iclFactory.setValue(ICLFactory.Section.OG_HEADER_0001, "ImmediateOriginRoutingNumber", cfg.OpseudoRT);
-            iclFactory.setValue(ICLFactory.Section.OG_CASHLETTER_HEADER_0001, "DestinationRoutingNumber", cfg.DpseudoRT);
-            iclFactory.setValue(ICLFactory.Section.OG_CASHLETTER_HEADER_0001, "ECEInstitutionRoutingNumber", cfg.ERT);
-            iclFactory.setValue(ICLFactory.Section.OG_CHECK_0031, "DestinationRoutingNumber", cfg.DpseudoRT);
-            iclFactory.setValue(ICLFactory.Section.OG_CHECK_0031, "ECEInstitutionRoutingNumber", cfg.ERT);
-            iclFactory.setValue(ICLFactory.Section.OG_CHECK_0031, "ReturnLocationRoutingNumber", cfg.RRT);
-            iclFactory.setValue(ICLFactory.Section.OG_IMAGE_VIEW_DATA_0001_ICON, "ImageCreatorRoutingNumber", cfg.OpseudoRT);
-            iclFactory.setValue(ICLFactory.Section.OG_IMAGE_VIEW_DATA_0001_ICON, "ECEInstitutionRoutingNumber", cfg.ERT);
-            iclFactory.setValue(ICLFactory.Section.OG_BOFD_PROCESSING_0026, "BOFDIndicator", cfg.BofdIndicator);
-            iclFactory.setValue(ICLFactory.Section.OG_BOFD_PROCESSING_0026, "ReturnAcceptanceIndicator", cfg.ReturnAcceptanceIndicator);
-            iclFactory.setValue(ICLFactory.Section.OG_BOFD_PROCESSING_0026, "BOFD_Required", cfg.Include26.ToString());
-            iclFactory.setValue(ICLFactory.Section.OG_BOFD_PROCESSING_0026, "BOFD_RT", cfg.BoFD);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginName", cfg.ImmediateOriginName);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateDestinationRoutingNumber", cfg.DpseudoRT);
+            iclFactory.setValue(ICLFactory.Section.File, "ImmediateOriginRoutingNumber", cfg.OpseudoRT);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "DestinationRoutingNumber", cfg.DpseudoRT);
+            iclFactory.setValue(ICLFactory.Section.CashLetter, "ECEInstitutionRoutingNumber", cfg.ERT);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "DestinationRoutingNumber", cfg.DpseudoRT);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ECEInstitutionRoutingNumber", cfg.ERT);
+            iclFactory.setValue(ICLFactory.Section.Bundle, "ReturnLocationRoutingNumber", cfg.RRT);
+            iclFactory.setValue(ICLFactory.Section.ImageView, "ImageCreatorRoutingNumber", cfg.OpseudoRT);
+            iclFactory.setValue(ICLFactory.Section.ImageView, "ECEInstitutionRoutingNumber", cfg.ERT);
+            iclFactory.setValue(ICLFactory.Section.Item, "BOFDIndicator", cfg.BofdIndicator);
+            iclFactory.setValue(ICLFactory.Section.Item, "ReturnAcceptanceIndicator", cfg.ReturnAcceptanceIndicator);
+            iclFactory.setValue(ICLFactory.Section.Item, "BOFD_Required", cfg.Include26.ToString());
+            iclFactory.setValue(ICLFactory.Section.Item, "BOFD_RT", cfg.BoFD);
         }
 
         protected override FileTransfer getFileTransfer()
