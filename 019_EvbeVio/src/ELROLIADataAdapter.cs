@@ -1838,13 +1838,13 @@ namespace EvbeVio
             {
                 DataSet ds = new DataSet();
                 ds.DataSetName = "root";
-                DataTable dt = new DataTable("ValidDocuments");
+                DataTable dt = new DataTable("InvalidDocuments");
                 dt.Columns.Add("DeviceID");
                 dt.Columns.Add("BatchNumber");
                 dt.Columns.Add("SubbatchNumber");
                 dt.Columns.Add("DocumentNumber");
 
-                // 3rd element onward should be valid documents
+                // 3rd element onward should be invalid documents
                 for (int i = 3; i < msgElements.Length; i++)
                 {
                     DataRow dr = dt.NewRow();

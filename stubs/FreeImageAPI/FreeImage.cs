@@ -74,12 +74,16 @@ namespace FreeImageAPI
         [DllImport(Lib)] private static extern int FreeImage_CloseMultiBitmap(IntPtr bitmap, int flags);
 
         /// <summary>
-        /// Decodes the image held in the stream from its current position to its end.
-        /// The format is taken from the image's own signature when it has one, else the given format is used;
-        /// format returns the one decoded.
+        /// Decodes the image the stream holds: its callers hand in a stream just written, so a seekable
+        /// stream is read from its start. The format is taken from the image's own signature when it has
+        /// one, else the given format is used; format returns the one decoded.
         /// </summary>
         public static FIBITMAP LoadFromStream(Stream stream, FREE_IMAGE_LOAD_FLAGS flags, ref FREE_IMAGE_FORMAT format)
         {
+            if (stream.CanSeek)
+            {
+                stream.Position = 0;
+            }
             MemoryStream copy = new MemoryStream();
             stream.CopyTo(copy);
             byte[] bytes = copy.ToArray();
