@@ -54,6 +54,7 @@ namespace DuplicateDetection
 
     private bool duplicateServer_HostLost()
     {
+      ready = false;
       return true;
     }
 
@@ -134,6 +135,7 @@ namespace DuplicateDetection
 
     private CAMessage duplicateServer_HostConnected()
     {
+      ready = true;
       return null;
     }
 
