@@ -400,10 +400,12 @@ namespace LsFamily
 
 		private static void ToPocket(string name)
 		{
-			string pocket = Path.Combine(hopper, "pocket");
+			string folder = Path.GetDirectoryName(name);
+			if (!Directory.Exists(folder)) return;
+			string pocket = Path.Combine(folder, "pocket");
 			Directory.CreateDirectory(pocket);
 			string document = Path.GetFileName(name);
-			foreach (string file in new[] { document + ".micr", document + "_front.*", document + "_back.*" }.SelectMany(pattern => Directory.GetFiles(hopper, pattern)))
+			foreach (string file in new[] { document + ".micr", document + "_front.*", document + "_back.*" }.SelectMany(pattern => Directory.GetFiles(folder, pattern)))
 			{
 				string target = Path.Combine(pocket, Path.GetFileName(file));
 				File.Delete(target);
