@@ -24,8 +24,9 @@ namespace Examples
                 case "duplicates": return DuplicateDetectionExample.Run(rest);
                 case "engine": return EngineExample.Run(rest);
                 case "ls-scan": return LsScannerExample.Run(rest);
+                case "installhelper": return InstallHelperExample.Run(rest);
                 default:
-                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT] | serviceconnection [PORT] | tiff RAW.tif STRIPS.tif OUTDIR | vdocs OUTDIR [ORIGINAL.tif] | licensing [status|use N|request|authorize CODE] | duplicates [--central HOST:PORT] [--items-limit N] BATCH.txt... | brirara [HOST] [PORT] | engine [--host HOST] CHECK.tif... | ls-scan OUTDIR [ENDORSEMENT]");
+                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT] | serviceconnection [PORT] | tiff RAW.tif STRIPS.tif OUTDIR | vdocs OUTDIR [ORIGINAL.tif] | licensing [status|use N|request|authorize CODE] | duplicates [--central HOST:PORT] [--items-limit N] BATCH.txt... | brirara [HOST] [PORT] | engine [--host HOST] CHECK.tif... | ls-scan OUTDIR [ENDORSEMENT] | installhelper LINE...");
                     return 2;
             }
         }

@@ -11,17 +11,19 @@ namespace InstallHelper
     {
         public static void Log(string s)
         {
-            // On Linux, where a backslash is no separator, the folder is c:/RENBENO in the working
-            // directory, which is where MONO_IOMAP maps the file paths below.
-            if (!Directory.Exists("c:\\RENBENO".Replace('\\', Path.DirectorySeparatorChar)))
-                Directory.CreateDirectory("c:\\RENBENO".Replace('\\', Path.DirectorySeparatorChar));
+            // On Linux, where a backslash is no separator, these are c:/RENBENO and its file in the
+            // working directory.
+            string folder = "c:\\RENBENO".Replace('\\', Path.DirectorySeparatorChar);
+            string logFile = "c:\\RENBENO\\InstallLog.txt".Replace('\\', Path.DirectorySeparatorChar);
+            if (!Directory.Exists(folder))
+                Directory.CreateDirectory(folder);
 
             StreamWriter sw;
-            if (!File.Exists("c:\\RENBENO\\InstallLog.txt"))
-                sw = new StreamWriter(File.Create("c:\\RENBENO\\InstallLog.txt"));
+            if (!File.Exists(logFile))
+                sw = new StreamWriter(File.Create(logFile));
             else
             {
-                sw = new StreamWriter(File.OpenWrite("c:\\RENBENO\\InstallLog.txt"));
+                sw = new StreamWriter(File.OpenWrite(logFile));
                 // OpenWrite does not truncate, so moving to the end appends instead of overwriting
                 // earlier lines.
                 sw.BaseStream.Position = sw.BaseStream.Length;

@@ -71,7 +71,7 @@ namespace Wizard_Interface
         private void createShortcut()
         {
             string desktopDir = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
-            using (StreamWriter writer = new StreamWriter(desktopDir + @"\Torlalor VELLENO.url"))
+            using (StreamWriter writer = new StreamWriter(Path.Combine(desktopDir, "Torlalor VELLENO.url")))
             {
                 writer.WriteLine("[InternetShortcut]");
                 writer.WriteLine("URL=http://localhost/imsweb");
@@ -143,7 +143,7 @@ namespace Wizard_Interface
             if(!Directory.Exists(specialFolder))
                 Directory.CreateDirectory(specialFolder);
 
-            using (StreamWriter writer = new StreamWriter(specialFolder + @"\Torlalor VELLENO.url"))
+            using (StreamWriter writer = new StreamWriter(Path.Combine(specialFolder, "Torlalor VELLENO.url")))
             {
                 writer.WriteLine("[InternetShortcut]");
                 writer.WriteLine("URL=http://localhost/imsweb");
