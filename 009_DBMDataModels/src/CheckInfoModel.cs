@@ -658,11 +658,11 @@ namespace DBMDataModels
 
         private byte[] EndorseImage(byte[] image, EndorsementInfo endorsement, bool vertical)
         {
-            // Each configured endorsement line becomes one entry, drawn at the profile's position;
-            // the vertical flag becomes 1 or 0 for the endorser.
+            // Each configured endorsement line becomes one entry with its own font and size, drawn
+            // at the profile's position; the vertical flag becomes 1 or 0 for the endorser.
             PribeDex.Endorsement[] endorsements = endorsement.ToArray();
             return PribeDex.Endorser.endorse(image, endorsements,
-                endorsement.XPos, endorsement.YPos, vertical ? 1 : 0, 10);
+                endorsement.XPos, endorsement.YPos, vertical ? 1 : 0);
         }
 
 		/// <summary>

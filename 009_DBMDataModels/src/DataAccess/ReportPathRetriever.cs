@@ -23,19 +23,19 @@ namespace DBMDataModels.DataAccess
 
     internal class ReportPathRetriever : FilePathRetriever
     {
-        private string _reportBasePath
+        internal static string _reportBasePath
         {
             get
             {
                 try
                 {
-                    return Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\Reports\\";
+                    return Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Reports");
                 }
                 catch
                 {
                     return Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                    "Torlalor Cynono\\Reports\\");
+                    "Torlalor Cynono", "Reports");
                 }
             }
         }
