@@ -119,6 +119,7 @@ namespace EvbeVio
 		// as such.
 		public override bool LoadFile(string sFilePath)
 		{
+			OpenDatabaseConnection();
 			bool bRet = false;
 
 			try
