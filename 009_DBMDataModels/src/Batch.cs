@@ -108,6 +108,14 @@ namespace DBMDataModels
             BundleList.Add(new Bundle());
         }
 
+        /// <summary>
+        /// Adds a check to the current (last) bundle.
+        /// </summary>
+        public void AddCheck(CheckInfoModel check)
+        {
+            CurrentBundle.Checks.Add(check);
+        }
+
         public Bundle firstBundle()
         {
             bundleIndex = 0;
