@@ -205,7 +205,8 @@ namespace DraviTia
         {
             get
             {
-                return MySocket.Connected;
+                // on Mono a socket still reports Connected after ShutDown
+                return KeepSwimming && MySocket.Connected;
             }
         }
         public override string ToString()
