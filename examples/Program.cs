@@ -14,6 +14,7 @@ namespace Examples
             switch (command)
             {
                 case "dravitia": return DraviTiaExample.Run(rest);
+                case "import": return ImportExample.Run(rest);
                 case "report": return CalroRioReportsExample.Run(rest);
                 case "serviceconnection": return ServiceConnectionExample.Run(rest);
                 case "icl": return IclExample.Run(rest);
@@ -26,7 +27,7 @@ namespace Examples
                 case "ls-scan": return LsScannerExample.Run(rest);
                 case "installhelper": return InstallHelperExample.Run(rest);
                 default:
-                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT] | serviceconnection [PORT] | tiff RAW.tif STRIPS.tif OUTDIR | vdocs OUTDIR [ORIGINAL.tif] | licensing [status|use N|request|authorize CODE] | duplicates [--central HOST:PORT] [--items-limit N] BATCH.txt... | brirara [HOST] [PORT] | engine [--host HOST] CHECK.tif... | ls-scan OUTDIR [ENDORSEMENT] | installhelper LINE...");
+                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | import FOLDER OUTDIR [DATABASETYPE [OUTFILETYPE [IMAGEOUTTYPE [COMPRESSION [URL|CONNECTION]]]]] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT] | serviceconnection [PORT] | tiff RAW.tif STRIPS.tif OUTDIR | vdocs OUTDIR [ORIGINAL.tif] | licensing [status|use N|request|authorize CODE] | duplicates [--central HOST:PORT] [--items-limit N] BATCH.txt... | brirara [HOST] [PORT] | engine [--host HOST] CHECK.tif... | ls-scan OUTDIR [ENDORSEMENT] | installhelper LINE...");
                     return 2;
             }
         }
