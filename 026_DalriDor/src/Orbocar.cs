@@ -24,28 +24,28 @@ namespace DalriDor
         {
             fields = new Dictionary<string, int>();
 
-            fields.Add("IQA_MISS_FIELD_DETECTOR", (int)(e_IQAField.IQA_FIELD_MISSING));
-            fields.Add("IQA_TOO_DARK_DETECTOR", (int)(e_IQAField.IQA_FIELD_TOO_DARK));
-            fields.Add("IQA_TOO_BRIGHT_DETECTOR", (int)(e_IQAField.IQA_FIELD_TOO_BRIGHT));
-            fields.Add("IQA_PIGGY_BACK_DETECTOR", (int)(e_IQAField.IQA_FIELD_PIGGY_BACK));
-            fields.Add("IQA_MIN_SIZE_DETECTOR", (int)(e_IQAField.IQA_FIELD_MIN_SIZE));
-            fields.Add("IQA_MAX_SIZE_DETECTOR", (int)(e_IQAField.IQA_FIELD_MAX_SIZE));
-            fields.Add("IQA_SKEW_DETECTOR", (int)(e_IQAField.IQA_FIELD_SKEWED));
-            fields.Add("IQA_LONG_STREAKS_DETECTOR", (int)(e_IQAField.IQA_FIELD_LONG_STREAKS));
-            fields.Add("IQA_UPSIDE_DOWN_DETECTOR", (int)(e_IQAField.IQA_FIELD_UPSIDE_DOWN));
-            fields.Add("IQA_DOGS_EAR_DETECTOR", (int)(e_IQAField.IQA_FIELD_DOGS_EAR));
-            fields.Add("IQA_GEN_UNREADABILITY_DETECTOR", (int)(e_IQAField.IQA_FIELD_GEN_UNREADABILITY));
-            fields.Add("IQA_TORN_EDGES_DETECTOR", (int)(e_IQAField.IQA_FIELD_TORN_EDGES));
-            fields.Add("IQA_FRAMING_ERROR_DETECTOR", (int)(e_IQAField.IQA_FIELD_FRAMING_ERROR));
-            fields.Add("IQA_EXCESSIVE_SPOT_DETECTOR", (int)(e_IQAField.IQA_FIELD_EXCESSIVE_SPOT));
-            fields.Add("IQA_FRONT_REAR_DETECTOR", (int)(e_IQAField.IQA_FIELD_FRONT_REAR_SWAP));
-            fields.Add("IQA_CARBON_STRIP_DETECTOR", (int)(e_IQAField.IQA_FIELD_CARBON_STRIP));
-            fields.Add("IQA_MIN_COMPRESSED_SIZE_DETECTOR", (int)(e_IQAField.IQA_FIELD_MIN_COMPRESSED_SIZE));
-            fields.Add("IQA_MAX_COMPRESSED_SIZE_DETECTOR", (int)(e_IQAField.IQA_FIELD_MAX_COMPRESSED_SIZE));
-            fields.Add("IQA_BACKSIDE_TOO_DARK_DETECTOR", (int)(e_IQAField.IQA_FIELD_BACKSIDE_TOO_DARK));
-            fields.Add("IQA_BACKSIDE_TOO_BRIGHT_DETECTOR", (int)(e_IQAField.IQA_FIELD_BACKSIDE_TOO_BRIGHT));
-            fields.Add("IQA_BACKSIDE_LONG_STREAKS_DETECTOR", (int)(e_IQAField.IQA_FIELD_BACKSIDE_LONG_STREAKS));
-            fields.Add("IQA_BACKSIDE_EXCESSIVE_SPOT_DETECTOR", (int)(e_IQAField.IQA_FIELD_BACKSIDE_EXCESSIVE_SPOT));
+            fields.Add("IQA_MISS_FIELD_DETECTOR", (int)(e_IQADetectorType.MISSING));
+            fields.Add("IQA_TOO_DARK_DETECTOR", (int)(e_IQADetectorType.TOODARK));
+            fields.Add("IQA_TOO_BRIGHT_DETECTOR", (int)(e_IQADetectorType.TOOBRIGHT));
+            fields.Add("IQA_PIGGY_BACK_DETECTOR", (int)(e_IQADetectorType.PIGGYBACK));
+            fields.Add("IQA_MIN_SIZE_DETECTOR", (int)(e_IQADetectorType.DIMS_MIN));
+            fields.Add("IQA_MAX_SIZE_DETECTOR", (int)(e_IQADetectorType.DIMS_MAX));
+            fields.Add("IQA_SKEW_DETECTOR", (int)(e_IQADetectorType.SKEW));
+            fields.Add("IQA_LONG_STREAKS_DETECTOR", (int)(e_IQADetectorType.FRONT_STREAK));
+            fields.Add("IQA_UPSIDE_DOWN_DETECTOR", (int)(e_IQADetectorType.UPSIDEDOWN));
+            fields.Add("IQA_DOGS_EAR_DETECTOR", (int)(e_IQADetectorType.DOGEAR));
+            fields.Add("IQA_GEN_UNREADABILITY_DETECTOR", (int)(e_IQADetectorType.UNREADABLE));
+            fields.Add("IQA_TORN_EDGES_DETECTOR", (int)(e_IQADetectorType.TORN));
+            fields.Add("IQA_FRAMING_ERROR_DETECTOR", (int)(e_IQADetectorType.FRAMINGERROR));
+            fields.Add("IQA_EXCESSIVE_SPOT_DETECTOR", (int)(e_IQADetectorType.FRONT_SPOT_TOOBIG));
+            fields.Add("IQA_FRONT_REAR_DETECTOR", (int)(e_IQADetectorType.POOR_FRONTREAR_MATCH));
+            fields.Add("IQA_CARBON_STRIP_DETECTOR", (int)(e_IQADetectorType.CARBONSTRIP));
+            fields.Add("IQA_MIN_COMPRESSED_SIZE_DETECTOR", (int)(e_IQADetectorType.FILESIZE_MIN));
+            fields.Add("IQA_MAX_COMPRESSED_SIZE_DETECTOR", (int)(e_IQADetectorType.FILESIZE_MAX));
+            fields.Add("IQA_BACKSIDE_TOO_DARK_DETECTOR", (int)(e_IQADetectorType.REAR_TOODARK));
+            fields.Add("IQA_BACKSIDE_TOO_BRIGHT_DETECTOR", (int)(e_IQADetectorType.REAR_TOOBRIGHT));
+            fields.Add("IQA_BACKSIDE_LONG_STREAKS_DETECTOR", (int)(e_IQADetectorType.REAR_STREAK));
+            fields.Add("IQA_BACKSIDE_EXCESSIVE_SPOT_DETECTOR", (int)(e_IQADetectorType.REAR_SPOT_TOOBIG));
         }
         // functions
         public int orbocar_open(string server,
@@ -2000,28 +2000,28 @@ namespace DalriDor
         {
             switch (detector_idx)
             {
-                case 0: return (int)(e_IQAField.IQA_FIELD_MISSING);
-                case 1: return (int)(e_IQAField.IQA_FIELD_TOO_DARK);
-                case 2: return (int)(e_IQAField.IQA_FIELD_TOO_BRIGHT);
-                case 3: return (int)(e_IQAField.IQA_FIELD_PIGGY_BACK);
-                case 4: return (int)(e_IQAField.IQA_FIELD_MIN_SIZE);
-                case 5: return (int)(e_IQAField.IQA_FIELD_MAX_SIZE);
-                case 6: return (int)(e_IQAField.IQA_FIELD_SKEWED);
-                case 7: return (int)(e_IQAField.IQA_FIELD_LONG_STREAKS);
-                case 8: return (int)(e_IQAField.IQA_FIELD_UPSIDE_DOWN);
-                case 9: return (int)(e_IQAField.IQA_FIELD_DOGS_EAR);
-                case 10: return (int)(e_IQAField.IQA_FIELD_GEN_UNREADABILITY);
-                case 11: return (int)(e_IQAField.IQA_FIELD_TORN_EDGES);
-                case 12: return (int)(e_IQAField.IQA_FIELD_FRAMING_ERROR);
-                case 13: return (int)(e_IQAField.IQA_FIELD_EXCESSIVE_SPOT);
-                case 14: return (int)(e_IQAField.IQA_FIELD_FRONT_REAR_SWAP);
-                case 15: return (int)(e_IQAField.IQA_FIELD_CARBON_STRIP);
-                case 16: return (int)(e_IQAField.IQA_FIELD_MIN_COMPRESSED_SIZE);
-                case 17: return (int)(e_IQAField.IQA_FIELD_MAX_COMPRESSED_SIZE);
-                case 18: return (int)(e_IQAField.IQA_FIELD_BACKSIDE_TOO_DARK);
-                case 19: return (int)(e_IQAField.IQA_FIELD_BACKSIDE_TOO_BRIGHT);
-                case 20: return (int)(e_IQAField.IQA_FIELD_BACKSIDE_LONG_STREAKS);
-                case 21: return (int)(e_IQAField.IQA_FIELD_BACKSIDE_EXCESSIVE_SPOT);
+                case 0: return (int)(e_IQADetectorType.MISSING);
+                case 1: return (int)(e_IQADetectorType.TOODARK);
+                case 2: return (int)(e_IQADetectorType.TOOBRIGHT);
+                case 3: return (int)(e_IQADetectorType.PIGGYBACK);
+                case 4: return (int)(e_IQADetectorType.DIMS_MIN);
+                case 5: return (int)(e_IQADetectorType.DIMS_MAX);
+                case 6: return (int)(e_IQADetectorType.SKEW);
+                case 7: return (int)(e_IQADetectorType.FRONT_STREAK);
+                case 8: return (int)(e_IQADetectorType.UPSIDEDOWN);
+                case 9: return (int)(e_IQADetectorType.DOGEAR);
+                case 10: return (int)(e_IQADetectorType.UNREADABLE);
+                case 11: return (int)(e_IQADetectorType.TORN);
+                case 12: return (int)(e_IQADetectorType.FRAMINGERROR);
+                case 13: return (int)(e_IQADetectorType.FRONT_SPOT_TOOBIG);
+                case 14: return (int)(e_IQADetectorType.POOR_FRONTREAR_MATCH);
+                case 15: return (int)(e_IQADetectorType.CARBONSTRIP);
+                case 16: return (int)(e_IQADetectorType.FILESIZE_MIN);
+                case 17: return (int)(e_IQADetectorType.FILESIZE_MAX);
+                case 18: return (int)(e_IQADetectorType.REAR_TOODARK);
+                case 19: return (int)(e_IQADetectorType.REAR_TOOBRIGHT);
+                case 20: return (int)(e_IQADetectorType.REAR_STREAK);
+                case 21: return (int)(e_IQADetectorType.REAR_SPOT_TOOBIG);
                 default: Console.WriteLine("Bad Detector Index in 'DetectorIdx2Type':" + detector_idx);
                     return 0;
             }
