@@ -44,14 +44,94 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void WizardWalksItsPagesWithNextAndBack()
+        {
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(RepoRoot(), "stubs", "netsh") + ":" + path);
+            Environment.SetEnvironmentVariable("NETSH_LOG", Path.Combine(work, "walk-netsh.log"));
+            using (new ReceiverProcess(38010, false))
+            {
+                WizardMain main = new WizardMain(new string[0]);
+                Form[] pages = Field<Form[]>(main, "pages");
+                Button next = Field<Button>(main, "nextButton");
+                Button back = Field<Button>(main, "back");
+                main.Show();
+                try
+                {
+                    Assert.IsType<Welcome>(Shown(main));
+                    Assert.False(back.Enabled);
+                    next.PerformClick();
+                    Assert.IsType<VELLENOInstallCheck>(Shown(main));
+                    next.PerformClick();
+                    Assert.IsType<NetworkDetector>(Shown(main));
+                    back.PerformClick();
+                    Assert.IsType<VELLENOInstallCheck>(Shown(main));
+                    next.PerformClick();
+                    NetworkDetector detector = Assert.IsType<NetworkDetector>(Shown(main));
+                    Field<ListBox>(detector, "netadapters").SelectedItem = NetworkInterface.GetAllNetworkInterfaces().First(nic =>
+                        nic.NetworkInterfaceType == NetworkInterfaceType.Ethernet && nic.OperationalStatus == OperationalStatus.Up).Name;
+                    next.PerformClick();
+                    IPSetup ipSetup = Assert.IsType<IPSetup>(Shown(main));
+                    Field<Control>(ipSetup, "ipAddress").Text = "127.0.0.6";
+                    next.PerformClick();
+                    Assert.False(next.Enabled);
+                    Pump(() => next.Enabled, 30000);
+                    next.PerformClick();
+                    Assert.IsType<LogCollection>(Shown(main));
+                    next.PerformClick();
+                    Assert.IsType<Finish>(Shown(main));
+                    Assert.Equal("FINISH", next.Text);
+                    TreeView steps = Field<TreeView>(main, "steps");
+                    Assert.Equal(new[] { "Welcome", "VELLENO Check", "Network Adapter", "PC IP Address", "Log Collection" },
+                        steps.Nodes.Cast<TreeNode>().Where(node => node.ForeColor == System.Drawing.Color.Green).Select(node => node.Text));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                    Environment.SetEnvironmentVariable("NETSH_LOG", null);
+                    Directory.SetCurrentDirectory(work);
+                    Field<DraviTia.CAClient>(pages[0], "client").ShutDown();
+                    ((VELLENOInstallCheck)pages[1]).shutDown();
+                    main.Hide();
+                }
+            }
+        }
+
+        [Fact]
+        public void InstallCheckShowsTheDemoLicenceAndRequeriesAfterTheLicensingUtility()
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(work, "licence")).FullName;
+            using (new ReceiverProcess(38011, false))
+            {
+                Process wizard = StartWizard(folder, Directory.CreateDirectory(Path.Combine(folder, "registry")).FullName);
+                try
+                {
+                    Xdotool("search --sync --onlyvisible --name \"^NEXT >$\" mousemove --window %1 10 10 click 1");
+                    Xdotool("search --sync --onlyvisible --name \"Demo time remaining is 120 days\"");
+                    Xdotool("search --sync --onlyvisible --name \"^Launch License Utility$\" mousemove --window %1 10 10 click 1");
+                    Xdotool("search --sync --onlyvisible --name \"^Your PC currently has a demo license. Once the demo period expires\"");
+                    string log = File.ReadAllText(Path.Combine(folder, "C:", "CAIMS", "ConnectionWizard.log"));
+                    Assert.Contains("Launched License Utility.", log);
+                    Assert.Contains("User launched licensing utility and started a demo period.", log);
+                }
+                finally
+                {
+                    if (!wizard.HasExited)
+                        wizard.Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void InstallCheckExitsWhenTheReceiverIsDownAndNotInstalled()
         {
             string folder = Directory.CreateDirectory(Path.Combine(work, "not-installed")).FullName;
             Process wizard = StartWizard(folder, Directory.CreateDirectory(Path.Combine(folder, "registry")).FullName);
             try
             {
-                Xdotool("search --sync --onlyvisible --name \"^Torlalor briraRa Connection Wizard$\" windowfocus --sync key Return");
-                Xdotool("search --sync --onlyvisible --name \"^Torlalor VELLENO Services Not Installed$\" windowfocus --sync key Return");
+                Xdotool("search --sync --onlyvisible --name \"^NEXT >$\" mousemove --window %1 10 10 click 1");
+                Xdotool("search --sync --onlyvisible --name \"^Torlalor VELLENO Services Not Installed$\"");
+                Xdotool("search --sync --onlyvisible --name \"^OK$\" mousemove --window %1 10 10 click 1");
                 Assert.True(wizard.WaitForExit(15000));
                 Assert.Equal(0, wizard.ExitCode);
                 Assert.Contains("VELLENO is not installed. Wizard closing...", File.ReadAllText(Path.Combine(folder, "C:", "CAIMS", "ConnectionWizard.log")));
@@ -235,6 +315,11 @@ namespace Enterprise.Tests
             Assert.Equal("Installing", (string)form.Invoke(new Func<string>(() => form.Text)));
             progress.Close();
             Assert.True(Field<System.Threading.Thread>(progress, "m_thread").Join(5000));
+        }
+
+        static Form Shown(WizardMain main)
+        {
+            return Field<Form[]>(main, "pages").Single(page => page.Visible);
         }
 
         /// <summary>Starts the wizard program in its own process, folder and registry store.</summary>
