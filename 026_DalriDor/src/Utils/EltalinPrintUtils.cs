@@ -305,51 +305,51 @@ namespace DalriDor.Utils
         static string DetectorType2Idx(int detector_type) 
         {
 
-        switch ((e_IQAFieldDetector)detector_type) 
+        switch ((e_IQADetectorType)detector_type) 
         {
-            case e_IQAFieldDetector.IQ_DETECT_DARKNESS:
+            case e_IQADetectorType.TOODARK:
                 return Convert.ToString(0, 16);
-            case e_IQAFieldDetector.IQ_DETECT_BRIGHTNESS:
+            case e_IQADetectorType.TOOBRIGHT:
                 return Convert.ToString(1, 16);
-            case e_IQAFieldDetector.IQ_DETECT_PIGGYBACK:
+            case e_IQADetectorType.PIGGYBACK:
                 return Convert.ToString(2, 16);
-            case e_IQAFieldDetector.IQ_DETECT_MIN_SIZE:
+            case e_IQADetectorType.DIMS_MIN:
                 return Convert.ToString(3, 16);
-            case e_IQAFieldDetector.IQ_DETECT_MAX_SIZE:
+            case e_IQADetectorType.DIMS_MAX:
                 return Convert.ToString(4, 16);
-            case e_IQAFieldDetector.IQ_DETECT_SKEW:
+            case e_IQADetectorType.SKEW:
                 return Convert.ToString(5, 16);
-            case e_IQAFieldDetector.IQ_DETECT_LONG_STREAKS:
+            case e_IQADetectorType.FRONT_STREAK:
                 return Convert.ToString(6, 16);
-            case e_IQAFieldDetector.IQ_DETECT_UPSIDEDOWN:
+            case e_IQADetectorType.UPSIDEDOWN:
                 return Convert.ToString(7, 16);
-            case e_IQAFieldDetector.IQ_DETECT_DOGSEAR:
+            case e_IQADetectorType.DOGEAR:
                 return Convert.ToString(8, 16);
-            case e_IQAFieldDetector.IQ_DETECT_GENERAL_UNREAD:
+            case e_IQADetectorType.UNREADABLE:
                 return Convert.ToString(9, 16);
-            case e_IQAFieldDetector.IQ_DETECT_TORN_EDGES:
+            case e_IQADetectorType.TORN:
                 return Convert.ToString(10, 16);
-            case e_IQAFieldDetector.IQ_DETECT_FRAMING_ERRORS:
+            case e_IQADetectorType.FRAMINGERROR:
                 return Convert.ToString(11, 16);
-            case e_IQAFieldDetector.IQ_DETECT_EXCESSIVE_SPOT_NOISE:
+            case e_IQADetectorType.FRONT_SPOT_TOOBIG:
                 return Convert.ToString(12, 16);
-            case e_IQAFieldDetector.IQ_DETECT_FRONT_REAR_MISMATCH:
+            case e_IQADetectorType.POOR_FRONTREAR_MATCH:
                 return Convert.ToString(13, 16);
-            case e_IQAFieldDetector.IQ_DETECT_CARBON_STRIPS:
+            case e_IQADetectorType.CARBONSTRIP:
                 return Convert.ToString(14, 16);
-            case e_IQAFieldDetector.IQ_DETECT_MIN_COMPRESSED_SIZE:
+            case e_IQADetectorType.FILESIZE_MIN:
                 return Convert.ToString(15, 16);
-            case e_IQAFieldDetector.IQ_DETECT_MAX_COMPRESSED_SIZE:
+            case e_IQADetectorType.FILESIZE_MAX:
                 return Convert.ToString(16, 16);
-            case e_IQAFieldDetector.IQ_DETECT_BS_DARKNESS:
+            case e_IQADetectorType.REAR_TOODARK:
                 return Convert.ToString(17, 16);
-            case e_IQAFieldDetector.IQ_DETECT_BS_BRIGHTNESS:
+            case e_IQADetectorType.REAR_TOOBRIGHT:
                 return Convert.ToString(18, 16);
-            case e_IQAFieldDetector.IQ_DETECT_BS_LONG_STREAKS:
+            case e_IQADetectorType.REAR_STREAK:
                 return Convert.ToString(19, 16);
-            case e_IQAFieldDetector.IQ_DETECT_BS_EXCESSIVE_SPOT_NOISE:
+            case e_IQADetectorType.REAR_SPOT_TOOBIG:
                 return Convert.ToString(20, 16);
-            case e_IQAFieldDetector.IQ_ANOMALY_DETECTOR:
+            case e_IQADetectorType.MISSING:
                 return Convert.ToString(21, 16);
             }
             Console.WriteLine("\nBad Detector Type in 'DetectorType2Idx':" + detector_type);
