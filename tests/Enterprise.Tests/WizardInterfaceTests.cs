@@ -298,7 +298,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void InstallLogAppendsAndProgressDialogShowsItsStatus()
+        public void InstallLogAppendsProgressDialogShowsItsStatusAndTheUpgradeWindowOpens()
         {
             InstallHelper.InstallLog.Log("before");
             InstallHelper.InstallLog.Log("first line");
@@ -315,6 +315,12 @@ namespace Enterprise.Tests
             Assert.Equal("Installing", (string)form.Invoke(new Func<string>(() => form.Text)));
             progress.Close();
             Assert.True(Field<System.Threading.Thread>(progress, "m_thread").Join(5000));
+
+            DataReceiverInstaller.Designer1 upgrade = new DataReceiverInstaller.Designer1();
+            upgrade.Show();
+            Assert.True(upgrade.Visible);
+            Assert.Equal("Stopping Service", Field<Label>(upgrade, "labelMessage").Text);
+            upgrade.Close();
         }
 
         static Form Shown(WizardMain main)
