@@ -11,8 +11,8 @@ namespace Wizard_Interface
     public static class SimpleLogger
     {
         /// <summary>
-        /// C:\CAIMS; where "\" is no separator (Linux) the same name is taken relative to the folder the
-        /// wizard was started in.
+        /// C:\CAIMS. On Linux, where a backslash is no separator, it is C:/CAIMS in the folder the wizard
+        /// was started in.
         /// </summary>
         public static readonly string LogFolder = Path.GetFullPath(@"C:\CAIMS".Replace('\\', Path.DirectorySeparatorChar));
 
