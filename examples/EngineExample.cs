@@ -82,7 +82,7 @@ namespace Examples
                     for (int d = 0; d < field.num_active_detectors; d++)
                     {
                         s_aiqa_detector_res detector = field.detectors_buf[d];
-                        if ((detector.status & (uint)e_IQAEngineState.IQ_ENGINE_SUSPCT) != 0)
+                        if ((detector.status & (uint)e_IQADetectionStatus.eEngineSuspect) != 0)
                             Console.WriteLine("  IQA failed: field {0}, detector {1}, score {2}", field.field_type, (e_IQADetectorType)detector.detector_type, detector.score);
                     }
                 }

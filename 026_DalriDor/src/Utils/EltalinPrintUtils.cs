@@ -5,6 +5,7 @@ using System.Runtime;
 using System.Runtime.InteropServices;
 using DalriDor.Types;
 using DalriDor.Results;
+using DalriDor.Const;
 
 namespace DalriDor.Utils
 {
@@ -115,7 +116,7 @@ namespace DalriDor.Utils
                  
                 for ( j = 0; j < rlen;  j++ )
                 {         
-                    if (map[j] == 0 || (adv.rexp[j].ToString().Contains("{|./}")) || !(!adv.rexp[j].ToString().Contains(".") && ((adv.wintype & ((int)e_wintype.Wt_Num)) == 0 || adv.rexp[j] != '-')))
+                    if (map[j] == 0 || (adv.rexp[j].ToString().Contains("{|./}")) || !(!adv.rexp[j].ToString().Contains(".") && ((adv.wintype & (OrbocarConst.RECOWIN_DIGITS_ONLY)) == 0 || adv.rexp[j] != '-')))
                     {
                         buf += adv.rexp[j];
                     }
@@ -144,34 +145,34 @@ namespace DalriDor.Utils
         {   
             string gradestr = str = "";
 
-            if ((flags & (uint)e_advres_grades.Gd_Impossible) != 0) gradestr += (gradestr == "" ? "" : ",") + "IGNORE";
-            if ((flags & (uint)e_advres_grades.Gd_IgnoreVolumeViolation) != 0) gradestr += (gradestr == "" ? "" : ",") + "IGNORE_VOLUME_VIOLATION";
+            if ((flags & (uint)e_cour_grades.COUR_IGNORE) != 0) gradestr += (gradestr == "" ? "" : ",") + "IGNORE";
+            if ((flags & (uint)e_cour_grades.COUR_IGNORE_BY_VOLUME) != 0) gradestr += (gradestr == "" ? "" : ",") + "IGNORE_VOLUME_VIOLATION";
 
-            if ((flags & (uint)e_advres_grades.Gd_InternalErr) != 0) gradestr += (gradestr == "" ? "" : ",") + "IERR";
+            if ((flags & (uint)e_cour_grades.COUR_IERR) != 0) gradestr += (gradestr == "" ? "" : ",") + "IERR";
 
-            if ((flags & (uint)e_advres_grades.Gd_FTF) != 0) gradestr += (gradestr == "" ? "" : ",") + "FTF";
+            if ((flags & (uint)e_cour_grades.COUR_FTF) != 0) gradestr += (gradestr == "" ? "" : ",") + "FTF";
 
-            if ((flags & (uint)e_advres_grades.Gd_NoRef) != 0) gradestr += (gradestr == "" ? "" : ",") + "NO_REF";
+            if ((flags & (uint)e_cour_grades.COUR_NO_REF) != 0) gradestr += (gradestr == "" ? "" : ",") + "NO_REF";
 
-            if ((flags & (uint)e_advres_grades.Gd_Reject_Basic_Mask) != 0) gradestr += (gradestr == "" ? "" : ",") + "REJECT";
+            if ((flags & (uint)e_cour_grades.COUR_REJECT) != 0) gradestr += (gradestr == "" ? "" : ",") + "REJECT";
 
-            if (BitsAreSet(flags, (uint)e_advres_grades.Gd_CorrectSubst_Mask))     gradestr += (gradestr == "" ? "" : ",") + "CERTAIN";
-            else if ((flags & (uint)e_advres_grades.Gd_Correct) != 0) gradestr += (gradestr == "" ? "" : ",") + "CORRECT";
-            else if ((flags & (uint)e_advres_grades.Gd_Subst) != 0)   gradestr += (gradestr == "" ? "" : ",") + "SUBST";
+            if (BitsAreSet(flags, (uint)OrbocarConst.COUR_CERTAIN))     gradestr += (gradestr == "" ? "" : ",") + "CERTAIN";
+            else if ((flags & (uint)e_cour_grades.COUR_CORRECT) != 0) gradestr += (gradestr == "" ? "" : ",") + "CORRECT";
+            else if ((flags & (uint)e_cour_grades.COUR_SUBST) != 0)   gradestr += (gradestr == "" ? "" : ",") + "SUBST";
 
-            if (BitsAreSet(flags, (uint)e_advres_grades.Gd_HighLowMask))           gradestr += (gradestr == "" ? "" : ",") + "HIGH";
-            else if ((flags & (uint)e_advres_grades.Gd_HighLowReadMask) != 0)     gradestr += (gradestr == "" ? "" : ",") + "HIGH_READ";
-             else if ((flags & (uint)e_advres_grades.Gd_HighLowMissMask) != 0)     gradestr += (gradestr == "" ? "" : ",") + "HIGH_MIS";
+            if (BitsAreSet(flags, (uint)OrbocarConst.COUR_HIGH))           gradestr += (gradestr == "" ? "" : ",") + "HIGH";
+            else if ((flags & (uint)e_cour_grades.COUR_HIGH_READ) != 0)     gradestr += (gradestr == "" ? "" : ",") + "HIGH_READ";
+             else if ((flags & (uint)e_cour_grades.COUR_HIGH_MIS) != 0)     gradestr += (gradestr == "" ? "" : ",") + "HIGH_MIS";
 
-            if (BitsAreSet(flags, (uint)e_advres_grades.Gd_LowMask))               gradestr += (gradestr == "" ? "" : ",") + "LOW";
-            else if ((flags & (uint)e_advres_grades.Gd_LowReadMask) != 0)         gradestr += (gradestr == "" ? "" : ",") + "LOW_READ";
-            else if ((flags & (uint)e_advres_grades.Gd_LowMissMask) != 0)         gradestr += (gradestr == "" ? "" : ",") + "LOW_MIS";
+            if (BitsAreSet(flags, (uint)OrbocarConst.COUR_LOW))               gradestr += (gradestr == "" ? "" : ",") + "LOW";
+            else if ((flags & (uint)e_cour_grades.COUR_LOW_READ) != 0)         gradestr += (gradestr == "" ? "" : ",") + "LOW_READ";
+            else if ((flags & (uint)e_cour_grades.COUR_LOW_MIS) != 0)         gradestr += (gradestr == "" ? "" : ",") + "LOW_MIS";
 
-            if ((flags & (uint)e_advres_grades.Gd_NearAccept_Mask) != 0)  gradestr += (gradestr == "" ? "" : ",") + "NEAR";
+            if ((flags & (uint)e_cour_grades.COUR_NEAR) != 0)  gradestr += (gradestr == "" ? "" : ",") + "NEAR";
 
-            if ((flags & (uint)e_advres_grades.Gd_FarReject_Mask) != 0) gradestr += (gradestr == "" ? "" : ",") + "FAR";
+            if ((flags & (uint)e_cour_grades.COUR_FAR) != 0) gradestr += (gradestr == "" ? "" : ",") + "FAR";
 
-            if ((flags & (uint)e_advres_grades.Gd_Fail) != 0) gradestr += (gradestr == "" ? "" : ",") + "FAIL";
+            if ((flags & (uint)e_cour_grades.COUR_FAIL) != 0) gradestr += (gradestr == "" ? "" : ",") + "FAIL";
             
             str = gradestr;
         }
@@ -240,21 +241,21 @@ namespace DalriDor.Utils
         {
             switch (wintype)
             {
-            case  ((int)e_wintype.Wt_Amt):
+            case  (OrbocarConst.RECOWIN_CAR):
                 return e_IQAField.IQ_FIELD_CAR;	
-            case (int) e_wintype.Wt_LAAmt:
+            case OrbocarConst.RECOWIN_LEGSUM:
                 return e_IQAField.IQ_FIELD_LAR;	
-            case (int) e_wintype.Wt_MICR:
+            case OrbocarConst.RECOWIN_MICR:
                 return e_IQAField.IQ_FIELD_MICR;	
-            case (int) e_wintype.Wt_Payer:
+            case OrbocarConst.RECOWIN_PAYER_DETAILS:
                 return e_IQAField.IQ_FIELD_PAYER;
-            case (int) e_wintype.Wt_PayTo:
+            case OrbocarConst.RECOWIN_PAYEE:
                 return e_IQAField.IQ_FIELD_PAYEE; 
-            case (int) e_wintype.Wt_Sign1:
+            case OrbocarConst.RECOWIN_SIGNATURE:
                 return e_IQAField.IQ_FIELD_SIGNATURE; 
-            case (int) e_wintype.Wt_Date:
+            case OrbocarConst.RECOWIN_DATE:
                 return e_IQAField.IQ_FIELD_DATE;	
-            case (int) e_wintype.Wt_Doc:
+            case OrbocarConst.RECOWIN_FULL:
                 return e_IQAField.IQ_DOCUMENT;	
             default:
                 return (e_IQAField) (-1);	 
@@ -675,35 +676,35 @@ namespace DalriDor.Utils
 			            int id = flag2id(ar[j].detector_type);
 			            if (id >= 0 && id < dtcNum) 
                         {
-                            if ((ar[j].status & (uint) e_IQAEngineState.IQ_ENGINE_SUSPCT_VER) != 0 ) 
+                            if ((ar[j].status & (uint) e_IQADetectionStatus.eApexVerified) != 0 ) 
                             {
                                 resstr += dets[id] + "=ApexVer("  	+ ar[j].score +") ";
                             }
-				            else if ((ar[j].status & (uint) e_IQAEngineState.IQ_ENGINE_SUSPCT_CLR) != 0) 
+				            else if ((ar[j].status & (uint) e_IQADetectionStatus.eApexCleared) != 0) 
                             {
                                 resstr += dets[id] + "=ApexClr(" + ar[j].score + ") ";
                             }
-				            else if ((ar[j].status & (uint) e_IQAEngineState.IQ_ENGINE_SUSPCT_REJ) != 0) 
+				            else if ((ar[j].status & (uint) e_IQADetectionStatus.eApexRejected) != 0) 
                             {
                                 resstr += dets[id] + "=ApexRej(" + ar[j].score + ") ";
                             }
-				            else if ((ar[j].status & (uint) e_IQAEngineState.IQ_ENGINE_SUSPCT) != 0) 
+				            else if ((ar[j].status & (uint) e_IQADetectionStatus.eEngineSuspect) != 0) 
                             {
                                 resstr += dets[id] + "=EngnSusp(" + ar[j].score + ") ";
                             }
-				            else if ((ar[j].status & (uint) e_IQAEngineState.IQ_ENGINE_CLR) != 0) 
+				            else if ((ar[j].status & (uint) e_IQADetectionStatus.eEngineCleared) != 0) 
                             {
                                 resstr += dets[id] + "=EngnClr(" + ar[j].score + ") ";
                             }
-				            else if ((ar[j].status & (uint) e_IQAEngineState.IQ_ENGINE_UNK) != 0) 
+				            else if ((ar[j].status & (uint) e_IQADetectionStatus.eEngineUnknown) != 0) 
                             {
                                 resstr += dets[id] + "=EngnUnkn(" + ar[j].score + ") ";
                             }
-				            else if ((ar[j].status & (uint) e_IQAEngineState.IQ_ENGINE_NOT_INSPCTD) != 0) 
+				            else if ((ar[j].status & (uint) e_IQADetectionStatus.eEngineNotInspected) != 0) 
                             {
                                 resstr += dets[id] + "=EngnNotInspct(" + ar[j].score + ") ";
                             }
-				            else if ((ar[j].status & (uint) e_IQAEngineState.IQ_ENGINE_INSPCTD) != 0) 
+				            else if ((ar[j].status & (uint) e_IQADetectionStatus.eEngineInspected) != 0) 
                             {
                                 resstr += dets[id] + "=EngnInspct(" + ar[j].score + ") ";
                             }
