@@ -27,8 +27,9 @@ namespace Examples
                 case "engine": return EngineExample.Run(rest);
                 case "ls-scan": return LsScannerExample.Run(rest);
                 case "installhelper": return InstallHelperExample.Run(rest);
+                case "bankdeposit": return DepositExample.Run(rest);
                 default:
-                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | import FOLDER OUTDIR [DATABASETYPE [OUTFILETYPE [IMAGEOUTTYPE [COMPRESSION [URL|CONNECTION]]]]] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT] | serviceconnection [PORT] | tiff RAW.tif STRIPS.tif OUTDIR | vdocs OUTDIR [ORIGINAL.tif] | licensing [status|use N|request|authorize CODE] | duplicates [--central HOST:PORT] [--items-limit N] BATCH.txt... | deposit JOB ... (scanners, classic, receipt, amount, comms, brirara) | brirara [HOST] [PORT] | engine [--host HOST] CHECK.tif... | ls-scan OUTDIR [ENDORSEMENT] | installhelper LINE...");
+                    Console.Error.WriteLine("usage: Examples.exe dravitia [port] | import FOLDER OUTDIR [DATABASETYPE [OUTFILETYPE [IMAGEOUTTYPE [COMPRESSION [URL|CONNECTION]]]]] | icl ITEMS OUT.icl [INI] | report OUTDIR ROWS.xml [SECOND.xml] [PORT] | serviceconnection [PORT] | tiff RAW.tif STRIPS.tif OUTDIR | vdocs OUTDIR [ORIGINAL.tif] | licensing [status|use N|request|authorize CODE] | duplicates [--central HOST:PORT] [--items-limit N] BATCH.txt... | deposit JOB ... (scanners, classic, receipt, amount, comms, brirara) | brirara [HOST] [PORT] | engine [--host HOST] CHECK.tif... | ls-scan OUTDIR [ENDORSEMENT] | installhelper LINE... | bankdeposit profiles|run|sftp|mail ...");
                     return 2;
             }
         }

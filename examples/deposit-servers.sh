@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts or stops the servers the deposit uploads go to, on loopback:
-#   deposit-servers.sh start DIR PORTBASE   OpenSSH sshd on PORTBASE+22 (aes128-cbc allowed for the Chase path)
+#   deposit-servers.sh start DIR PORTBASE   OpenSSH sshd on PORTBASE+22 (aes128-cbc allowed for the Chase path;
+#                                           also on 22 when free, where Fiserv's upload always goes)
 #                                           and vsftpd (FTP and explicit FTPS) on PORTBASE+21, passive PORTBASE+30..39;
 #                                           writes DIR/ca.crt, DIR/server.pfx (password serverpw), DIR/client.pfx (clientpw)
 #                                           and trusts ca.crt in Mono's user store until stop
@@ -29,7 +30,7 @@ mkdir -p "$home" && chown "$user:" "$home"
 
 # one CA and a localhost certificate for the FTPS, HTTPS and SMTP servers, and a client certificate
 if [ ! -f "$dir/server.pfx" ]; then
-  openssl req -x509 -newkey rsa:2048 -nodes -days 30 -subj /CN=deposit-test-ca -keyout "$dir/ca.key" -out "$dir/ca.crt" 2>/dev/null
+  openssl req -x509 -newkey rsa:2048 -nodes -days 30 -subj "/CN=deposit test CA $(date +%s%N)" -keyout "$dir/ca.key" -out "$dir/ca.crt" 2>/dev/null
   openssl req -newkey rsa:2048 -nodes -subj /CN=localhost -keyout "$dir/server.key" -out "$dir/server.csr" 2>/dev/null
   printf 'subjectAltName=DNS:localhost,IP:127.0.0.1\n' > "$dir/san.ext"
   openssl x509 -req -in "$dir/server.csr" -CA "$dir/ca.crt" -CAkey "$dir/ca.key" -CAcreateserial -days 30 -extfile "$dir/san.ext" -out "$dir/server.crt" 2>/dev/null
@@ -59,6 +60,8 @@ Ciphers +aes128-cbc
 AllowUsers $user
 Subsystem sftp internal-sftp
 CFG
+# Fiserv's upload always connects to port 22: listen there too when nothing else does
+(exec 3<>/dev/tcp/127.0.0.1/22) 2>/dev/null || echo "ListenAddress 127.0.0.1:22" >> "$dir/sshd_config"
 /usr/sbin/sshd -f "$dir/sshd_config"
 
 # vsftpd
