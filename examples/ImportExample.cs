@@ -113,7 +113,7 @@ namespace Examples
                 foreach (string subDir in Directory.GetDirectories(batchDir).OrderBy(d => d))
                 {
                     string[] files = Directory.GetFiles(subDir).Where(f => f.EndsWith(".xml") || f.EndsWith(".dat"))
-                        .OrderBy(f => File.GetLastWriteTimeUtc(f)).ThenBy(f => f).ToArray();
+                        .OrderBy(f => Ticks(f)).ThenBy(f => f).ToArray();
                     string subFile = files.FirstOrDefault(f => f.EndsWith(".xml") && InfoTable(f) == "SubBatch");
                     if (subFile == null)
                     {
@@ -132,6 +132,14 @@ namespace Examples
                 batches++;
             }
             return batches;
+        }
+
+        // the receiver names packets and lists by the time they came: <ticks>.dat, valid<ticks>.xml, ...
+        static long Ticks(string file)
+        {
+            long ticks;
+            long.TryParse(new string(Path.GetFileNameWithoutExtension(file).Where(char.IsDigit).ToArray()), out ticks);
+            return ticks;
         }
 
         // the first table of a receiver XML file names its kind
