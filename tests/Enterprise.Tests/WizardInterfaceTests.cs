@@ -22,6 +22,15 @@ namespace Enterprise.Tests
         static readonly string work = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "wizard-tests-" + Guid.NewGuid().ToString("N"))).FullName;
         readonly string startFolder = Directory.GetCurrentDirectory();
 
+        /// <summary>The wizard's log folder is fixed where the logger is first used: in the working folder.</summary>
+        static WizardInterfaceTests()
+        {
+            string before = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(work);
+            SimpleLogger.writeLog("Wizard tests started.");
+            Directory.SetCurrentDirectory(before);
+        }
+
         public WizardInterfaceTests()
         {
             Directory.SetCurrentDirectory(work);
