@@ -65,8 +65,9 @@ namespace Enterprise.Tests
                 scanner.Connect();
                 for (int i = 0; i < 40 && scanner.Status.State != ConnectionState.Connected; i++) Thread.Sleep(100);
                 Assert.Equal(ConnectionState.Connected, scanner.Status.State);
+                int expected = Directory.GetFiles(hopper, "*.micr").Length;
                 scanner.StartCounting();
-                for (int i = 0; i < 100 && Directory.GetFiles(hopper, "*.micr").Length > 0 && errors.Count == 0; i++) Thread.Sleep(100);
+                for (int i = 0; i < 200 && documents.Count < expected && errors.Count == 0; i++) Thread.Sleep(100);
                 Thread.Sleep(1000);
             }
             finally
