@@ -214,6 +214,7 @@ namespace Examples
             for (int wait = 0; scanner.Status.State != ConnectionState.Connected && wait < 50; wait++)
                 Thread.Sleep(100);
             Console.WriteLine("licence: " + DepositLicense.License.EngineStatus);
+            last = DateTime.Now;
             scanner.StartCounting();
             // the stack is done when no check has come for three seconds
             while (DateTime.Now - last < TimeSpan.FromSeconds(3))

@@ -1,40 +1,27 @@
-using System.Diagnostics;
 using System.IO;
 using Xunit;
 
 namespace Enterprise.Tests
 {
-    /// <summary>
-    /// The licence lives beside the entry assembly and in HKLM, and is a singleton per process: each run is the
-    /// licensing example started from a copy of Examples.exe in a fresh folder with its own registry store.
-    /// </summary>
+    /// <summary>Each run is the licensing example in its own process (see ExampleProcess).</summary>
     public class DepositLicensingTests : System.IDisposable
     {
-        readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-        readonly string registry = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        readonly ExampleProcess examples = new ExampleProcess();
+        readonly string folder;
+
+        public DepositLicensingTests()
+        {
+            folder = examples.Folder;
+        }
 
         public void Dispose()
         {
-            Directory.Delete(folder, true);
-            Directory.Delete(registry, true);
+            examples.Dispose();
         }
 
         string Licensing(string args)
         {
-            string bin = Path.GetDirectoryName(typeof(DepositLicensingTests).Assembly.Location);
-            File.Copy(Path.Combine(bin, "Examples.exe"), Path.Combine(folder, "Examples.exe"), true);
-            var start = new ProcessStartInfo("mono", "Examples.exe licensing " + args)
-            {
-                WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true
-            };
-            start.EnvironmentVariables["MONO_PATH"] = bin;
-            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = registry;
-            using (Process run = Process.Start(start))
-            {
-                string output = run.StandardOutput.ReadToEnd();
-                run.WaitForExit();
-                return output;
-            }
+            return examples.Run("licensing " + args);
         }
 
         [Fact]

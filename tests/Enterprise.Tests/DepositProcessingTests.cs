@@ -1,0 +1,124 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using DepositProcessing.Devices;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+    /// <summary>The 010 device jobs, run through the deposit example in its own process (see ExampleProcess).</summary>
+    public class DepositProcessingTests : IDisposable
+    {
+        readonly ExampleProcess examples = new ExampleProcess();
+
+        public void Dispose()
+        {
+            examples.Dispose();
+        }
+
+        /// <summary>One end of a socat pty pair at /dev/ttyUSBn (where Mono's SerialPort lists ports), the other ADDRESS.</summary>
+        static Process SerialPair(string port, string address, bool oneWay = false)
+        {
+            var socat = Process.Start(new ProcessStartInfo("socat", (oneWay ? "-u " : "") + "pty,raw,echo=0,link=" + port + " " + address)
+            {
+                UseShellExecute = false
+            });
+            for (int wait = 0; !File.Exists(port) && wait < 50; wait++)
+                Thread.Sleep(100);
+            return socat;
+        }
+
+        [Fact]
+        public void CounterCountsReachCashValueUpdatedAndTheReceiptReachesThePrinterPort()
+        {
+            string shim = ExampleProcess.TreeFile("stubs/SerialPty/libptymodem.so");
+            string counter = ExampleProcess.TreeFile("stubs/SerialPty/jetscan-counter.sh");
+            using (Process socat = SerialPair("/dev/ttyUSB360", "EXEC:\"" + counter + " 6 1 3 0 2 1 5 0 1\""))
+            {
+                string counted = examples.Run("deposit classic /dev/ttyUSB360", shim);
+                socat.WaitForExit(5000);
+                Assert.Contains("counted 12 notes, $223: 3 x $1, 0 x $2, 2 x $5, 1 x $10, 5 x $20, 0 x $50, 1 x $100", counted);
+            }
+
+            string paper = Path.Combine(examples.Folder, "receipt.txt");
+            using (Process socat = SerialPair("/dev/ttyUSB361", "OPEN:" + paper + ",creat", true))
+            {
+                examples.Run("deposit receipt /dev/ttyUSB361 DEPOSIT \"Total: 1,234.56 in 3 checks and 12 notes, two lines\"", shim);
+                Thread.Sleep(500);
+                socat.Kill();
+            }
+            Assert.Equal("DEPOSIT\nTotal: 1,234.56 in 3 checks and 12 notes\n", File.ReadAllText(paper));
+        }
+
+        [Fact]
+        public void EngineAndServiceReturnAmountsAndQualityFailuresAndTheEngineCountsTheLicence()
+        {
+            string data = ExampleProcess.TreeFile("examples/data/amounts");
+            string checks = Path.Combine(data, "check1.tif") + "=:021000021:123456789<1001 " + Path.Combine(data, "check3-dark.tif");
+
+            string engine = examples.Run("deposit amount " + checks);
+            Assert.Contains("item 1: amount \"125.00\" (90), legal \"125.00\" (90), MICR :021000021:123456789<1001, IQA Passed", engine);
+            Assert.Matches("item 2: amount \"1050.10\" .* IQA Failed .*Too Dark", engine);
+            Assert.Contains("licence: 24998 checks left", engine);
+
+            var service = new CarLarService.CarLarService(5160);
+            try
+            {
+                string served = examples.Run("deposit amount --service " + checks);
+                Assert.Contains("item 1: amount \"125.00\" (95), legal \"125.00\" (95)", served);
+                Assert.Contains("item 2: amount \"1050.10\" (95), legal \"1050.10\" (95), MICR , IQA Failed Document: TOODARK", served);
+            }
+            finally
+            {
+                service.ShutDown();
+            }
+        }
+
+        [Fact]
+        public void CommsSendsEncodedAmountsOnAndOtherChecksThroughTheEngineUnlessItIsOffOrTheLicenceExpired()
+        {
+            Func<string, string> comms = options =>
+            {
+                string hopper = Path.Combine(examples.Folder, "hopper");
+                if (Directory.Exists(hopper))
+                    Directory.Delete(hopper, true);
+                Directory.CreateDirectory(hopper);
+                foreach (string file in Directory.GetFiles(ExampleProcess.TreeFile("examples/data/hopper")))
+                    File.Copy(file, Path.Combine(hopper, Path.GetFileName(file)));
+                return examples.Run("deposit comms " + options + hopper);
+            };
+            string encoded = "item 1: amount \"00000125.00\" (100)";
+
+            string routed = comms("");
+            Assert.Contains(encoded, routed);
+            Assert.Contains("item 2: amount \"\" (0), legal \"Long\" (0)", routed);  // the engine's answer: no amount on the image
+            string off = comms("--engine-off ");
+            Assert.Contains(encoded, off);
+            Assert.Contains("item 2: amount \"Long\" (0)", off);  // no recognition
+            examples.Run("licensing use 30000");
+            string expired = comms("");
+            Assert.Contains("licence: Expired", expired);
+            Assert.Contains("item 2: amount \"Long\" (0)", expired);
+        }
+
+        [Fact]
+        public void ScannerListIsWrittenWhenMissingAndReadBack()
+        {
+            string list = Path.Combine(Path.GetDirectoryName(typeof(ScannerManager).Assembly.Location), "scanners.xml");
+            File.Delete(list);
+            var written = new ScannerManager();
+            Assert.Equal(new[] { "LS40", "LS100/7_13", "LS150", "LS515/6" }, written.ApprovedScanners.Select(s => s.Model));
+            Assert.True(File.Exists(list));
+            Assert.True(written.IsScannerApproved("WELVANIX Electronics", "LS150"));
+            Assert.False(written.IsScannerApproved("WELVANIX Electronics", "LS200"));
+
+            File.WriteAllText(list, File.ReadAllText(list).Replace("<Model>LS150</Model>", "<Model>LS200</Model>"));
+            Assert.True(new ScannerManager().IsScannerApproved("WELVANIX Electronics", "LS200"));
+            File.WriteAllText(list, File.ReadAllText(list).Replace("WELVANIX LS40", "Generic Ranger"));
+            Assert.True(new ScannerManager().IsScannerApproved("Any Maker", "Any Model"));
+            File.Delete(list);
+        }
+    }
+}
