@@ -15,8 +15,9 @@ namespace Examples
     /// examples/deposit-servers.sh (sshd PORTBASE+22, vsftpd PORTBASE+21, files in /var/lib/icldrop); this example hosts
     /// the HTTPS receiver (PORTBASE+43), the WCF DepositProxy (PORTBASE+8) and the SMTP receiver (PORTBASE+25) stand-ins.
     ///   bankdeposit profiles PROFILES SERVERS PORTBASE KEYS   one profile per bank, pointed at those servers; KEYS: pub.asc, sec.asc
-    ///   bankdeposit run PROFILES SERVERS PORTBASE BATCH...   each profile gets a copy of the batches; CreateDeposit, a bad MICR
-    ///                                  to ValidateMicr, Upload by each manager, PGP checks, then SendViaProxy of each deposit
+    ///   bankdeposit run PROFILES SERVERS PORTBASE BATCH... [--dialog]   each profile gets a copy of the batches; CreateDeposit, a bad
+    ///                                  MICR to ValidateMicr, Upload by each manager (in the WPF UploadDialog with --dialog, Windows
+    ///                                  only), PGP checks, then SendViaProxy of each deposit
     ///   bankdeposit sftp HOST PORT USER PASSWORD FILE CIPHER   025 SftpTransfer2.Upload into the login folder
     ///   bankdeposit mail PROFILE SERVERS PORTBASE   BriroRo notification mail to the SMTP receiver
     /// </summary>
@@ -33,7 +34,7 @@ namespace Examples
                 case "sftp": return SftpUpload(args);
                 case "mail": return SendMail(args[1], args[2], int.Parse(args[3]));
                 default:
-                    Console.Error.WriteLine("usage: bankdeposit profiles PROFILES SERVERS PORTBASE KEYS | run PROFILES SERVERS PORTBASE BATCH... | sftp HOST PORT USER PASSWORD FILE CIPHER | mail PROFILE SERVERS PORTBASE");
+                    Console.Error.WriteLine("usage: bankdeposit profiles PROFILES SERVERS PORTBASE KEYS | run PROFILES SERVERS PORTBASE BATCH... [--dialog] | sftp HOST PORT USER PASSWORD FILE CIPHER | mail PROFILE SERVERS PORTBASE");
                     return 2;
             }
         }
@@ -57,6 +58,8 @@ namespace Examples
             proxy.Start();
             try
             {
+                bool dialog = batchFolders.Contains("--dialog");
+                batchFolders = batchFolders.Where(f => f != "--dialog").ToArray();
                 List<Batch> batches = new List<Batch>();
                 foreach (string file in Directory.GetFiles(profileFolder, "*.xml").OrderBy(f => f))
                 {
@@ -76,7 +79,10 @@ namespace Examples
                         + ", " + deposit.batches.Count + " batches -> " + Path.Combine(deposit.SavePath, deposit.FileName ?? ""));
                     EDepositManager manager = ManagerFor(deposit);
                     Console.WriteLine("  ValidateMicr(\":01100001X: 12345<\"): " + Describe(manager.ValidateMicr(":01100001X: 12345<")));
-                    failures += Watch(manager, deposit, () => manager.Upload(deposit), "upload");
+                    if (dialog)
+                        Console.WriteLine("  upload dialog: " + UploadWithDialog(manager, deposit) + ", uploadStatus " + deposit.uploadStatus);
+                    else
+                        failures += Watch(manager, deposit, () => manager.Upload(deposit), "upload");
                     CheckPgp(deposit, servers);
                 }
                 foreach (Deposit deposit in deposits)
@@ -127,7 +133,7 @@ namespace Examples
                 CheckInfoModel suspense = bofa.GenerateBankSuspenseDocument(b, last);
                 if (suspense != null)
                 {
-                    b.allChecks.Remove(last);
+                    b.CurrentBundle.Checks.Remove(last);
                     b.AddCheck(suspense);
                 }
                 if (b.Totals.DeclaredTotal != b.Totals.CountedCheckTotal)
@@ -154,6 +160,31 @@ namespace Examples
             Console.WriteLine("  " + what + ": " + (finished ? failure == null ? "success" : "failed:" + failure : "no answer")
                 + ", last progress " + last + ", uploadStatus " + deposit.uploadStatus);
             return finished && failure == null ? 0 : 1;
+        }
+
+        /// <summary>
+        /// The desk's upload window over a manager's upload (WPF: Windows only, Mono has no WPF, so here it is followed through
+        /// the code): the progress, failed and success events drive the dialog; closing it before the end cancels the upload.
+        /// </summary>
+        static bool? UploadWithDialog(EDepositManager manager, Deposit deposit)
+        {
+            bool? result = null;
+            Thread ui = new Thread(() =>
+            {
+                // through dynamic, so that this Mono build needs no WPF reference assemblies beside its PresentationCore stand-in
+                dynamic dialog = Activator.CreateInstance(Type.GetType("DepositManager.UploadDialog, DepositManager.UploadDialog", true), deposit.FileName, manager.AllowUploadCancel);
+                manager.UploadProgressEvent += p => dialog.Dispatcher.Invoke(new Action(() => dialog.Progress = p));
+                manager.UploadFailedEvent += reason => dialog.Dispatcher.Invoke(new Action(() => dialog.SetUploadFailure(reason)));
+                manager.UploadSuccessEvent += () => dialog.Dispatcher.Invoke(new Action(() => dialog.SetUploadComplete()));
+                manager.Upload(deposit);
+                result = dialog.ShowDialog();
+                if (result != true)
+                    manager.RequestCancelUpload();
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            ui.Join();
+            return result;
         }
 
         /// <summary>Checks the signed (Chase) or encrypted (BofA) file that reached the server against the deposit's ICL.</summary>
