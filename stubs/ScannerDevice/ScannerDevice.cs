@@ -107,7 +107,8 @@ namespace ScannerDeviceStandIn
         {
             if (!IsLcsSim)
                 Request("CONTROL,GETTIME;");
-            string batch = "B" + (++batchCounter).ToString("000") + DateTime.Now.ToString("HHmmssfff");
+            // numeric, as the output writers read batch and sub-batch numbers
+            string batch = (++batchCounter).ToString("000") + DateTime.Now.ToString("HHmmss");
             if (!Request("CONTROL,STARTBATCH," + DeviceId + "," + Now() + "," + batch + End).StartsWith("ACK"))
                 return;
             lastBatch = batch;
@@ -115,7 +116,7 @@ namespace ScannerDeviceStandIn
             int sent = 0;
             for (int s = 1; s <= SubBatchesPerCount && sent < documentLimit && !stopRequested; s++)
             {
-                string sub = "S" + s.ToString("000");
+                string sub = s.ToString("000");
                 // the receiver refuses a new sub-batch while it still takes images of the last one
                 string reply;
                 for (int tries = 0; (reply = Request("CONTROL,STARTSUB," + DeviceId + "," + Now() + "," + batch + "," + sub + End)).StartsWith("NAK,STARTSUB,INSUBBATCH") && tries < 50; tries++)
