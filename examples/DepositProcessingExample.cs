@@ -72,9 +72,10 @@ namespace Examples
                 case "receipt": return Receipt(rest);
                 case "amount": return Amount(rest);
                 case "comms": return Comms(rest);
+                case "brirara": return Brirara(rest);
                 default:
                     Console.Error.WriteLine("usage: deposit scanners [MAKE MODEL] | classic PORT | receipt PORT LINE... | amount [--service] CHECK.tif[=MICR]..."
-                        + " | comms [--service] [--engine-off] HOPPER");
+                        + " | comms [--service] [--engine-off] HOPPER | brirara HOST PORT [SLIP|CHECK|CURRENCY|GENERIC]");
                     return 2;
             }
         }
@@ -223,6 +224,54 @@ namespace Examples
             DepositLicense.License.saveLicense();
             recognition.Disconnect();
             return checks > 0 ? 0 : 1;
+        }
+
+        /// <summary>
+        /// brirara HOST PORT [MODE]: the briraRa through the Data Receiver at HOST:PORT: the device list comes in and
+        /// the device is reserved, the media type is set (MODE), counting starts, and the documents, cash values,
+        /// invalidated documents, mode changes and the batch end are printed; then the device is released.
+        /// </summary>
+        static int Brirara(string[] args)
+        {
+            var receiver = new DataReceiverClient(args[0], int.Parse(args[1]));
+            var brirara = new JetScanBrirara(receiver, new RegistrySettings());
+            var batchEnded = new ManualResetEventSlim();
+            brirara.Status.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "State")
+                    Console.WriteLine("briraRa {0} {1}: {2} {3}", brirara.Status.SelectedSubDevice, brirara.Status.State,
+                        brirara.Status.DisconnectReason, brirara.Status.DisconnectResolution);
+            };
+            brirara.IncomingDocument += doc => Console.WriteLine("document {0}: {1} {2}, MICR {3}, front {4} bytes, back {5} bytes",
+                doc.SequenceNumber, doc.DocType, doc.Denomination, doc.Micr, doc.FrontImage.Length, doc.BackImage.Length);
+            brirara.CashValueUpdated += totals => Console.WriteLine("cash values, batch {0} sub-batch {1}: {2}", totals.Batch, totals.SubBatch,
+                string.Join(", ", totals.Denominations.Select(d => d.Value + " x " + d.Key)));
+            brirara.DocumentsInvalidated += list => Console.WriteLine("invalidated: " + string.Join(", ", list.InvalidDocuments));
+            brirara.ModeChanged += mode => Console.WriteLine("mode: " + mode);
+            brirara.BatchEnded += () =>
+            {
+                Console.WriteLine("batch ended");
+                batchEnded.Set();
+            };
+
+            receiver.Connect();
+            for (int wait = 0; brirara.Status.State != ConnectionState.Connected && wait < 200; wait++)
+                Thread.Sleep(100);
+            bool ended = false;
+            if (brirara.Status.State == ConnectionState.Connected)
+            {
+                if (args.Length > 2)
+                {
+                    brirara.SetMediaType((ProcessingMode)Enum.Parse(typeof(ProcessingMode), args[2]));
+                    Thread.Sleep(1000);
+                }
+                brirara.StartCounting();
+                ended = batchEnded.Wait(60000);
+                brirara.Disconnect();
+                Thread.Sleep(500);
+            }
+            receiver.Disconnect();
+            return ended ? 0 : 1;
         }
 
         class SequenceNumbers : ISequenceNumberProvider

@@ -104,6 +104,47 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void BriraraThroughTheReceiverReservesTheDeviceSetsItsModeAndReceivesTheBatch()
+        {
+            using (var receiver = new ReceiverProcess(36021, false))
+            using (var device = receiver.Device("JSB1", "127.0.0.1", "127.0.0.2"))
+            {
+                Assert.Equal("ACK;", device.Connect());
+                var client = new DataReceiverClient("127.0.0.1", ReceiverProcess.ClientPort);
+                var brirara = new JetScanBrirara(client, new VelroTo.RegistrySettings());
+                var documents = new System.Collections.Generic.List<string>();
+                var modes = new System.Collections.Generic.List<ProcessingMode>();
+                var ended = new ManualResetEventSlim();
+                brirara.IncomingDocument += doc => { lock (documents) documents.Add(doc.SequenceNumber + " " + doc.DocType + " " + doc.Micr); };
+                brirara.ModeChanged += mode => { lock (modes) modes.Add(mode); };
+                var subBatches = new System.Collections.Generic.List<int>();
+                brirara.CashValueUpdated += totals => { lock (subBatches) subBatches.Add(totals.SubBatch); };
+                brirara.BatchEnded += ended.Set;
+                try
+                {
+                    client.Connect();
+                    for (int wait = 0; brirara.Status.State != DepositProcessing.ConnectionState.Connected && wait < 100; wait++)
+                        Thread.Sleep(100);
+                    Assert.Equal("JSB1", brirara.Status.SelectedSubDevice);
+                    Assert.Equal(DepositProcessing.ConnectionState.Connected, brirara.Status.State);
+                    brirara.SetMediaType(ProcessingMode.CHECK);
+                    brirara.StartCounting();
+                    Assert.True(ended.Wait(30000));
+                    Assert.Equal(ProcessingMode.CHECK, Assert.Single(modes));
+                    Assert.Equal(new[] { 1, 2 }, subBatches.ToArray());
+                    Assert.Equal(new[] { "1 Check T011000015T 1234567890O 0001", "2 Check T011000015T 1234567890O 0002",
+                        "3 Check T011000015T 1234567890O 0003", "4 Check T011000015T 1234567890O 0004" }, documents);
+                    brirara.Disconnect();
+                    Assert.Equal("Manually disconnected from the briraRa", brirara.Status.DisconnectReason);
+                }
+                finally
+                {
+                    client.Disconnect();
+                }
+            }
+        }
+
+        [Fact]
         public void ScannerListIsWrittenWhenMissingAndReadBack()
         {
             string list = Path.Combine(Path.GetDirectoryName(typeof(ScannerManager).Assembly.Location), "scanners.xml");
