@@ -59,9 +59,10 @@ namespace Enterprise.Tests
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (Process run = Process.Start(start))
             {
-                string output = run.StandardOutput.ReadToEnd();
-                run.WaitForExit();
-                return output;
+                System.Threading.Tasks.Task<string> output = run.StandardOutput.ReadToEndAsync();
+                if (!run.WaitForExit(300000))
+                    run.Kill();
+                return output.Result;
             }
         }
 
