@@ -81,7 +81,7 @@ namespace Examples
         }
 
         /// <summary>The desk's UI thread: a dispatcher the device classes post their events to.</summary>
-        static Dispatcher StartDispatcher()
+        internal static Dispatcher StartDispatcher()
         {
             Dispatcher dispatcher = null;
             var ready = new ManualResetEventSlim();
@@ -199,7 +199,7 @@ namespace Examples
             IAmountRecognition recognition = engineOff
                 ? (IAmountRecognition)new AmountRecognition(registry, dispatcher)
                 : ConnectRecognition(service, dispatcher);
-            var scanner = new LsScanner(dispatcher, new SequenceNumbers(), new EndorsementTransformer(registry));
+            var scanner = new LsScanner(dispatcher, new LsScannerExample.SequenceNumbers(), new EndorsementTransformer(registry));
             var comms = new DepositComms(new JetScanBrirara(new DataReceiverClient("localhost", (int)DraviTia.ServicePorts.DataReceiver), registry),
                 recognition, scanner) { CarLarEnabled = true };
             DateTime last = DateTime.Now;
@@ -272,20 +272,6 @@ namespace Examples
             }
             receiver.Disconnect();
             return ended ? 0 : 1;
-        }
-
-        class SequenceNumbers : ISequenceNumberProvider
-        {
-            public int CurrentSequenceNumber { get; private set; } = 1;
-
-            public void IncrementSequenceNumber()
-            {
-                CurrentSequenceNumber++;
-            }
-
-            public void NewBatch()
-            {
-            }
         }
     }
 }

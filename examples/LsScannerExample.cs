@@ -19,7 +19,7 @@ namespace Examples
     static class LsScannerExample
     {
         /// <summary>Item numbers of the deposit: every scanned document takes the next one.</summary>
-        class SequenceNumbers : ISequenceNumberProvider
+        internal class SequenceNumbers : ISequenceNumberProvider
         {
             public int CurrentSequenceNumber { get; private set; } = 1;
 
@@ -43,19 +43,7 @@ namespace Examples
             string outDir = args[0];
             Directory.CreateDirectory(outDir);
 
-            Dispatcher dispatcher = null;
-            using (ManualResetEventSlim ready = new ManualResetEventSlim())
-            {
-                Thread ui = new Thread(() =>
-                {
-                    dispatcher = Dispatcher.CurrentDispatcher;
-                    ready.Set();
-                    Dispatcher.Run();
-                });
-                ui.IsBackground = true;
-                ui.Start();
-                ready.Wait();
-            }
+            Dispatcher dispatcher = DepositProcessingExample.StartDispatcher();
 
             int documents = 0, errors = 0;
             DateTime lastEvent = DateTime.Now;
