@@ -278,7 +278,7 @@ namespace Enterprise.Tests
                 byte[] front = File.ReadAllBytes(device.ImageFiles[0]), back = File.ReadAllBytes(device.ImageFiles[1]);
                 for (int sub = 1; sub <= 2; sub++)
                 {
-                    Assert.Equal(batch, client.Expect<StartSub>(m => m.SubBatchNumber == "S00" + sub).BatchNumber);
+                    Assert.Equal(batch, client.Expect<StartSub>(m => m.SubBatchNumber == "00" + sub).BatchNumber);
                     for (uint seq = (uint)(2 * sub - 1); seq <= 2 * sub; seq++)
                     {
                         Document doc = client.Expect<Document>(m => m.SequenceNumber == seq);
@@ -288,7 +288,7 @@ namespace Enterprise.Tests
                         Assert.Equal(back, doc.BackImage);
                     }
                     Assert.Equal(new[] { (2 * sub - 1).ToString(), (2 * sub).ToString() }, client.Expect<ValDoc>().ValidList);
-                    client.Expect<EndSub>(m => m.SubBatchNumber == "S00" + sub);
+                    client.Expect<EndSub>(m => m.SubBatchNumber == "00" + sub);
                 }
                 client.Expect<EndBatch>(m => m.BatchNumber == batch);
                 client.Expect<CountingStopped>();
@@ -304,7 +304,7 @@ namespace Enterprise.Tests
                 Assert.Equal(2, subDirs.Length);
                 for (int sub = 0; sub < 2; sub++)
                 {
-                    Assert.Contains("<DocumentCount>2</DocumentCount>", File.ReadAllText(Path.Combine(subDirs[sub], "S00" + (sub + 1) + ".xml")));
+                    Assert.Contains("<DocumentCount>2</DocumentCount>", File.ReadAllText(Path.Combine(subDirs[sub], "00" + (sub + 1) + ".xml")));
                     Assert.Contains("<DocumentNumber>" + (2 * sub + 2) + "</DocumentNumber>", File.ReadAllText(Directory.GetFiles(subDirs[sub], "valid*.xml").Single()));
                     // per document a declare packet and two image packets
                     string[] packets = Directory.GetFiles(subDirs[sub], "*.dat");
