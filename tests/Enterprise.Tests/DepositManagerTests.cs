@@ -150,6 +150,18 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void Upload_RefusedByTheServer_RaisesTheFailedEventAndMarksTheDepositFailed()
+        {
+            string profiles = Profiles("ANBT SFTP");
+            string file = Path.Combine(profiles, "ANBT SFTP.xml");
+            File.WriteAllText(file, File.ReadAllText(file).Replace(">icldrop</d1p1:UserName>", ">nobody</d1p1:UserName>"));
+
+            string output = Run(profiles, 51);
+
+            Assert.Matches("upload: failed: .*, uploadStatus UploadFailed", output);
+        }
+
+        [Fact]
         public void FolderDeposits_WriteXmlAndTiffsAndCopyThemToTheDestination()
         {
             string output = Run(Profiles("CheckAlt folder", "NCR folder"), 31);
