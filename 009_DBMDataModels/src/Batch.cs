@@ -109,10 +109,12 @@ namespace DBMDataModels
         }
 
         /// <summary>
-        /// Adds a check to the current (last) bundle.
+        /// Adds a scanned check to the current bundle.
         /// </summary>
         public void AddCheck(CheckInfoModel check)
         {
+            check.ContainingBatch = this;
+            check.ContainingBundle = CurrentBundle;
             CurrentBundle.Checks.Add(check);
         }
 
@@ -207,8 +209,9 @@ namespace DBMDataModels
         }
 
         /// <summary>
-        /// Points every loaded item at its batch, bundle and image folder: the folder of the data file,
-        /// or the batch's own folder for a report.
+        /// Points every loaded item at its batch, bundle and image folder (the folder of the data file,
+        /// or the batch's own folder for a report) and turns its stamps and endorsements back on, as for a
+        /// new item: the serializer runs no field initializers.
         /// </summary>
         protected static T Attach<T>(T batch, string path) where T : Batch
         {
@@ -220,6 +223,7 @@ namespace DBMDataModels
                     item.ContainingBatch = batch;
                     item.ContainingBundle = bundle;
                     item.BatchPath = imagePath;
+                    item.bAddStamps = item.bAddEndorsements = true;
                 }
             }
             foreach (CheckInfoModel item in new[] { batch.DepositSlip, batch.AdjustmentRecord, batch.CashInTicket }.Where(item => item != null))
@@ -227,6 +231,7 @@ namespace DBMDataModels
                 item.ContainingBatch = batch;
                 item.ContainingBundle = batch.BundleList.First();
                 item.BatchPath = imagePath;
+                item.bAddStamps = item.bAddEndorsements = true;
             }
             return batch;
         }
