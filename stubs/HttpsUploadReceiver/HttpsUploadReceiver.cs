@@ -18,17 +18,16 @@ namespace HttpsUploadReceiver
 {
     public class UploadReceiver
     {
-        private readonly TcpListener listener;
+        private readonly Stubs.LoopbackListener listener;
         private readonly X509Certificate2 certificate;
         private readonly string user, password, storeFolder;
-        private Thread thread;
 
         /// <summary>The client certificate subject and stored path of each accepted upload.</summary>
         public readonly List<string> Received = new List<string>();
 
         public UploadReceiver(int port, string pfxPath, string pfxPassword, string user, string password, string storeFolder)
         {
-            listener = new TcpListener(IPAddress.Loopback, port);
+            listener = new Stubs.LoopbackListener(port, Serve);
             certificate = new X509Certificate2(pfxPath, pfxPassword);
             this.user = user;
             this.password = password;
@@ -38,35 +37,12 @@ namespace HttpsUploadReceiver
         public void Start()
         {
             Directory.CreateDirectory(storeFolder);
-            listener.Start();
-            thread = new Thread(Accept) { IsBackground = true, Name = "HTTPS upload receiver" };
-            thread.Start();
+            listener.Start("HTTPS upload receiver");
         }
 
         public void Stop()
         {
             listener.Stop();
-        }
-
-        private void Accept()
-        {
-            while (true)
-            {
-                TcpClient client;
-                try
-                {
-                    client = listener.AcceptTcpClient();
-                }
-                catch (SocketException)
-                {
-                    return;
-                }
-                catch (ObjectDisposedException)
-                {
-                    return;
-                }
-                new Thread(() => Serve(client)) { IsBackground = true }.Start();
-            }
         }
 
         private void Serve(TcpClient client)

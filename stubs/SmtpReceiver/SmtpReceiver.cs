@@ -16,7 +16,7 @@ namespace SmtpReceiver
 {
     public class MailReceiver
     {
-        private readonly TcpListener listener;
+        private readonly Stubs.LoopbackListener listener;
         private readonly X509Certificate2 certificate;
         private readonly string storeFolder;
         private int count;
@@ -26,7 +26,7 @@ namespace SmtpReceiver
 
         public MailReceiver(int port, string pfxPath, string pfxPassword, string storeFolder)
         {
-            listener = new TcpListener(IPAddress.Loopback, port);
+            listener = new Stubs.LoopbackListener(port, Serve);
             certificate = new X509Certificate2(pfxPath, pfxPassword);
             this.storeFolder = storeFolder;
         }
@@ -34,34 +34,12 @@ namespace SmtpReceiver
         public void Start()
         {
             Directory.CreateDirectory(storeFolder);
-            listener.Start();
-            new Thread(Accept) { IsBackground = true, Name = "SMTP receiver" }.Start();
+            listener.Start("SMTP receiver");
         }
 
         public void Stop()
         {
             listener.Stop();
-        }
-
-        private void Accept()
-        {
-            while (true)
-            {
-                TcpClient client;
-                try
-                {
-                    client = listener.AcceptTcpClient();
-                }
-                catch (SocketException)
-                {
-                    return;
-                }
-                catch (ObjectDisposedException)
-                {
-                    return;
-                }
-                new Thread(() => Serve(client)) { IsBackground = true }.Start();
-            }
         }
 
         private void Serve(TcpClient client)
