@@ -21,6 +21,7 @@ namespace Enterprise.Tests
         /// <summary>One end of a socat pty pair at /dev/ttyUSBn (where Mono's SerialPort lists ports), the other ADDRESS.</summary>
         static Process SerialPair(string port, string address, bool oneWay = false)
         {
+            File.Delete(port);  // a link a killed socat left behind
             var socat = Process.Start(new ProcessStartInfo("socat", (oneWay ? "-u " : "") + "pty,raw,echo=0,link=" + port + " " + address)
             {
                 UseShellExecute = false
@@ -46,9 +47,10 @@ namespace Enterprise.Tests
             using (Process socat = SerialPair("/dev/ttyUSB361", "OPEN:" + paper + ",creat", true))
             {
                 examples.Run("deposit receipt /dev/ttyUSB361 DEPOSIT \"Total: 1,234.56 in 3 checks and 12 notes, two lines\"", shim);
-                Thread.Sleep(500);
-                socat.Kill();
+                if (!socat.WaitForExit(2000))
+                    socat.Kill();
             }
+            File.Delete("/dev/ttyUSB361");
             Assert.Equal("DEPOSIT\nTotal: 1,234.56 in 3 checks and 12 notes\n", File.ReadAllText(paper));
         }
 
