@@ -11,8 +11,8 @@ namespace ScannerDeviceStandIn
         {
             if (args.Length < 7)
             {
-                Console.Error.WriteLine("usage: ScannerDevice.exe HOST PORT DEVICE_ID BRIRARA2|ELROLIA|i400|LCSSIM CONTROL_IP DATA_IP [--count] FRONT.tif BACK.tif ...");
-                Console.Error.WriteLine("  signs on to the receiver, answers its commands and scans the TIFF files on STARTCOUNTING (--count: once at once).");
+                Console.Error.WriteLine("usage: ScannerDevice.exe HOST PORT DEVICE_ID BRIRARA2|ELROLIA|i400|LCSSIM CONTROL_IP DATA_IP [--count] [--cancel-pocket SUB] FRONT.tif BACK.tif ...");
+                Console.Error.WriteLine("  signs on to the receiver, answers its commands and scans the TIFF files on STARTCOUNTING (--count: once at once;\n  --cancel-pocket SUB: the pocket of that sub-batch is cancelled, not validated).");
                 return 2;
             }
             ScannerDevice device = new ScannerDevice(args[2], args[3], args[0], int.Parse(args[1]), args[4], args[5]);
@@ -21,6 +21,8 @@ namespace ScannerDeviceStandIn
             {
                 if (args[i] == "--count")
                     countNow = true;
+                else if (args[i] == "--cancel-pocket")
+                    device.CancelPocketInSubBatch = int.Parse(args[++i]);
                 else
                     device.ImageFiles.Add(args[i]);
             }

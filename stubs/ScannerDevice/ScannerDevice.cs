@@ -31,6 +31,8 @@ namespace ScannerDeviceStandIn
         public List<string> ImageFiles = new List<string>();
         public int SubBatchesPerCount = 2;
         public int DocumentsPerSubBatch = 2;
+        /// <summary>A sub-batch (1-based) whose pocket the operator cancels instead of validating it; 0 = none.</summary>
+        public int CancelPocketInSubBatch;
         /// <summary>Time a document takes to reach the pocket; it is validated (VALDOC) after that.</summary>
         public int StackingMilliseconds = 100;
         /// <summary>Every command the receiver sent, as received.</summary>
@@ -136,6 +138,11 @@ namespace ScannerDeviceStandIn
                     valid.Add(seq.ToString());
                     sent++;
                     documentsCounted++;
+                }
+                if (s == CancelPocketInSubBatch)
+                {
+                    Request("CONTROL,POCKETCANCELLED,0;");
+                    valid.Clear();
                 }
                 if (!IsLcsSim && valid.Count > 0)
                     Request("CONTROL,VALDOC," + DeviceId + "," + string.Join(",", valid) + End);

@@ -112,6 +112,7 @@ namespace Enterprise.Tests
             using (var device = receiver.Device("JSB1", "127.0.0.1", "127.0.0.2"))
             {
                 Assert.Equal("ACK;", device.Connect());
+                device.CancelPocketInSubBatch = 2;
                 var client = new DataReceiverClient("127.0.0.1", ReceiverProcess.ClientPort);
                 var brirara = new JetScanBrirara(client, new VelroTo.RegistrySettings());
                 var documents = new System.Collections.Generic.List<string>();
@@ -122,6 +123,8 @@ namespace Enterprise.Tests
                 var subBatches = new System.Collections.Generic.List<int>();
                 brirara.CashValueUpdated += totals => { lock (subBatches) subBatches.Add(totals.SubBatch); };
                 brirara.BatchEnded += ended.Set;
+                var invalidated = new System.Collections.Generic.List<uint>();
+                brirara.DocumentsInvalidated += list => { lock (invalidated) invalidated.AddRange(list.InvalidDocuments); };
                 try
                 {
                     client.Connect();
@@ -136,6 +139,7 @@ namespace Enterprise.Tests
                     Assert.Equal(new[] { 1, 2 }, subBatches.ToArray());
                     Assert.Equal(new[] { "1 Check T011000015T 1234567890O 0001", "2 Check T011000015T 1234567890O 0002",
                         "3 Check T011000015T 1234567890O 0003", "4 Check T011000015T 1234567890O 0004" }, documents);
+                    Assert.Equal(new uint[] { 3, 4 }, invalidated.OrderBy(n => n));
                     brirara.Disconnect();
                     Assert.Equal("Manually disconnected from the briraRa", brirara.Status.DisconnectReason);
                 }
