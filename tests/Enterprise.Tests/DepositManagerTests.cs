@@ -23,13 +23,13 @@ namespace Enterprise.Tests
     {
         readonly DepositServers servers;
         readonly string bin = Path.GetDirectoryName(typeof(DepositManagerJobsTests).Assembly.Location);
-        readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-        readonly string registry = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        readonly ExampleProcess examples = new ExampleProcess();
+        readonly string folder;
 
         public DepositManagerJobsTests(DepositServers servers)
         {
             this.servers = servers;
-            File.Copy(Path.Combine(bin, "Examples.exe"), Path.Combine(folder, "Examples.exe"));
+            folder = examples.Folder;
             Directory.CreateDirectory(Path.Combine(folder, "ICLConfig"));
             foreach (string ini in Directory.GetFiles(Path.Combine(bin, "ICLConfig")))
                 File.Copy(ini, Path.Combine(folder, "ICLConfig", Path.GetFileName(ini)));
@@ -39,8 +39,7 @@ namespace Enterprise.Tests
 
         public void Dispose()
         {
-            Directory.Delete(folder, true);
-            Directory.Delete(registry, true);
+            examples.Dispose();
         }
 
         static string Quote(string path)
@@ -50,20 +49,7 @@ namespace Enterprise.Tests
 
         string Example(string args)
         {
-            var start = new ProcessStartInfo("mono", "Examples.exe " + args)
-            {
-                WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true
-            };
-            start.EnvironmentVariables["MONO_PATH"] = bin;
-            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = registry;
-            start.EnvironmentVariables["MONO_IOMAP"] = "all";
-            using (Process run = Process.Start(start))
-            {
-                System.Threading.Tasks.Task<string> output = run.StandardOutput.ReadToEndAsync();
-                if (!run.WaitForExit(300000))
-                    run.Kill();
-                return output.Result;
-            }
+            return examples.Run(args, null, 300000);
         }
 
         /// <summary>A folder with the named profiles of the example (written by bankdeposit profiles).</summary>

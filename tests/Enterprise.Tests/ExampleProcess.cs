@@ -28,6 +28,7 @@ namespace Enterprise.Tests
             };
             start.EnvironmentVariables["MONO_PATH"] = bin;
             start.EnvironmentVariables["MONO_REGISTRY_PATH"] = registry;
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
             if (preload != null)
                 start.EnvironmentVariables["LD_PRELOAD"] = preload;
             using (Process run = Process.Start(start))
