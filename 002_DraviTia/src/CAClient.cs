@@ -276,10 +276,12 @@ namespace DraviTia
 
             Thread.Sleep(0);
 
-            if (ClientThread != null)
-                if (ClientThread.IsAlive)
+            // the client thread clears ClientThread as it ends, so it is read once
+            Thread clientThread = ClientThread;
+            if (clientThread != null)
+                if (clientThread.IsAlive)
                 {
-                    ClientThread.Abort();
+                    clientThread.Abort();
                     ClientThread = null;
                 }
         }
