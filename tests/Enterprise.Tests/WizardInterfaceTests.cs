@@ -69,6 +69,8 @@ namespace Enterprise.Tests
                 {
                     Assert.IsType<Welcome>(Shown(main));
                     Assert.False(back.Enabled);
+                    // the install check reads the licence state on entry: wait for the receiver's answer, as a user on Welcome does
+                    Pump(() => Field<VELLENOInstallCheck>(main, "installCheck").LicenseCheck != 0, 30000);
                     next.PerformClick();
                     Assert.IsType<VELLENOInstallCheck>(Shown(main));
                     next.PerformClick();
