@@ -99,9 +99,9 @@ namespace DraviTia
 
         public static void SetLoggingFromMessage(CALogConfigMessage msg)
         {
+            Level = ParseLevel(msg.LoggingLevel);
             ConsoleLogging = msg.ConsoleLogging;
             FileLogging = msg.FileLogging;
-            Level = ParseLevel(msg.LoggingLevel);
             if (msg.FileLoggingPath != "")
                 LogFileBasePath = msg.FileLoggingPath;
         }

@@ -351,6 +351,7 @@ namespace DepositManager
             iclFactory.clear();
             decimal amountTotal = 0M;
             int ticketSequenceNumberOverall = 0;
+            int itemCount = 0;
             foreach (Batch b in batchList)
             {
                 if (b.IsMultiDeposit)
@@ -361,6 +362,7 @@ namespace DepositManager
                         BankofAmericaICLConfig cfg = (BankofAmericaICLConfig)b.BatchProfile;
                         overrideICLValues(cfg);
                         amountTotal += bundle.Totals.CountedCheckTotal;
+                        itemCount += bundle.Checks.Count + 1;
                         CheckInfoModel depositSlip = bundle.CreditRecord;
                         string refKey = cfg.WorkstationID + cfg.depositCummulativeCount.ToString("0000") + ticketSequenceNumberOverall.ToString("000000000");
                         AddDepositSlip(depositSlip, refKey);
@@ -379,12 +381,14 @@ namespace DepositManager
                             }
                             ticketSequenceNumberOverall++;
                             bundlecount++;
+                            itemCount++;
                         }
                         if (cfg.DepositIncludesCash && cfg.CashInTicket && bundle.CashInTicket != null)
                         {
                             refKey = cfg.WorkstationID + cfg.depositCummulativeCount.ToString("0000") + ticketSequenceNumberOverall.ToString("000000000");
                             AddCheck(bundle.CashInTicket, refKey);
                             bundlecount++;
+                            itemCount++;
                             ticketSequenceNumberOverall++;
                         }
                         ticketSequenceNumberOverall += 100000;
@@ -421,6 +425,7 @@ namespace DepositManager
                             }
                             ticketSequenceNumberOverall++;
                             bundlecount++;
+                            itemCount++;
                         }
                         EndCashLetter();
                         cfg.depositCummulativeCount++;
@@ -432,6 +437,7 @@ namespace DepositManager
                     BankofAmericaICLConfig cfg = (BankofAmericaICLConfig)b.BatchProfile;
                     overrideICLValues(cfg);
                     amountTotal += b.Totals.CountedCheckTotal;
+                    itemCount += b.allChecks.Count + 1;
                     CheckInfoModel depositSlip = b.DepositSlip;
                     
                     string refKey = cfg.WorkstationID + cfg.depositCummulativeCount.ToString("0000") + ticketSequenceNumberOverall.ToString("000000000");
@@ -451,12 +457,14 @@ namespace DepositManager
                         }
                         ticketSequenceNumberOverall++;
                         bundlecount++;
+                        itemCount++;
                     }
                     if (cfg.DepositIncludesCash && cfg.CashInTicket && b.CashInTicket != null)
                     {
                         refKey = cfg.WorkstationID + cfg.depositCummulativeCount.ToString("0000") + ticketSequenceNumberOverall.ToString("000000000");
                         AddCheck(b.CashInTicket, refKey);
                         bundlecount++;
+                        itemCount++;
                         ticketSequenceNumberOverall++;
                     }
                     ticketSequenceNumberOverall += 100000;
@@ -498,13 +506,14 @@ namespace DepositManager
                         }
                         ticketSequenceNumberOverall++;
                         bundlecount++;
+                        itemCount++;
                     }
                     EndCashLetter();
                     cfg.depositCummulativeCount++;
                     cfg.Save(null);
                 }
             }
-            WriteICL(batchList,amountTotal, ticketSequenceNumberOverall);
+            WriteICL(batchList,amountTotal, itemCount);
 
             BankofAmericaICLConfig cfg1 = (BankofAmericaICLConfig)batchList[0].BatchProfile;
             if (!string.IsNullOrEmpty(cfg1.PGPKeyPath))

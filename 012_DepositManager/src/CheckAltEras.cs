@@ -99,8 +99,8 @@ namespace DepositManager
                     doc.Save(Path.Combine(transFolder, transFolderName + ".xml"));
 
                     //Set the batch properties to control the misc output.
-                    depositInfo.amount = batch.Totals.DeclaredTotal;
-                    depositInfo.itemCount = batch.allChecks.Count + (batch.DepositSlip == null ? 0 : 1);
+                    depositInfo.amount += batch.Totals.DeclaredTotal;
+                    depositInfo.itemCount += batch.allChecks.Count + (batch.DepositSlip == null ? 0 : 1);
                     depositInfo.fileName = transFolderName;
                 
                 }//end foreach batch

@@ -99,8 +99,8 @@ using System.Threading;
                     itemNum++;
                 }
                 doc.Save(System.IO.Path.Combine(savePath, name + ".xml"));
-                depositInfo.amount = b.Totals.DeclaredTotal;
-                depositInfo.itemCount = b.allChecks.Count + (b.DepositSlip == null ? 0 : 1);
+                depositInfo.amount += b.Totals.DeclaredTotal;
+                depositInfo.itemCount += b.allChecks.Count + (b.DepositSlip == null ? 0 : 1);
                 depositInfo.fileName = name;
 
             }

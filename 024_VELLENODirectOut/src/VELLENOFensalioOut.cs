@@ -173,6 +173,7 @@ namespace VELLENODirectOut
         private int AddNotesToNova(MemoryStream ms, DataSet ds)
         {
             RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LanviTo\VELLENO\Inserter\Database");
+            int count = 0;
 
             foreach (DataRow sbrow in ds.Tables["SubBatch"].Rows)
             {
@@ -351,18 +352,17 @@ namespace VELLENODirectOut
                             FrontImageStream.Close();
                         }
                     }
-                    key.Close();
-
-                    return rows.Length;
+                    count += rows.Length;
                 }
             }
             key.Close();
-            return 0;
+            return count;
         }
 
         private int AddChecksToNova(MemoryStream ms, DataSet ds)
         {
             RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LanviTo\VELLENO\Inserter\Database");
+            int count = 0;
 
             // keep track of the previous Account number
             string account = null;
@@ -617,13 +617,11 @@ namespace VELLENODirectOut
                             RearImageStream.Close();
                         }
                     }
-                    key.Close();
-
-                    return rows.Length;
+                    count += rows.Length;
                 }
             }
             key.Close();
-            return 0;
+            return count;
         }
 
         private byte[] ReverseBytes(byte[] inArray)

@@ -3,7 +3,7 @@
  * fields are filled and starts SetIP with the adapter, the address, the mask and the number of host
  * addresses before the change; it returns false while SetIP runs, with IPButtonTime(false) raised. SetIP's
  * result comes back on its own thread and is passed to the page's thread, shown, and IPButtonTime(true)
- * gives the buttons back; after a success next() returns true.
+ * gives the buttons back; after a success next() returns true until the address or the mask is edited.
  */
 using System;
 using System.Drawing;
@@ -56,6 +56,7 @@ namespace Wizard_Interface
             this.ipAddress.Location = new Point(170, 116);
             this.ipAddress.Name = "ipAddress";
             this.ipAddress.Size = new Size(150, 20);
+            this.ipAddress.TextChanged += new EventHandler(this.address_TextChanged);
             this.subnetLabel.Font = new Font("Microsoft Sans Serif", 9.75F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.subnetLabel.Location = new Point(38, 152);
             this.subnetLabel.Name = "subnetLabel";
@@ -65,6 +66,7 @@ namespace Wizard_Interface
             this.subnetMask.Name = "subnetMask";
             this.subnetMask.Size = new Size(150, 20);
             this.subnetMask.Text = "255.255.255.0";
+            this.subnetMask.TextChanged += new EventHandler(this.address_TextChanged);
             this.statusLabel.Font = new Font("Rockwell", 11.25F, FontStyle.Bold, GraphicsUnit.Point, 0);
             this.statusLabel.Location = new Point(38, 200);
             this.statusLabel.Name = "statusLabel";
@@ -93,6 +95,12 @@ namespace Wizard_Interface
             instructionLabel.Text = "Enter the static IP address and subnet mask that " + adapter +
                 " should use for briraRa communication, then press NEXT.";
             return true;
+        }
+
+        /// <summary>An edited address or mask is set again on the next NEXT.</summary>
+        private void address_TextChanged(object sender, EventArgs e)
+        {
+            ipSet = false;
         }
 
         public override bool next()

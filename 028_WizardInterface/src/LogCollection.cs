@@ -3,7 +3,8 @@
  * for a target file, pauses the logger, and writes every file in the log folder into the zip
  * without compression. It then reopens the logger and shows the result in a status label. On
  * cancel or on any error, the page shows a failure text and raises LogFailTreeTime with the code
- * 9. check hides the status label each time the page is entered.
+ * 9; on success it raises LogDoneTreeTime with the same code. check hides the status label each time
+ * the page is entered.
  */
 using ICSharpCode.SharpZipLib.Zip;
 using System;
@@ -61,6 +62,9 @@ namespace Wizard_Interface
                 while (time != time2);
             }
         }
+
+        /// <summary>Raised with the code 9 when the logs were saved, so that a step that failed before is cleared.</summary>
+        public event updateTree LogDoneTreeTime;
 
         public LogCollection()
         {
@@ -131,6 +135,7 @@ namespace Wizard_Interface
                     SimpleLogger.reopen();
                     this.logStatus.Visible = true;
                     this.logStatus.Text = "Log files were successfully saved. Please press NEXT to continue the wizard.";
+                    LogDoneTreeTime?.Invoke(9);
                 }
             }
             catch

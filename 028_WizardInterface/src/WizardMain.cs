@@ -55,6 +55,7 @@ namespace Wizard_Interface
             networkDetector.buttonTime += new buttons(setButtons);
             ipSetup.IPButtonTime += new buttons(setButtons);
             logCollection.LogFailTreeTime += new failUpdateTree(failStep);
+            logCollection.LogDoneTreeTime += new updateTree(unmarkStep);
 
             pages = new Form[] { welcome, installCheck, networkDetector, ipSetup, logCollection, finish };
             for (int i = 0; i < pages.Length; i++)

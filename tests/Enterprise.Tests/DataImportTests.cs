@@ -110,8 +110,9 @@ namespace Enterprise.Tests
         }
 
         // one ELROLIA batch: note 1 (serial corrected), check 2, ticket 3, note 4 declared invalid,
-        // unknown document 5 that a denomination correction makes a note; batch 1001, sub-batch 1
-        void WriteElroliaBatch(string deviceId, int firstDocument, int lastDocument, bool end)
+        // unknown document 5 that a denomination correction makes a note; batch 1001, sub-batch 1;
+        // with secondSubBatch, sub-batch 2 holds note 6 and check 7
+        void WriteElroliaBatch(string deviceId, int firstDocument, int lastDocument, bool end, bool secondSubBatch = false)
         {
             DeviceDataAdapter adapter = Receive("CONTROL,DEVINIT," + deviceId + ",ELROLIA,127.0.0.1,127.0.0.1,127.0.0.1;");
             string now = "12/18/2026 10:00:00";
@@ -127,7 +128,25 @@ namespace Enterprise.Tests
                 new[] { "1", "USD", "0", "123456789012345678" },
                 new[] { "2", "USD", "3", "CD87654321E" },
                 new[] { "0", "", "0", "UNKNOWN" },
+                new[] { "2", "USD", "5", "EF11223344G" },
+                new[] { "0", "USD", "0", "T011000015T 1234567890O 0007" },
             };
+            SendDocuments(adapter, documents, firstDocument, lastDocument);
+            if (!end)
+                return;
+            SendControls(adapter, "VALDOC," + deviceId + ",1,2,3,5", "INVALDOC," + deviceId + ",4", "OCRCorrection,SerialNumber,1,AB12345679C",
+                         "DENOMCorrection,5,USD,4", "ENDSUB," + deviceId + "," + now + ",1001,1,5");
+            if (secondSubBatch)
+            {
+                SendControls(adapter, "STARTSUB," + deviceId + "," + now + ",1001,2");
+                SendDocuments(adapter, documents, 6, 7);
+                SendControls(adapter, "VALDOC," + deviceId + ",6,7", "ENDSUB," + deviceId + "," + now + ",1001,2,2");
+            }
+            SendControls(adapter, "ENDBATCH," + deviceId + "," + now + ",1001," + (secondSubBatch ? 2 : 1));
+        }
+
+        static void SendDocuments(DeviceDataAdapter adapter, string[][] documents, int firstDocument, int lastDocument)
+        {
             for (int d = firstDocument; d <= lastDocument; d++)
             {
                 string[] doc = documents[d - 1];
@@ -137,10 +156,11 @@ namespace Enterprise.Tests
                 adapter.ProcessMessage(Packet(1, (uint)d, 1, type, doc[1], doc[2], doc[3]));
                 Thread.Sleep(15);
             }
-            if (!end)
-                return;
-            foreach (string control in new[] { "VALDOC," + deviceId + ",1,2,3,5", "INVALDOC," + deviceId + ",4", "OCRCorrection,SerialNumber,1,AB12345679C",
-                                               "DENOMCorrection,5,USD,4", "ENDSUB," + deviceId + "," + now + ",1001,1,5", "ENDBATCH," + deviceId + "," + now + ",1001,1" })
+        }
+
+        static void SendControls(DeviceDataAdapter adapter, params string[] controls)
+        {
+            foreach (string control in controls)
             {
                 Thread.Sleep(15);
                 adapter.ProcessMessage(Encoding.UTF8.GetBytes("CONTROL," + control + ";"));
@@ -260,7 +280,6 @@ namespace Enterprise.Tests
 
         [Theory]
         [InlineData("IMSXMLOUT", "*.xml", 1)]
-        [InlineData("IMSELAVONOUT", "*.ciff", 2)]
         [InlineData("NONE", "*.*", 0)]
         public void OutFileTypeChoosesTheWriter(string outFileType, string pattern, int count)
         {
@@ -278,18 +297,28 @@ namespace Enterprise.Tests
                 plain.ReadXml(written[0]);
                 Assert.Equal(2, plain.Tables["Notes"].Rows.Count);
             }
-            if (outFileType == "IMSELAVONOUT")
-            {
-                // EBCDIC records: one note and the first check as the BAT record
-                Encoding ebcdic = Encoding.GetEncoding("IBM500");
-                string notes = ebcdic.GetString(File.ReadAllBytes(written.Single(f => f.EndsWith("-Notes.ciff"))));
-                string checks = ebcdic.GetString(File.ReadAllBytes(written.Single(f => f.EndsWith("-Checks.ciff"))));
-                Assert.Contains("HEADER", notes);
-                Assert.Contains("USBECSOSI NOT", notes);
-                Assert.Contains("AB12345679C", notes);
-                Assert.Contains("USBECSOSI BAT", checks);
-                Assert.Contains("1       TRAILER", checks);
-            }
+        }
+
+        [Fact]
+        public void CiffWriterTakesTheValidDocumentsOfEverySubBatch()
+        {
+            WriteElroliaBatch("DEV4", 1, 5, true, true);
+            string ciff = Path.Combine(root, "ciff");
+            using (ExampleProcess examples = new ExampleProcess())
+                Assert.Contains("1 batches completed, output written to", examples.Run("import " + receiver + " " + ciff + " IMSDBFree IMSELAVONOUT"));
+
+            // EBCDIC records: notes 1 and 6 (the corrected unknown document 5 keeps no valid flag); the first check as
+            // the BAT record, then check 7; each trailer counts the records of both sub-batches
+            Encoding ebcdic = Encoding.GetEncoding("IBM500");
+            string notes = ebcdic.GetString(File.ReadAllBytes(Directory.GetFiles(ciff, "*-Notes.ciff").Single()));
+            string checks = ebcdic.GetString(File.ReadAllBytes(Directory.GetFiles(ciff, "*-Checks.ciff").Single()));
+            Assert.Contains("HEADER", notes);
+            Assert.Contains("USBECSOSI NOT", notes);
+            Assert.Contains("AB12345679C", notes);
+            Assert.Contains("EF11223344G", notes);
+            Assert.Contains("2       TRAILER", notes);
+            Assert.Contains("USBECSOSI BAT", checks);
+            Assert.Contains("2       TRAILER", checks);
         }
 
         [Fact]

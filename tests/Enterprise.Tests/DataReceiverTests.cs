@@ -384,6 +384,10 @@ namespace Enterprise.Tests
 
                 client.Send(new CALogConfigMessage(set, true, false, "Level4", receiver.StorePath));
                 Assert.Equal("Level4", client.Expect<CALogConfigMessage>().LoggingLevel);
+                // an unknown level changes nothing, neither the level nor the switches beside it
+                client.Send(new CALogConfigMessage(set, false, true, "NoSuchLevel", receiver.StorePath));
+                CALogConfigMessage unchanged = client.Request<CALogConfigMessage>(new CALogConfigMessage(get));
+                Assert.Equal("Level4 True False", unchanged.LoggingLevel + " " + unchanged.ConsoleLogging + " " + unchanged.FileLogging);
                 client.Send(new CALogConfigMessage(set, true, false, "Level3", receiver.StorePath));
                 Assert.Equal("Level3", client.Request<CALogConfigMessage>(new CALogConfigMessage(get), m => m.LoggingLevel == "Level3").LoggingLevel);
 

@@ -129,6 +129,9 @@ namespace Enterprise.Tests
             Assert.Equal(12, Regex.Matches(output, "refused \\(Improperly formatted MICR line.\\)").Count);
             Match chase = Regex.Match(output, "deposit Chase SFTP signed: 3 items, 123, 1 batches -> .*/(DESK0001\\.[0-9]{14}\\.x937)");
             Assert.True(chase.Success, output);
+            // BofA counts every item it writes: the deposit slip, the checks, and where the profile has them the adjustment and cash-in ticket
+            Assert.Contains("deposit BofA SFTP encrypted: 4 items, 123, 1 batches", output);
+            Assert.Contains("deposit BofA HTTPS signed and encrypted: 6 items, 123, 1 batches", output);
             Assert.Contains("PGP: signature verified True, content equals the ICL True", output);
             Assert.Contains("an ICL file header first: True, signature verified True", output);
             Assert.Contains("an ICL file header first: True, not signed", output);
@@ -150,9 +153,12 @@ namespace Enterprise.Tests
         [Fact]
         public void FolderDeposits_WriteXmlAndTiffsAndCopyThemToTheDestination()
         {
-            string output = Run(Profiles("CheckAlt folder", "NCR folder"), 31);
+            string output = Run(Profiles("CheckAlt folder", "NCR folder"), 31, 32);
 
             Assert.Equal(2, Regex.Matches(output, "upload: success").Count);
+            // both batches' declared totals (258 and 261) and items (3 checks and the deposit slip each)
+            Assert.Contains("deposit CheckAlt folder: 8 items, 519, 2 batches", output);
+            Assert.Contains("deposit NCR folder: 8 items, 519, 2 batches", output);
             string checkAlt = Path.Combine(servers.Folder, "CheckAltErasConfig"), ncr = Path.Combine(servers.Folder, "NCRAptraConfig");
             Assert.Contains("<MICR>*101* T011000015T 123451*</MICR>", File.ReadAllText(Directory.GetFiles(checkAlt, "31-trans.*.xml").Single()));
             Assert.Equal(6, Directory.GetFiles(checkAlt, "Ckimg.31.*.tif").Length);

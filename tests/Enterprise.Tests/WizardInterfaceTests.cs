@@ -88,11 +88,15 @@ namespace Enterprise.Tests
                     Assert.False(next.Enabled);
                     Pump(() => next.Enabled, 30000);
                     next.PerformClick();
-                    Assert.IsType<LogCollection>(Shown(main));
+                    LogCollection logs = Assert.IsType<LogCollection>(Shown(main));
+                    // a cancelled collection marks the step red; collected on a retry, NEXT marks it green
+                    TreeView steps = Field<TreeView>(main, "steps");
+                    CollectLogs(logs, null);
+                    Assert.Equal(System.Drawing.Color.Red, steps.Nodes["9"].ForeColor);
+                    CollectLogs(logs, Path.Combine(work, "walk-logs.zip"));
                     next.PerformClick();
                     Assert.IsType<Finish>(Shown(main));
                     Assert.Equal("FINISH", next.Text);
-                    TreeView steps = Field<TreeView>(main, "steps");
                     Assert.Equal(new[] { "Welcome", "VELLENO Check", "Network Adapter", "PC IP Address", "Log Collection" },
                         steps.Nodes.Cast<TreeNode>().Where(node => node.ForeColor == System.Drawing.Color.Green).Select(node => node.Text));
                 }
@@ -218,6 +222,13 @@ namespace Enterprise.Tests
                 Assert.Equal(new[] { false, true }, buttonEvents);
                 Assert.True(page.next());
                 Assert.Equal("netsh|int|ip|set|address|" + up + "|static|127.0.0.5|255.255.255.0", File.ReadAllText(netshLog).Trim());
+
+                // an address edited after it was set is set again on NEXT
+                Field<Control>(page, "ipAddress").Text = "127.0.0.7";
+                Assert.False(page.next());
+                Pump(() => buttonEvents.Count == 4, 30000);
+                Assert.True(page.next());
+                Assert.Equal("netsh|int|ip|set|address|" + up + "|static|127.0.0.7|255.255.255.0", File.ReadAllLines(netshLog).Last());
             }
             finally
             {
@@ -238,19 +249,10 @@ namespace Enterprise.Tests
             int failed = 0;
             page.LogFailTreeTime += node => failed++;
             page.Show();
-            SaveFileDialog dialog = Field<SaveFileDialog>(page, "saveLog");
-            Timer answer = new Timer { Interval = 300 };
-            answer.Tick += (sender, e) =>
-            {
-                answer.Stop();
-                Field<ComboBox>(dialog, "fileNameComboBox", typeof(FileDialog)).Text = zip;
-                Field<Button>(dialog, "openSaveButton", typeof(FileDialog)).PerformClick();
-            };
             try
             {
                 Assert.True(page.check());
-                answer.Start();
-                Field<Button>(page, "collect").PerformClick();
+                CollectLogs(page, zip);
 
                 Assert.Equal(0, failed);
                 Assert.Equal("Log files were successfully saved. Please press NEXT to continue the wizard.", Field<Label>(page, "logStatus").Text);
@@ -268,8 +270,29 @@ namespace Enterprise.Tests
             }
             finally
             {
-                answer.Dispose();
                 page.Dispose();
+            }
+        }
+
+        /// <summary>Presses the page's collect button and answers its save dialog with the file, or cancels it when the file is null.</summary>
+        static void CollectLogs(LogCollection page, string zip)
+        {
+            SaveFileDialog dialog = Field<SaveFileDialog>(page, "saveLog");
+            using (Timer answer = new Timer { Interval = 300 })
+            {
+                answer.Tick += (sender, e) =>
+                {
+                    answer.Stop();
+                    if (zip == null)
+                    {
+                        Field<Button>(dialog, "cancelButton", typeof(FileDialog)).PerformClick();
+                        return;
+                    }
+                    Field<ComboBox>(dialog, "fileNameComboBox", typeof(FileDialog)).Text = zip;
+                    Field<Button>(dialog, "openSaveButton", typeof(FileDialog)).PerformClick();
+                };
+                answer.Start();
+                Field<Button>(page, "collect").PerformClick();
             }
         }
 
