@@ -1,8 +1,9 @@
 // Stand-in for the CAR/LAR service (not in the tree) that 010 ARServiceConnection reaches on ServicePorts.CARLAR.
 // CarLarStart makes a client's stream ready (answered CarLarReady), CarLarStop ends it. Each Document of a
 // started client is queued; a worker reads the front TIFF and answers a CarLarResult: the courtesy and legal
-// amount are the amount text the image carries in its ImageDescription tag (as the engine stand-in in
-// stubs/orbocapi reads it; none gives an empty amount with confidence 0), and the image quality failures are
+// amount are the amount text the image carries in its ImageDescription tag, read as the engine stand-in in
+// stubs/orbocapi reads it (digits and one point, thousands commas dropped: "$1,250.00" is 1250.00; none gives an
+// empty amount with confidence 0), and the image quality failures are
 // measured on the whole document ("Document: UNREADABLE", "TOODARK" above half dark pixels, "TOOBRIGHT" below
 // 0.5 %). CarLarStream Flush drops the client's queued documents, IsEmpty is answered Empty or NotEmpty.
 // Run: CarLarService.exe [PORT]   (default 5160; stops on Enter or end of input)
@@ -119,8 +120,8 @@ namespace CarLarService
                 using (Tiff tiff = Tiff.ClientOpen("front", "r", new MemoryStream(image ?? new byte[0]), new TiffStream()))
                 {
                     FieldValue[] description = tiff.GetField(TiffTag.IMAGEDESCRIPTION);
-                    Match match = description == null ? Match.Empty : Regex.Match(description[0].ToString(), @"\d+(\.\d+)?");
-                    amount = match.Success ? match.Value : "";
+                    Match match = description == null ? Match.Empty : Regex.Match(description[0].ToString(), @"\d[\d,]*(\.[\d,]*)?");
+                    amount = match.Success ? match.Value.Replace(",", "") : "";
 
                     int width = tiff.GetField(TiffTag.IMAGEWIDTH)[0].ToInt(), height = tiff.GetField(TiffTag.IMAGELENGTH)[0].ToInt();
                     int[] raster = new int[width * height];

@@ -36,10 +36,12 @@ namespace Enterprise.Tests
         {
             string shim = ExampleProcess.TreeFile("stubs/SerialPty/libptymodem.so");
             string counter = ExampleProcess.TreeFile("stubs/SerialPty/jetscan-counter.sh");
-            using (Process socat = SerialPair("/dev/ttyUSB360", "EXEC:\"" + counter + " 6 1 3 0 2 1 5 0 1\""))
+            using (Process socat = SerialPair("/dev/ttyUSB360", "EXEC:\"" + counter + " 1 1 3 0 2 1 5 0 1\""))
             {
+                // the counter reports after 1 s; the report waits on the line for a reader that opens later
+                Thread.Sleep(3000);
                 string counted = examples.Run("deposit classic /dev/ttyUSB360", shim);
-                socat.WaitForExit(5000);
+                socat.Kill();
                 Assert.Contains("counted 12 notes, $223: 3 x $1, 0 x $2, 2 x $5, 1 x $10, 5 x $20, 0 x $50, 1 x $100", counted);
             }
 
