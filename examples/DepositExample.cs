@@ -12,14 +12,15 @@ namespace Examples
 {
     /// <summary>
     /// The deposit desk's part for 012/016/025/005 (the desk application is not in the tree). Servers come from
-    /// examples/deposit-servers.sh (sshd PORTBASE+22, vsftpd PORTBASE+21, files in /var/lib/icldrop); this example hosts
-    /// the HTTPS receiver (PORTBASE+43), the WCF DepositProxy (PORTBASE+8) and the SMTP receiver (PORTBASE+25) stand-ins.
+    /// examples/deposit-servers.sh (sshd PORTBASE+22, vsftpd PORTBASE+21, files in /var/lib/icldrop; aiosmtpd PORTBASE+25,
+    /// mail in the Maildir SERVERS/mail); this example hosts the HTTPS receiver (PORTBASE+43) and the WCF DepositProxy
+    /// (PORTBASE+8) stand-ins.
     ///   bankdeposit profiles PROFILES SERVERS PORTBASE KEYS   one profile per bank, pointed at those servers; KEYS: pub.asc, sec.asc
     ///   bankdeposit run PROFILES SERVERS PORTBASE BATCH... [--dialog]   each profile gets a copy of the batches; CreateDeposit, a bad
     ///                                  MICR to ValidateMicr, Upload by each manager (in the WPF UploadDialog with --dialog, Windows
     ///                                  only), PGP checks, then SendViaProxy of each deposit
     ///   bankdeposit sftp HOST PORT USER PASSWORD FILE CIPHER   025 SftpTransfer2.Upload into the login folder
-    ///   bankdeposit mail PROFILE SERVERS PORTBASE   BriroRo notification mail to the SMTP receiver
+    ///   bankdeposit mail PROFILE SERVERS PORTBASE   BriroRo notification mail to aiosmtpd; prints the message it stored
     /// </summary>
     static class DepositExample
     {
@@ -233,20 +234,13 @@ namespace Examples
             profile.DestinationEmail = "treasury@deposit.test; audit@deposit.test";
             profile.Subject = "Deposit uploaded";
             profile.BodyTitle = "Deposit " + profile.Name;
-            SmtpReceiver.MailReceiver smtp = new SmtpReceiver.MailReceiver(portBase + 25, Path.Combine(servers, "server.pfx"), "serverpw", Path.Combine(servers, "mail"));
-            smtp.Start();
-            try
-            {
-                bool sent = new BriroRo(profile).SendMessage(1234.56M, 3);
-                Console.WriteLine("SendMessage: " + sent);
-                foreach (string path in smtp.Received)
-                    Console.WriteLine(path + ":\n" + File.ReadAllText(path));
-                return sent ? 0 : 1;
-            }
-            finally
-            {
-                smtp.Stop();
-            }
+            string maildir = Path.Combine(servers, "mail", "new");
+            string[] before = Directory.GetFiles(maildir);
+            bool sent = new BriroRo(profile).SendMessage(1234.56M, 3);
+            Console.WriteLine("SendMessage: " + sent);
+            foreach (string path in Directory.GetFiles(maildir).Except(before))
+                Console.WriteLine(path + ":\n" + File.ReadAllText(path));
+            return sent ? 0 : 1;
         }
     }
 }

@@ -3,6 +3,8 @@
 #   deposit-servers.sh start DIR PORTBASE   OpenSSH sshd on PORTBASE+22 (aes128-cbc allowed for the Chase path;
 #                                           also on 22 when free, where Fiserv's upload always goes)
 #                                           and vsftpd (FTP and explicit FTPS) on PORTBASE+21, passive PORTBASE+30..39;
+#                                           aiosmtpd (SMTP, STARTTLS required, login desk@deposit.test / mail-pw) on
+#                                           PORTBASE+25, each message stored in the Maildir DIR/mail;
 #                                           writes DIR/ca.crt, DIR/server.pfx (password serverpw), DIR/client.pfx (clientpw)
 #                                           and trusts ca.crt in Mono's user store until stop
 #   deposit-servers.sh stop DIR
@@ -12,7 +14,7 @@ cmd=$1 dir=$(realpath -m "$2")
 user=icldrop home=/var/lib/icldrop
 
 if [ "$cmd" = stop ]; then
-  for p in sshd vsftpd; do
+  for p in sshd vsftpd aiosmtpd; do
     [ -f "$dir/$p.pid" ] && kill "$(cat "$dir/$p.pid")" 2>/dev/null || true
     rm -f "$dir/$p.pid"
   done
@@ -97,7 +99,25 @@ CFG
 /usr/sbin/vsftpd "$dir/vsftpd.conf" >"$dir/vsftpd.log" 2>&1 &
 echo $! > "$dir/vsftpd.pid"
 
-for port in $((base + 22)) $((base + 21)); do
+# aiosmtpd: Mono's SmtpClient offers only SSL3/TLS 1.0, whose signatures OpenSSL 3 allows at security level 0;
+# aiosmtpd's command line takes no login, so its main runs with one login check as the AUTH callback
+cat > "$dir/aiosmtpd-openssl.cnf" <<CFG
+openssl_conf = openssl_init
+[openssl_init]
+ssl_conf = ssl_sect
+[ssl_sect]
+system_default = tls_sect
+[tls_sect]
+CipherString = DEFAULT@SECLEVEL=0
+CFG
+mkdir -p "$dir/mail/new" "$dir/mail/cur" "$dir/mail/tmp"
+OPENSSL_CONF="$dir/aiosmtpd-openssl.cnf" /usr/bin/python3 -c 'import functools, aiosmtpd.main as m
+m.SMTP = functools.partial(m.SMTP, auth_callback=lambda mechanism, login, password: (login, password) == (b"desk@deposit.test", b"mail-pw"))
+m.main()' -n -l 127.0.0.1:$((base + 25)) --tlscert "$dir/server.crt" --tlskey "$dir/server.key" \
+  -c aiosmtpd.handlers.Mailbox "$dir/mail" >"$dir/aiosmtpd.log" 2>&1 &
+echo $! > "$dir/aiosmtpd.pid"
+
+for port in $((base + 22)) $((base + 21)) $((base + 25)); do
   for i in $(seq 50); do
     (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && break
     sleep 0.1

@@ -15,8 +15,8 @@ namespace Enterprise.Tests
     /// <summary>
     /// The deposit managers read their ICLConfig, batches, deposits and counters beside the entry assembly and in HKLM,
     /// so each job runs the bankdeposit example from a copy of Examples.exe in a fresh folder with its own registry store,
-    /// against the loopback servers of DepositServers (sshd 37022, vsftpd 37021) and the stand-ins the example hosts
-    /// (HTTPS 37043, WCF 37008, SMTP 37025).
+    /// against the loopback servers of DepositServers (sshd 37022, vsftpd 37021, aiosmtpd 37025) and the stand-ins the
+    /// example hosts (HTTPS 37043, WCF 37008).
     /// </summary>
     [Collection("deposit servers")]
     public class DepositManagerJobsTests : IDisposable
@@ -177,7 +177,7 @@ namespace Enterprise.Tests
             string output = Example("bankdeposit mail " + Quote(Path.Combine(folder, "all", "ANSI FTPS.xml")) + " " + servers.Folder + " " + DepositServers.PortBase);
 
             Assert.Contains("SendMessage: True", output);
-            Assert.Contains("X-Envelope-To: treasury@deposit.test, audit@deposit.test", output);
+            Assert.Contains("X-RcptTo: treasury@deposit.test, audit@deposit.test", output);
             Assert.Contains("Total = 1234.56", output);
         }
     }

@@ -7,7 +7,8 @@ namespace Enterprise.Tests
 {
     /// <summary>
     /// The upload servers of the deposit tests, started once on loopback ports 37000+ by examples/deposit-servers.sh:
-    /// sshd on 37022 and vsftpd (FTP/FTPS) on 37021, both logging in the account icldrop whose home is /var/lib/icldrop.
+    /// sshd on 37022 and vsftpd (FTP/FTPS) on 37021, both logging in the account icldrop whose home is /var/lib/icldrop,
+    /// and aiosmtpd (STARTTLS) on 37025, which stores the mail in the Maildir Folder/mail.
     /// </summary>
     public class DepositServers : IDisposable
     {
