@@ -1,5 +1,5 @@
-// Part of the HTTPS upload receiver and SMTP receiver stand-ins (compiled into both): a TCP listener on a
-// loopback port that serves each accepted connection on its own background thread until it is stopped.
+// Part of the HTTPS upload receiver stand-in: a TCP listener on a loopback port that serves each accepted
+// connection on its own background thread until it is stopped.
 using System;
 using System.Net;
 using System.Net.Sockets;
