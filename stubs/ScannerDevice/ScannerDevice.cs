@@ -1,9 +1,11 @@
 // Stand-in for a scanner/counting device (BRIRARA2, ELROLIA, i400, LCSSIM) that talks to the
 // DataReceiver (008) on its device port. The real devices are not available; this plays their side
 // of the protocol: DEVINIT on a control socket, data sockets from the declared addresses that echo
-// the receiver's ping, GETTIME, batches with sub-batches and image packets built from TIFF files,
-// VALDOC, ENDSUB, ENDBATCH, and answers to the receiver's commands (STARTCOUNTING, MACHINESTATUS,
-// GET/SETDEVCFG(EX), GETCOUNTS, PAUSE/RESUMEPROCESSING, READYTOFEED, ...).
+// the receiver's ping, GETTIME, batches with sub-batches and image packets built from TIFF files
+// (each document a US-dollar note with its denomination and serial, or a check with its MICR),
+// VALDOC, ENDSUB and ENDBATCH with the counts and denominations of the valid documents, and answers
+// to the receiver's commands (STARTCOUNTING, MACHINESTATUS, GET/SETDEVCFG(EX), GETCOUNTS,
+// PAUSE/RESUMEPROCESSING, READYTOFEED, ...).
 // Image packet layouts: 019_EvbeVio/src/ELROLIADataFileParsing.cs (ELROLIA, BRIRARA2, i400) and
 // 019_EvbeVio/src/OrgDataFileParsing.cs (LCSSIM).
 using System;
@@ -12,6 +14,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -29,6 +32,12 @@ namespace ScannerDeviceStandIn
 
         /// <summary>TIFF files; document n uses file 2n as front and 2n+1 as back (wrapping round).</summary>
         public List<string> ImageFiles = new List<string>();
+        /// <summary>What document n is (wrapping round): { currency, value 1-100, serial } for a note, { MICR } for a check
+        /// in US dollars; null or none: a check whose MICR ends in its sequence number.</summary>
+        public List<string[]> Documents = new List<string[]>();
+        // a note's packet carries the device's enumeration of its denomination (enumeration n = NoteValues[n - 1]),
+        // which the importer maps back through the Denominations table (018_VELLENODataBase/CurrencyDef.xml)
+        private static readonly decimal[] NoteValues = { 1, 2, 5, 10, 20, 50, 100 };
         public int SubBatchesPerCount = 2;
         public int DocumentsPerSubBatch = 2;
         /// <summary>A sub-batch (1-based) whose pocket the operator cancels instead of validating it; 0 = none.</summary>
@@ -116,6 +125,7 @@ namespace ScannerDeviceStandIn
             lastBatch = batch;
             int subBatches = 0;
             int sent = 0;
+            List<string[]> batchDocuments = new List<string[]>();
             for (int s = 1; s <= SubBatchesPerCount && sent < documentLimit && !stopRequested; s++)
             {
                 string sub = s.ToString("000");
@@ -128,12 +138,13 @@ namespace ScannerDeviceStandIn
                 lastSubBatch = sub;
                 subBatches++;
                 List<string> valid = new List<string>();
+                List<string[]> validDocuments = new List<string[]>();
                 for (int d = 0; d < DocumentsPerSubBatch && sent < documentLimit && !stopRequested; d++)
                 {
                     while (paused)
                         Thread.Sleep(50);
                     uint seq = ++sequenceNumber;
-                    SendDocument(seq, sent);
+                    validDocuments.Add(SendDocument(seq, sent));
                     Thread.Sleep(StackingMilliseconds);
                     valid.Add(seq.ToString());
                     sent++;
@@ -143,44 +154,65 @@ namespace ScannerDeviceStandIn
                 {
                     Request("CONTROL,POCKETCANCELLED,0;");
                     valid.Clear();
+                    validDocuments.Clear();
                 }
                 if (!IsLcsSim && valid.Count > 0)
                     Request("CONTROL,VALDOC," + DeviceId + "," + string.Join(",", valid) + End);
-                Request("CONTROL,ENDSUB," + DeviceId + "," + Now() + "," + batch + "," + sub + "," + valid.Count + End);
+                Request("CONTROL,ENDSUB," + DeviceId + "," + Now() + "," + batch + "," + sub + "," + valid.Count + Totals(validDocuments, 1) + End);
+                batchDocuments.AddRange(validDocuments);
             }
-            Request("CONTROL,ENDBATCH," + DeviceId + "," + Now() + "," + batch + "," + subBatches + End);
+            Request("CONTROL,ENDBATCH," + DeviceId + "," + Now() + "," + batch + "," + subBatches + Totals(batchDocuments, 5) + End);
             Trace("batch " + batch + " sent: " + sent + " documents in " + subBatches + " sub-batches");
         }
 
-        private void SendDocument(uint seq, int index)
+        // ENDSUB fields 7-12 / ENDBATCH fields 6-15 as the adapter hands them on (ELROLIADataAdapter SendEndSub/SendEndBatch):
+        // note value, note count, check count, ticket count (none are sent), unused fields, then the notes as
+        // "CUR:denomination_count:..." (the first note's currency; checks only: USD)
+        private string Totals(List<string[]> documents, int unusedFields)
+        {
+            if (IsLcsSim)
+                return ""; // the LCSSIM adapter reads no totals
+            List<decimal> notes = documents.Where(d => d.Length == 3).Select(n => decimal.Parse(n[1], CultureInfo.InvariantCulture)).ToList();
+            string list = documents.Where(d => d.Length == 3).Select(n => n[0]).DefaultIfEmpty("USD").First()
+                          + string.Concat(notes.GroupBy(n => n).OrderBy(g => g.Key).Select(g => ":" + g.Key.ToString(CultureInfo.InvariantCulture) + "_" + g.Count()));
+            return "," + notes.Sum().ToString(CultureInfo.InvariantCulture) + "," + notes.Count + "," + (documents.Count - notes.Count) + ",0"
+                   + new string(',', unusedFields + 1) + list;
+        }
+
+        /// <summary>Sends document number index (0-based) and returns what it is (see Documents).</summary>
+        private string[] SendDocument(uint seq, int index)
         {
             byte[] front = File.ReadAllBytes(ImageFiles[(2 * index) % ImageFiles.Count]);
             byte[] back = File.ReadAllBytes(ImageFiles[(2 * index + 1) % ImageFiles.Count]);
+            string[] document = (Documents.Count > 0 ? Documents[index % Documents.Count] : null) ?? new[] { "T011000015T 1234567890O " + seq.ToString("0000") };
             if (IsLcsSim)
             {
                 SendLcsImage(front);
-                return;
+                return document;
             }
-            data.Send(ImagePacket(2, seq, 0, 2, new byte[0]));
-            data.Send(ImagePacket(1, seq, 0, 0, front));
-            data.Send(ImagePacket(1, seq, 1, 0, back));
+            data.Send(ImagePacket(2, seq, 0, 2, document, new byte[0]));
+            data.Send(ImagePacket(1, seq, 0, 0, document, front));
+            data.Send(ImagePacket(1, seq, 1, 0, document, back));
+            return document;
         }
 
-        // ELROLIA/BRIRARA2/i400 packet: 49-byte header, MICR line, TIFF (a check in US dollars)
-        private static byte[] ImagePacket(int packetType, uint seq, byte facing, byte imageCount, byte[] tiff)
+        // ELROLIA/BRIRARA2/i400 packet: 49-byte header, serial or MICR line, TIFF (a note, or a check in US dollars)
+        private static byte[] ImagePacket(int packetType, uint seq, byte facing, byte imageCount, string[] document, byte[] tiff)
         {
-            byte[] serial = Encoding.ASCII.GetBytes(tiff.Length > 0 ? "T011000015T 1234567890O " + seq.ToString("0000") : "");
+            bool note = document.Length == 3;
+            byte[] serial = Encoding.ASCII.GetBytes(tiff.Length > 0 ? document[document.Length - 1] : "");
             MemoryStream packet = new MemoryStream();
             BinaryWriter w = new BinaryWriter(packet);
             w.Write(packetType);
             w.Write(49 + serial.Length + tiff.Length);
             w.Write(seq);
             w.Write(facing);
-            w.Write((byte)0);          // check
+            w.Write((byte)(note ? 2 : 0));  // note or check
             w.Write(imageCount);
             w.Write((byte)serial.Length);
-            w.Write(Encoding.ASCII.GetBytes("USD"));
-            w.Write(Encoding.ASCII.GetBytes("0".PadRight(8, '\0')));
+            w.Write(Encoding.ASCII.GetBytes(note ? document[0] : "USD"));
+            string enumeration = note ? (Array.IndexOf(NoteValues, decimal.Parse(document[1], CultureInfo.InvariantCulture)) + 1).ToString() : "0";
+            w.Write(Encoding.ASCII.GetBytes(enumeration.PadRight(8, '\0')));
             w.Write((short)0);
             w.Write(new byte[20]);
             w.Write(serial);
