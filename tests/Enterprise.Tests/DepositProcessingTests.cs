@@ -113,15 +113,17 @@ namespace Enterprise.Tests
             {
                 Assert.Equal("ACK;", device.Connect());
                 device.CancelPocketInSubBatch = 2;
+                device.Documents.AddRange(new[] { new[] { "USD", "20", "AB12345678C" }, new[] { "USD", "5", "CD12345678A" },
+                    new[] { "T021000021T 555666777O 1001" }, new[] { "USD", "100", "EF12345678B" } });
                 var client = new DataReceiverClient("127.0.0.1", ReceiverProcess.ClientPort);
                 var brirara = new JetScanBrirara(client, new VelroTo.RegistrySettings());
                 var documents = new System.Collections.Generic.List<string>();
                 var modes = new System.Collections.Generic.List<ProcessingMode>();
                 var ended = new ManualResetEventSlim();
-                brirara.IncomingDocument += doc => { lock (documents) documents.Add(doc.SequenceNumber + " " + doc.DocType + " " + doc.Micr); };
+                brirara.IncomingDocument += doc => { lock (documents) documents.Add(doc.SequenceNumber + " " + doc.DocType + " " + doc.Denomination + " " + doc.Micr); };
                 brirara.ModeChanged += mode => { lock (modes) modes.Add(mode); };
-                var subBatches = new System.Collections.Generic.List<int>();
-                brirara.CashValueUpdated += totals => { lock (subBatches) subBatches.Add(totals.SubBatch); };
+                var subBatches = new System.Collections.Generic.List<string>();
+                brirara.CashValueUpdated += totals => { lock (subBatches) subBatches.Add(totals.SubBatch + ": " + string.Join(", ", totals.Denominations.Select(d => d.Value + " x " + d.Key))); };
                 brirara.BatchEnded += ended.Set;
                 var invalidated = new System.Collections.Generic.List<uint>();
                 brirara.DocumentsInvalidated += list => { lock (invalidated) invalidated.AddRange(list.InvalidDocuments); };
@@ -136,9 +138,10 @@ namespace Enterprise.Tests
                     brirara.StartCounting();
                     Assert.True(ended.Wait(30000));
                     Assert.Equal(ProcessingMode.CHECK, Assert.Single(modes));
-                    Assert.Equal(new[] { 1, 2 }, subBatches.ToArray());
-                    Assert.Equal(new[] { "1 Check T011000015T 1234567890O 0001", "2 Check T011000015T 1234567890O 0002",
-                        "3 Check T011000015T 1234567890O 0003", "4 Check T011000015T 1234567890O 0004" }, documents);
+                    // the notes of each sub-batch's pocket; sub-batch 2's pocket was cancelled
+                    Assert.Equal(new[] { "1: 1 x 5, 1 x 20", "2: " }, subBatches.ToArray());
+                    // a note's denomination as the device enumerates it: 5 = $20, 3 = $5, 7 = $100
+                    Assert.Equal(new[] { "1 Note 5 AB12345678C", "2 Note 3 CD12345678A", "3 Check 0 T021000021T 555666777O 1001", "4 Note 7 EF12345678B" }, documents);
                     Assert.Equal(new uint[] { 3, 4 }, invalidated.OrderBy(n => n));
                     brirara.Disconnect();
                     Assert.Equal("Manually disconnected from the briraRa", brirara.Status.DisconnectReason);
