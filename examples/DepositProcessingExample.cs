@@ -187,8 +187,9 @@ namespace Examples
 
         /// <summary>
         /// comms [--service] [--engine-off] HOPPER: DepositComms over the LS scanner (its stand-in feeds the
-        /// documents in HOPPER), the briraRa (its Data Receiver not running here) and the amount recognition
-        /// (not connected with --engine-off); prints each ProcessedCheck the routing yields.
+        /// documents in HOPPER), the briraRa through the Data Receiver on localhost (when it is connected within
+        /// 3 s, it counts in CHECK mode after the LS stack) and the amount recognition (not connected with
+        /// --engine-off); prints each ProcessedCheck the routing yields.
         /// </summary>
         static int Comms(string[] args)
         {
@@ -200,8 +201,9 @@ namespace Examples
                 ? (IAmountRecognition)new AmountRecognition(registry, dispatcher)
                 : ConnectRecognition(service, dispatcher);
             var scanner = new LsScanner(dispatcher, new LsScannerExample.SequenceNumbers(), new EndorsementTransformer(registry));
-            var comms = new DepositComms(new JetScanBrirara(new DataReceiverClient("localhost", (int)DraviTia.ServicePorts.DataReceiver), registry),
-                recognition, scanner) { CarLarEnabled = true };
+            var receiver = new DataReceiverClient("localhost", (int)DraviTia.ServicePorts.DataReceiver);
+            var brirara = new JetScanBrirara(receiver, registry);
+            var comms = new DepositComms(brirara, recognition, scanner) { CarLarEnabled = true };
             DateTime last = DateTime.Now;
             int checks = 0;
             comms.ProcessedCheckEvent += check =>
@@ -211,6 +213,7 @@ namespace Examples
                 last = DateTime.Now;
             };
             scanner.ExceptionEvent += error => Console.WriteLine("scanner error: " + error.ErrorType);
+            receiver.Connect();
             scanner.Connect();
             for (int wait = 0; scanner.Status.State != ConnectionState.Connected && wait < 50; wait++)
                 Thread.Sleep(100);
@@ -221,6 +224,19 @@ namespace Examples
             while (DateTime.Now - last < TimeSpan.FromSeconds(3))
                 Thread.Sleep(100);
             scanner.Disconnect();
+            for (int wait = 0; brirara.Status.State != ConnectionState.Connected && wait < 30; wait++)
+                Thread.Sleep(100);
+            Console.WriteLine("briraRa: {0} {1}", brirara.Status.State, brirara.Status.SelectedSubDevice);
+            if (brirara.Status.State == ConnectionState.Connected)
+            {
+                brirara.SetMediaType(ProcessingMode.CHECK);
+                last = DateTime.Now;
+                brirara.StartCounting();
+                while (DateTime.Now - last < TimeSpan.FromSeconds(3))
+                    Thread.Sleep(100);
+                brirara.Disconnect();
+            }
+            receiver.Disconnect();
             DepositLicense.License.saveLicense();
             recognition.Disconnect();
             return checks > 0 ? 0 : 1;

@@ -59,7 +59,8 @@ namespace ScannerDeviceStandIn
         private bool doubleDetect = true;
         private uint sequenceNumber;
         private int batchCounter;
-        private int documentsCounted;
+        // what the last batch sent, for GETCOUNTS
+        private List<string[]> lastBatchSent = new List<string[]>();
         private string lastBatch = "", lastSubBatch = "";
         // SETDEVCFG values: speed, autostart, mode, depmode, currency, dpi, facing, depth
         private string[] devCfg = { "1200", "OFF", "COUNT", "NORMAL", "USD", "200", "BOTH", "1" };
@@ -123,6 +124,7 @@ namespace ScannerDeviceStandIn
             if (!Request("CONTROL,STARTBATCH," + DeviceId + "," + Now() + "," + batch + End).StartsWith("ACK"))
                 return;
             lastBatch = batch;
+            lastBatchSent = new List<string[]>();
             int subBatches = 0;
             int sent = 0;
             List<string[]> batchDocuments = new List<string[]>();
@@ -145,10 +147,10 @@ namespace ScannerDeviceStandIn
                         Thread.Sleep(50);
                     uint seq = ++sequenceNumber;
                     validDocuments.Add(SendDocument(seq, sent));
+                    lastBatchSent.Add(validDocuments[validDocuments.Count - 1]);
                     Thread.Sleep(StackingMilliseconds);
                     valid.Add(seq.ToString());
                     sent++;
-                    documentsCounted++;
                 }
                 if (s == CancelPocketInSubBatch)
                 {
@@ -211,7 +213,8 @@ namespace ScannerDeviceStandIn
             w.Write(imageCount);
             w.Write((byte)serial.Length);
             w.Write(Encoding.ASCII.GetBytes(note ? document[0] : "USD"));
-            string enumeration = note ? (Array.IndexOf(NoteValues, decimal.Parse(document[1], CultureInfo.InvariantCulture)) + 1).ToString() : "0";
+            // a check's denomination is 1, as the LS scanner gives it (0 with no serial is an unknown document)
+            string enumeration = note ? (Array.IndexOf(NoteValues, decimal.Parse(document[1], CultureInfo.InvariantCulture)) + 1).ToString() : "1";
             w.Write(Encoding.ASCII.GetBytes(enumeration.PadRight(8, '\0')));
             w.Write((short)0);
             w.Write(new byte[20]);
@@ -409,7 +412,10 @@ namespace ScannerDeviceStandIn
                     Notify("CONTROL,DEVCFGEX,1.0," + string.Join(",", devCfgEx) + ";");
                     break;
                 case "GETCOUNTS":
-                    Notify("CONTROL,COUNTVALUES," + lastBatch + "," + lastSubBatch + "," + documentsCounted + ",CHECK," + documentsCounted + ";");
+                    // the check count, then a denomination value and count for each kind of note sent in the last batch
+                    Notify("CONTROL,COUNTVALUES," + lastBatch + "," + lastSubBatch + "," + lastBatchSent.Count(d => d.Length != 3)
+                           + string.Concat(lastBatchSent.Where(d => d.Length == 3).GroupBy(n => decimal.Parse(n[1], CultureInfo.InvariantCulture)).OrderBy(g => g.Key)
+                               .Select(g => "," + g.Key.ToString(CultureInfo.InvariantCulture) + "," + g.Count())) + ";");
                     break;
                 case "READYTOFEED":
                     Request("CONTROL,READYTOFEEDSTATUS," + (ImageFiles.Count > 0 ? "1" : "0") + ",0;");

@@ -325,6 +325,7 @@ namespace Enterprise.Tests
             using (ScannerDevice device = receiver.Device("CTL1", "127.0.0.1", "127.0.0.2"))
             using (ReceiverClient client = new ReceiverClient())
             {
+                device.Documents.AddRange(new[] { new[] { "USD", "20", "AB12345678C" }, null });
                 Assert.Equal("ACK;", device.Connect());
                 OperationMode set = OperationMode.SetParameter, get = OperationMode.GetParameter;
                 Assert.Equal("1.0", client.Request<ReceiverInit>(new ClientInit(set, "1.0")).ProtocolVersion);
@@ -334,9 +335,9 @@ namespace Enterprise.Tests
                 client.Request<DevConnected>(new ConnectDev(set, "CTL1"));
                 Assert.DoesNotContain("CTL1", client.Request<AvailDevList>(new ListAvailDev(get)).DeviceList);
 
-                client.Request<Ack>(new StartCountingN(set, 1));
+                client.Request<Ack>(new StartCountingN(set, 2));
                 client.Expect<CountingStarted>();
-                client.Expect<Document>(m => m.SequenceNumber == 1);
+                client.Expect<Document>(m => m.SequenceNumber == 2);
                 client.Expect<CountingStopped>();
                 client.Request<Ack>(new StopCounting(set));
                 client.Expect<CountingStopped>();
@@ -352,7 +353,9 @@ namespace Enterprise.Tests
                 client.Request<Ack>(new GetDevCfgEx(get));
                 Assert.Equal("SORT", client.Expect<DevCfgEx>().Mode);
                 client.Request<Ack>(new GetCounts(get));
-                Assert.Equal("1", client.Expect<CountValues>().CheckCount);
+                // the check count, then each note denomination with its count
+                CountValues counts = client.Expect<CountValues>();
+                Assert.Equal("1 20 1", counts.CheckCount + " " + string.Join(",", counts.Denominations) + " " + string.Join(",", counts.Counts));
                 client.Request<Ack>(new SetDoubleDetect(set, false));
                 Assert.Equal("DOUBLEDETECT_OFF", client.Expect<MachineStatus>().SensorStatus);
                 client.Request<Ack>(new PauseProcessing(set));

@@ -108,6 +108,22 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void CommsRoutesTheBriraraChecksByTheirEncodedAmountOrThroughTheEngine()
+        {
+            using (var receiver = new ReceiverProcess(36022, false))
+            using (var device = receiver.Device("JSB2", "127.0.0.1", "127.0.0.2"))
+            {
+                device.ImageFiles.AddRange(new[] { ExampleProcess.TreeFile("examples/data/amounts/check2.tif"), device.ImageFiles[1] });
+                device.Documents.AddRange(new[] { new[] { "<000201< :021000021: 1234567890<$0000004250$" }, new[] { "<000202< :011000015: 55501234<" } });
+                device.SubBatchesPerCount = 1;
+                Assert.Equal("ACK;", device.Connect());
+                string routed = examples.Run("deposit comms " + Directory.CreateDirectory(Path.Combine(examples.Folder, "empty")).FullName);
+                Assert.Contains("item 1: amount \"00000042.50\" (100), legal \"\" (0), MICR <000201< :021000021: 1234567890<,", routed);
+                Assert.Contains("item 2: amount \"37.45\" (90), legal \"37.45\" (90), MICR <000202<", routed);
+            }
+        }
+
+        [Fact]
         public void BriraraThroughTheReceiverReservesTheDeviceSetsItsModeAndReceivesTheBatch()
         {
             using (var receiver = new ReceiverProcess(36021, false))
@@ -143,7 +159,7 @@ namespace Enterprise.Tests
                     // the notes of each sub-batch's pocket; sub-batch 2's pocket was cancelled
                     Assert.Equal(new[] { "1: 1 x 5, 1 x 20", "2: " }, subBatches.ToArray());
                     // a note's denomination as the device enumerates it: 5 = $20, 3 = $5, 7 = $100
-                    Assert.Equal(new[] { "1 Note 5 AB12345678C", "2 Note 3 CD12345678A", "3 Check 0 T021000021T 555666777O 1001", "4 Note 7 EF12345678B" }, documents);
+                    Assert.Equal(new[] { "1 Note 5 AB12345678C", "2 Note 3 CD12345678A", "3 Check 1 T021000021T 555666777O 1001", "4 Note 7 EF12345678B" }, documents);
                     Assert.Equal(new uint[] { 3, 4 }, invalidated.OrderBy(n => n));
                     brirara.Disconnect();
                     Assert.Equal("Manually disconnected from the briraRa", brirara.Status.DisconnectReason);
