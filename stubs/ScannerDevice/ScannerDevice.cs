@@ -146,8 +146,9 @@ namespace ScannerDeviceStandIn
                     while (paused)
                         Thread.Sleep(50);
                     uint seq = ++sequenceNumber;
-                    validDocuments.Add(SendDocument(seq, sent));
-                    lastBatchSent.Add(validDocuments[validDocuments.Count - 1]);
+                    string[] document = SendDocument(seq, sent);
+                    validDocuments.Add(document);
+                    lastBatchSent.Add(document);
                     Thread.Sleep(StackingMilliseconds);
                     valid.Add(seq.ToString());
                     sent++;
@@ -174,11 +175,16 @@ namespace ScannerDeviceStandIn
         {
             if (IsLcsSim)
                 return ""; // the LCSSIM adapter reads no totals
-            List<decimal> notes = documents.Where(d => d.Length == 3).Select(n => decimal.Parse(n[1], CultureInfo.InvariantCulture)).ToList();
+            List<decimal> notes = NoteValuesOf(documents);
             string list = documents.Where(d => d.Length == 3).Select(n => n[0]).DefaultIfEmpty("USD").First()
                           + string.Concat(notes.GroupBy(n => n).OrderBy(g => g.Key).Select(g => ":" + g.Key.ToString(CultureInfo.InvariantCulture) + "_" + g.Count()));
             return "," + notes.Sum().ToString(CultureInfo.InvariantCulture) + "," + notes.Count + "," + (documents.Count - notes.Count) + ",0"
                    + new string(',', unusedFields + 1) + list;
+        }
+
+        private static List<decimal> NoteValuesOf(List<string[]> documents)
+        {
+            return documents.Where(d => d.Length == 3).Select(n => decimal.Parse(n[1], CultureInfo.InvariantCulture)).ToList();
         }
 
         /// <summary>Sends document number index (0-based) and returns what it is (see Documents).</summary>
@@ -413,9 +419,9 @@ namespace ScannerDeviceStandIn
                     break;
                 case "GETCOUNTS":
                     // the check count, then a denomination value and count for each kind of note sent in the last batch
-                    Notify("CONTROL,COUNTVALUES," + lastBatch + "," + lastSubBatch + "," + lastBatchSent.Count(d => d.Length != 3)
-                           + string.Concat(lastBatchSent.Where(d => d.Length == 3).GroupBy(n => decimal.Parse(n[1], CultureInfo.InvariantCulture)).OrderBy(g => g.Key)
-                               .Select(g => "," + g.Key.ToString(CultureInfo.InvariantCulture) + "," + g.Count())) + ";");
+                    List<decimal> notes = NoteValuesOf(lastBatchSent);
+                    Notify("CONTROL,COUNTVALUES," + lastBatch + "," + lastSubBatch + "," + (lastBatchSent.Count - notes.Count)
+                           + string.Concat(notes.GroupBy(n => n).OrderBy(g => g.Key).Select(g => "," + g.Key.ToString(CultureInfo.InvariantCulture) + "," + g.Count())) + ";");
                     break;
                 case "READYTOFEED":
                     Request("CONTROL,READYTOFEEDSTATUS," + (ImageFiles.Count > 0 ? "1" : "0") + ",0;");
