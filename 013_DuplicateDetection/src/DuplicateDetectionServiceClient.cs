@@ -46,10 +46,11 @@ namespace DuplicateDetection
       itemsLimit = int.Parse(key.GetValue("itemsLimit", 50000).ToString());
       server = key.GetValue("server", server).ToString();
       port = int.Parse(key.GetValue("port", port).ToString());
-      duplicateServer = new CAClient(server, port);
+      duplicateServer = new CAClient();
       duplicateServer.HostConnected += duplicateServer_HostConnected;
       duplicateServer.HostLost += duplicateServer_HostLost;
       duplicateServer.MessageReceived += duplicateServer_MessageReceived;
+      duplicateServer.connect(server, port);
     }
 
     private bool duplicateServer_HostLost()

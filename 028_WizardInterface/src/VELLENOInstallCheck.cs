@@ -213,11 +213,12 @@ namespace Wizard_Interface
 		public VELLENOInstallCheck()
 		{
 			InitializeComponent();
-			receiverClient = new CAClient("localhost", 5156);
+			receiverClient = new CAClient();
 			receiverClient.IgnoreInvokeCheck = true;
 			receiverClient.MessageReceived += new CAHostMessageReceived(receiverClient_MessageReceived);
 			receiverClient.HostConnected += new CAHostConnected(receiverClient_HostConnected);
 			receiverClient.HostLost += new CAHostLost(receiverClient_HostLost);
+			receiverClient.connect("localhost", 5156);
 		}
 
 		/// <summary>

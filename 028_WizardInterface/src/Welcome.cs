@@ -71,11 +71,12 @@ namespace Wizard_Interface
         public Welcome()
         {
             this.InitializeComponent();
-            client = new CAClient("localhost", 5155);
+            client = new CAClient();
             client.IgnoreInvokeCheck = true;
             client.MessageReceived += client_MessageReceived;
             client.HostConnected += client_HostConnected;
             client.HostLost += receiverClient_HostLost;
+            client.connect("localhost", 5155);
         }
 
         private CAMessage client_HostConnected()
