@@ -123,6 +123,8 @@ namespace DraviTia
                         FlexLog.WriteLine("Socket Failed: " + e.Message, FlexLog.LogLevel.Always, "CAClientConnection");
                         if (ClientLost != null)
                             ClientLost(this);
+                        ShutDown();
+                        break;
                     }
                     catch (Exception e)
                     {
@@ -181,6 +183,10 @@ namespace DraviTia
                 TDRead.Abort();
             }
             catch { }
+            finally
+            {
+                MySocket.Close();
+            }
         }
 
         public void Send(CAMessage msg)
