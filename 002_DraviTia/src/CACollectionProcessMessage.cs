@@ -17,6 +17,8 @@ namespace DraviTia
     private void BuildMessage(OperationMode op, string machine, int resp)
     {
         Operation = op;
+        Machine = machine;
+        Response = resp;
 
         InitializeMessage();
 
