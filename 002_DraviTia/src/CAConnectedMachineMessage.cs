@@ -40,7 +40,7 @@ namespace DraviTia
 
       InitializeMessage();
 
-      machineNames = new List<string>();
+      machineNames = new List<string>(machines);
 
       XmlElement root = Doc.CreateElement("CAConnectedMachineMessage");
 
@@ -52,8 +52,7 @@ namespace DraviTia
       elem = Doc.CreateElement("MachineNames");
       foreach(string machName in machines)
       {
-        text = Doc.CreateTextNode(machName);
-        elem.AppendChild(text);
+        elem.AppendChild(Doc.CreateCDataSection(machName));
       }
       root.AppendChild(elem);
 
