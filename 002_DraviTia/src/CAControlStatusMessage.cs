@@ -133,7 +133,7 @@ namespace DraviTia
             for (int i = 0; i < featureList.Count; i++)
             {
                 XmlNode num = featureList.Item(i);
-                nvc.Add(num.Name, num.FirstChild.Value.ToString());
+                nvc.Add(num.Name, null == num.FirstChild ? string.Empty : num.FirstChild.Value.ToString());
             }
         }
 
