@@ -50,7 +50,7 @@ namespace DraviTia
                             
                             nc.ClientLost += new CAConnectedClientLost(nc_ClientLost);
                             nc.startRead();
-                            Clients.Add(nc);
+                            lock (Clients) Clients.Add(nc);
                             if (ClientConnected != null)
                                 ClientConnected.Invoke(nc);
                         }
@@ -58,11 +58,16 @@ namespace DraviTia
                 }
                 catch
                 {
-                    foreach (CAClientConnection c in Clients)
+                    if (listenSocket != null)
+                        listenSocket.Close();
+                    lock (Clients)
                     {
-                        c.ShutDown();
+                        foreach (CAClientConnection c in Clients)
+                        {
+                            c.ShutDown();
+                        }
+                        Clients.Clear();
                     }
-                    Clients.Clear();
                     Thread.Sleep(100);
                 }
             }
@@ -74,16 +79,22 @@ namespace DraviTia
         }
         private CAMessage ClientMessageReceived(CAClientConnection client, CAMessage msg)
         {
-            return MessageReceived.Invoke(client,msg);
+            CAClientMessageReceived handler = MessageReceived;
+            if (handler == null)
+                return null;
+            return handler.Invoke(client,msg);
         }
         public void ShutDown()
         {
             KeepSwimming = false;
-            foreach (CAClientConnection c in Clients.ToArray())
+            lock (Clients)
             {
-                c.ShutDown();
+                foreach (CAClientConnection c in Clients.ToArray())
+                {
+                    c.ShutDown();
+                }
+                Clients.Clear();
             }
-            Clients.Clear();
             listenSocket.Close();
           
         }
@@ -91,6 +102,8 @@ namespace DraviTia
         public void Broadcast(CAMessage msg)
         {
             List<CAClientConnection> DeadClients = new List<CAClientConnection>();
+            lock (Clients)
+            {
             foreach (CAClientConnection c in Clients)
             {
                 if (!c.Alive)
@@ -125,6 +138,7 @@ namespace DraviTia
             foreach (CAClientConnection client in DeadClients)
             {
                 Clients.Remove(client);
+            }
             }
         }
 
