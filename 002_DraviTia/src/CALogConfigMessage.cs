@@ -166,6 +166,8 @@ namespace DraviTia
         public CALogConfigMessage(OperationMode op, string Host, string Port)
         {
             opmode = op;
+            loggingHost = Host;
+            loggingPort = Port;
 
             InitializeMessage();
 
