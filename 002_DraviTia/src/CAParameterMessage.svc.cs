@@ -119,7 +119,7 @@ namespace DraviTia
             {
                 XmlNode C = B.Item(i);
 
-                nvc.Add(C.Name, C.FirstChild.Value.ToString() );
+                nvc.Add(C.Name, C.InnerText);
             }
         }
 
@@ -133,6 +133,11 @@ namespace DraviTia
             nvc.Add(FeatureName, Value);
 
             XmlNode A = Doc.GetElementsByTagName("Features").Item(0);
+            if (A == null)
+            {
+                A = Doc.CreateElement("Features");
+                Doc.GetElementsByTagName("CAParameterMessage").Item(0).AppendChild(A);
+            }
             XmlElement Parameter = Doc.CreateElement(FeatureName);
             XmlText t = Doc.CreateTextNode(Value);
             Parameter.AppendChild(t);
