@@ -154,7 +154,7 @@ namespace DraviTia
                     for (int i = 0; i < paths.Length; i++)
                     {
                         A = B.Item(i);
-                        paths[i] = A.FirstChild.Value.ToString();
+                        paths[i] = A.HasChildNodes ? A.FirstChild.Value.ToString() : "";
                     }
                 }
             }
