@@ -180,7 +180,7 @@ namespace DraviTia
             {
                 XmlNode C = B.Item(i);
 
-                memory.Add(C.Name, C.FirstChild.Value.ToString());
+                memory.Add(C.Name, C.InnerText);
             }
 
             B = Doc.GetElementsByTagName("DiskSpace");
@@ -197,7 +197,7 @@ namespace DraviTia
             {
                 XmlNode C = B.Item(i);
 
-                diskSpace.Add(C.Name, C.FirstChild.Value.ToString());
+                diskSpace.Add(C.Name, C.InnerText);
             }
 
             B = Doc.GetElementsByTagName("Database");
@@ -214,7 +214,7 @@ namespace DraviTia
             {
                 XmlNode C = B.Item(i);
 
-                database.Add(C.Name, C.FirstChild.Value.ToString());
+                database.Add(C.Name, C.InnerText);
             }
 
             B = Doc.GetElementsByTagName("Processor");
@@ -231,7 +231,7 @@ namespace DraviTia
             {
                 XmlNode C = B.Item(i);
 
-                processor.Add(C.Name, C.FirstChild.Value.ToString());
+                processor.Add(C.Name, C.InnerText);
             }
         }
 
