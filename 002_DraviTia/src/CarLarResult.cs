@@ -269,7 +269,7 @@ namespace DraviTia
             nl = Doc.GetElementsByTagName("LarConfidence");
             if (nl.Count > 0) this.larConfidence = float.Parse(nl.Item(0).InnerText);
             nl = Doc.GetElementsByTagName("IQUAErrors");
-            if (nl.Count > 0) this.iquaErrors = nl.Item(0).InnerText.Split(new char[] { ',' });
+            if (nl.Count > 0) this.iquaErrors = nl.Item(0).InnerText.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         }
     }
 }
