@@ -182,6 +182,11 @@ namespace DraviTia
                 return false;
             }
 
+            if (this.Operation != toCompare.Operation)
+            {
+                return false;
+            }
+
             return true;
         }
 
