@@ -52,7 +52,7 @@ namespace DraviTia
         public string CurrencyFacing { get { return currencyfacing; } }
         public string CurrencySize { get { return currencysize; } }
         public string CurrencyDpi { get { return currencydpi; } }
-        public Boolean CurrencyEnabled { get { return (currencyenabled.Equals("ON")); } }
+        public Boolean CurrencyEnabled { get { return ("ON".Equals(currencyenabled)); } }
 
         public string CheckDepth { get { return checkdepth; } }
         public string CheckFacing { get { return checkfacing; } }
