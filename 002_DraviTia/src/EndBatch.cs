@@ -3,6 +3,7 @@ using System.Text;
 using System.Xml;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 namespace DraviTia
 {
@@ -266,7 +267,7 @@ namespace DraviTia
             msg.AppendChild(e);
 
             e = Doc.CreateElement("NoteValue");
-            e.InnerText = noteValue.ToString();
+            e.InnerText = noteValue.ToString(CultureInfo.InvariantCulture);
             msg.AppendChild(e);
 
             e = Doc.CreateElement("NoteCount");
@@ -291,7 +292,7 @@ namespace DraviTia
             for (int i = 0; i < denominations.Count; i++)
             {
                 XmlElement denomInfo = Doc.CreateElement("Entry");
-                denomInfo.SetAttribute("Denoms", denominations[i].ToString());
+                denomInfo.SetAttribute("Denoms", denominations[i].ToString(CultureInfo.InvariantCulture));
                 denomInfo.InnerText = denominationCounts[i].ToString();
                 e.AppendChild(denomInfo);
             }
@@ -322,7 +323,7 @@ namespace DraviTia
 
             nodes = Doc.GetElementsByTagName("NoteValue");
             if (nodes.Count > 0)
-                totalNoteValue = Decimal.Parse(nodes.Item(0).InnerText);
+                totalNoteValue = Decimal.Parse(nodes.Item(0).InnerText, CultureInfo.InvariantCulture);
 
             nodes = Doc.GetElementsByTagName("NoteCount");
             if (nodes.Count > 0)
@@ -345,7 +346,7 @@ namespace DraviTia
             {
                 XmlNodeList children = nodes.Item(0).ChildNodes;
                 foreach (XmlNode child in children)
-                    denominationBreakdown.Add(Decimal.Parse(child.Attributes["Denoms"].InnerText), Int32.Parse(child.InnerText));
+                    denominationBreakdown.Add(Decimal.Parse(child.Attributes["Denoms"].InnerText, CultureInfo.InvariantCulture), Int32.Parse(child.InnerText));
             }
         }
     }
