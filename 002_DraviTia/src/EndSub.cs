@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Linq;
+using System.Globalization;
 
 namespace DraviTia
 {
@@ -189,7 +190,7 @@ namespace DraviTia
             messageLayout.AppendChild(nodeToAdd);
 
             nodeToAdd = Doc.CreateElement("NoteValue");
-            nodeToAdd.InnerText = noteValue.ToString();
+            nodeToAdd.InnerText = noteValue.ToString(CultureInfo.InvariantCulture);
             messageLayout.AppendChild(nodeToAdd);
 
             nodeToAdd = Doc.CreateElement("NoteCount");
@@ -215,7 +216,7 @@ namespace DraviTia
             for (int i = 0; i < denoms.Count; i++)
             {
                 XmlElement item = Doc.CreateElement("Entry");
-                item.SetAttribute("Denoms", denoms[i].ToString());
+                item.SetAttribute("Denoms", denoms[i].ToString(CultureInfo.InvariantCulture));
                 item.InnerText = denomCounts[i].ToString();
                 nodeToAdd.AppendChild(item);
             }
@@ -256,7 +257,7 @@ namespace DraviTia
 
             if (listToInspect.Count > 0)
             {
-                totalNoteValue = Decimal.Parse(listToInspect.Item(0).InnerText);
+                totalNoteValue = Decimal.Parse(listToInspect.Item(0).InnerText, CultureInfo.InvariantCulture);
             }
 
             listToInspect = Doc.GetElementsByTagName("NoteCount");
@@ -294,7 +295,7 @@ namespace DraviTia
 
                 foreach (XmlNode item in nodelist)
                 {
-                    denominationBreakdown.Add(decimal.Parse(item.Attributes["Denoms"].InnerText), Int32.Parse(item.InnerText));
+                    denominationBreakdown.Add(decimal.Parse(item.Attributes["Denoms"].InnerText, CultureInfo.InvariantCulture), Int32.Parse(item.InnerText));
                 }
             }
         }
