@@ -95,6 +95,8 @@ namespace DraviTia
         public Nak(int code, string reason)
         {
             opmode = OperationMode.Response;
+            this.code = code.ToString();
+            this.reason = reason;
 
             //initializes and makes Doc
             InitializeMessage();
