@@ -31,6 +31,15 @@ namespace DraviTia
             temp.InnerText = opmode.ToString();
             MessageElem.AppendChild(temp);
 
+            temp = Doc.CreateElement("SequenceNumber");
+            temp.InnerText = sequenceNumber.ToString();
+            MessageElem.AppendChild(temp);
+
+            temp = Doc.CreateElement("DocumentData");
+            if (documentData != null)
+                temp.InnerText = Convert.ToBase64String(documentData);
+            MessageElem.AppendChild(temp);
+
             Doc.FirstChild.AppendChild(MessageElem);
 
         }
@@ -41,6 +50,14 @@ namespace DraviTia
 
             XmlNode temp1 = Doc.GetElementsByTagName("Operation").Item(0);
             opmode = (OperationMode)OperationMode.Parse(typeof(OperationMode), temp1.FirstChild.Value.ToString());
+
+            XmlNode temp2 = Doc.GetElementsByTagName("SequenceNumber").Item(0);
+            if (temp2 != null)
+                sequenceNumber = UInt32.Parse(temp2.InnerText);
+
+            XmlNode temp3 = Doc.GetElementsByTagName("DocumentData").Item(0);
+            if (temp3 != null)
+                documentData = Convert.FromBase64String(temp3.InnerText);
         }
         
     }
