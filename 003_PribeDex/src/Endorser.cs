@@ -36,7 +36,7 @@ namespace PribeDex
             }
             catch
             {
-                return new byte[] { };
+                throw;
             }
         }
 
@@ -63,7 +63,7 @@ namespace PribeDex
             }
             catch
             {
-                return new byte[] { };
+                throw;
             }
         }
     }
