@@ -56,15 +56,17 @@ namespace PribeDex
                 Byte[] rawBuffer = new Byte[numStrips * inTiffImage.StripSize()];
                 for(int strip = 0; strip < numStrips; strip++)
                 {
-                    // ReadRawStrip copies each strip's bytes as stored in the file, without
-                    // running them through any decoder.
-                    int read = inTiffImage.ReadRawStrip(strip, rawBuffer, offset, rawBuffer.Length - offset);
+                    // ReadEncodedStrip runs each strip through its decoder, so the buffer
+                    // receives plain 1-bit rows whatever the input compression is.
+                    int read = inTiffImage.ReadEncodedStrip(strip, rawBuffer, offset, rawBuffer.Length - offset);
                     offset += read;
                 }
-                // Every pixel bit is flipped before encoding. Combined with the MINISWHITE tag
-                // below, a pixel stored as 1 in the input is written as 0, which that tag reads as
-                // white.
-                rawBuffer = invertColors(rawBuffer);
+                // Unless the input is already MINISWHITE, every pixel bit is flipped before
+                // encoding. Combined with the MINISWHITE tag below, a pixel stored as 1 in such an
+                // input is written as 0, which that tag reads as white.
+                FieldValue[] photometric_in = inTiffImage.GetField(TiffTag.PHOTOMETRIC);
+                if(photometric_in == null || photometric_in[0].ToInt() != (int)Photometric.MINISWHITE)
+                    rawBuffer = invertColors(rawBuffer);
                 MemoryStream ms = new MemoryStream();
                 using(Tiff outTiffImage = Tiff.ClientOpen("out", "w", ms, new TiffStream()))
                 {
@@ -76,10 +78,10 @@ namespace PribeDex
                     // image, which is why a single WriteEncodedStrip call below is enough.
                     outTiffImage.SetField(TiffTag.ROWSPERSTRIP, inTiffImage.GetField(TiffTag.IMAGELENGTH)[0]);
                     outTiffImage.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISWHITE);
-                    outTiffImage.SetField(TiffTag.ORIENTATION, inTiffImage.GetField(TiffTag.ORIENTATION)[0]);
-                    outTiffImage.SetField(TiffTag.XRESOLUTION, inTiffImage.GetField(TiffTag.XRESOLUTION)[0]);
-                    outTiffImage.SetField(TiffTag.YRESOLUTION, inTiffImage.GetField(TiffTag.YRESOLUTION)[0]);
-                    outTiffImage.SetField(TiffTag.RESOLUTIONUNIT, inTiffImage.GetField(TiffTag.RESOLUTIONUNIT)[0]);
+                    CopyField(inTiffImage, outTiffImage, TiffTag.ORIENTATION);
+                    CopyField(inTiffImage, outTiffImage, TiffTag.XRESOLUTION);
+                    CopyField(inTiffImage, outTiffImage, TiffTag.YRESOLUTION);
+                    CopyField(inTiffImage, outTiffImage, TiffTag.RESOLUTIONUNIT);
                     outTiffImage.SetField(TiffTag.COMPRESSION, Compression.CCITTFAX4);
                     outTiffImage.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
                     outTiffImage.SetField(TiffTag.FILLORDER, FillOrder.MSB2LSB);
@@ -140,10 +142,10 @@ namespace PribeDex
                     outTiffImage.SetField(TiffTag.ROWSPERSTRIP, inTiffImage.GetField(TiffTag.IMAGELENGTH)[0]);
                     outTiffImage.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISWHITE);
                     outTiffImage.SetField(TiffTag.STRIPOFFSETS, 1);
-                    outTiffImage.SetField(TiffTag.ORIENTATION, inTiffImage.GetField(TiffTag.ORIENTATION)[0]);
-                    outTiffImage.SetField(TiffTag.XRESOLUTION, inTiffImage.GetField(TiffTag.XRESOLUTION)[0]);
-                    outTiffImage.SetField(TiffTag.YRESOLUTION, inTiffImage.GetField(TiffTag.YRESOLUTION)[0]);
-                    outTiffImage.SetField(TiffTag.RESOLUTIONUNIT, inTiffImage.GetField(TiffTag.RESOLUTIONUNIT)[0]);
+                    CopyField(inTiffImage, outTiffImage, TiffTag.ORIENTATION);
+                    CopyField(inTiffImage, outTiffImage, TiffTag.XRESOLUTION);
+                    CopyField(inTiffImage, outTiffImage, TiffTag.YRESOLUTION);
+                    CopyField(inTiffImage, outTiffImage, TiffTag.RESOLUTIONUNIT);
                     // The decoded rows are re-encoded with PackBits. No inversion is applied, so
                     // pixel bits and the MINISWHITE meaning carry over unchanged.
                     outTiffImage.SetField(TiffTag.COMPRESSION, Compression.PACKBITS);
@@ -153,7 +155,7 @@ namespace PribeDex
                     FieldValue[] makeattr = inTiffImage.GetField(TiffTag.SOFTWARE);
                     if(makeattr != null)
                     {
-                        outTiffImage.SetField(TiffTag.SOFTWARE, makeattr);
+                        outTiffImage.SetField(TiffTag.SOFTWARE, makeattr[0]);
                     }
                     outTiffImage.WriteEncodedStrip(0, rawBuffer, offset);
                     outTiffImage.WriteDirectory();
@@ -173,6 +175,41 @@ namespace PribeDex
             for(int i = 0; i < buffer.Length; i++)
                 xwBuffer[i] = (Byte)~buffer[i];
             return xwBuffer;
+        }
+
+        //---------------------------------------------------------------
+        // CopyField 
+        //
+        //---------------------------------------------------------------
+        private static void CopyField(Tiff inTif, Tiff outTif, TiffTag tag)
+        {
+            FieldValue[] val = inTif.GetField(tag);
+            if(val != null)
+                outTif.SetField(tag, val[0]);
+        }
+
+        //---------------------------------------------------------------
+        // rotatePixels 
+        //
+        //---------------------------------------------------------------
+        private static Byte[] rotatePixels(Byte[] buffer, int width, int bitsPerPixel)
+        {
+            // Rows and the pixels within each row are reversed, while each row keeps its padding
+            // at the end and the bits inside a pixel keep their order.
+            int rowBytes = (width * bitsPerPixel + 7) / 8;
+            int rowBits = rowBytes * 8;
+            int rows = buffer.Length / rowBytes;
+            Byte[] result = new Byte[buffer.Length];
+            for(int y = 0; y < rows; y++)
+                for(int x = 0; x < width; x++)
+                    for(int b = 0; b < bitsPerPixel; b++)
+                    {
+                        int src = y * rowBits + x * bitsPerPixel + b;
+                        int dst = (rows - 1 - y) * rowBits + (width - 1 - x) * bitsPerPixel + b;
+                        if((buffer[src >> 3] & (0x80 >> (src & 7))) != 0)
+                            result[dst >> 3] |= (Byte)(0x80 >> (dst & 7));
+                    }
+            return result;
         }
 
         //---------------------------------------------------------------
@@ -251,7 +288,7 @@ namespace PribeDex
             using(Tiff inTiffImage = Tiff.ClientOpen("in", "r", new MemoryStream(buff), new TiffStream()))
             {
                 // Starts at 0 so that an unreadable COMPRESSION tag is treated as not fax 4,
-                // sending the image down the raw-read path below.
+                // sending the image down the non-fax path below.
                 int compression_in = 0;
                 try
                 {
@@ -279,16 +316,23 @@ namespace PribeDex
                     if(compression_in == (int)Compression.CCITTFAX4)
                     { // needs depression first
                         // Fax 4 strips are decoded so that the bytes can be rearranged pixel by
-                        // pixel. Any other compression is copied as stored by ReadRawStrip.
+                        // pixel. Any other compression is decoded by ReadEncodedStrip as well.
                         offset += inTiffImage.ReadEncodedStrip(strip, rawBuffer, offset, rawBuffer.Length - offset);
                     }
                     else
                     {
-                        offset += inTiffImage.ReadRawStrip(strip, rawBuffer, offset, rawBuffer.Length - offset);
+                        offset += inTiffImage.ReadEncodedStrip(strip, rawBuffer, offset, rawBuffer.Length - offset);
                     }
                 }
 
-                rawBuffer = rotate(rawBuffer, bitsPerPixel_In);
+                Array.Resize(ref rawBuffer, offset);
+                int width = inTiffImage.GetField(TiffTag.IMAGEWIDTH)[0].ToInt();
+                FieldValue[] samples = inTiffImage.GetField(TiffTag.SAMPLESPERPIXEL);
+                int samplesPerPixel = samples != null ? samples[0].ToInt() : 1;
+                if(samplesPerPixel == 1 && (width * bitsPerPixel_In) % 8 == 0)
+                    rawBuffer = rotate(rawBuffer, bitsPerPixel_In);
+                else
+                    rawBuffer = rotatePixels(rawBuffer, width, bitsPerPixel_In * samplesPerPixel);
                 MemoryStream ms = new MemoryStream();
                 using(Tiff outTiffImage = Tiff.ClientOpen("out", "w", ms, new TiffStream()))
                 {
@@ -315,7 +359,7 @@ namespace PribeDex
                     outTiffImage.SetField(TiffTag.ROWSPERSTRIP, inTiffImage.GetField(TiffTag.IMAGELENGTH)[0]);
                     outTiffImage.SetField(TiffTag.STRIPOFFSETS, 1);
                     // Fax 4 input is re-encoded as fax 4 with MINISWHITE. Other input gets no
-                    // COMPRESSION tag here and is marked MINISBLACK.
+                    // COMPRESSION tag here and keeps its own photometric, or MINISBLACK if it has none.
                     if(compression_in == (int)Compression.CCITTFAX4)
                     {
                         outTiffImage.SetField(TiffTag.COMPRESSION, Compression.CCITTFAX4);
@@ -323,7 +367,8 @@ namespace PribeDex
                     }
                     else
                     {
-                        outTiffImage.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISBLACK);
+                        FieldValue[] photometric_in = inTiffImage.GetField(TiffTag.PHOTOMETRIC);
+                        outTiffImage.SetField(TiffTag.PHOTOMETRIC, photometric_in != null ? photometric_in[0].ToInt() : (int)Photometric.MINISBLACK);
                     }
                     outTiffImage.SetField(TiffTag.STRIPBYTECOUNTS, 1);
                     // offset is the byte count gathered by the read loop, so the half-turned
