@@ -46,6 +46,22 @@ namespace VelroTo
                 }
         }
 
+        protected override void ClearItems()
+        {
+            foreach (T item in Items)
+            {
+                foreach (var watch in _watches)
+                {
+                    watch(item).PropertyChanged -= ElementChanged;
+                }
+
+                var npc = item as INotifyPropertyChanged;
+                if (npc != null)
+                    npc.PropertyChanged -= ElementChanged;
+            }
+            base.ClearItems();
+        }
+
         private void ElementChanged(object sender, PropertyChangedEventArgs e)
         {
             OnPropertyChanged(new PropertyChangedEventArgs(string.Empty));
