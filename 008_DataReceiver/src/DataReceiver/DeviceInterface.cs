@@ -55,30 +55,28 @@ namespace DataReceiver
         public void RemoveListener(CAClientConnection cc)
         {
             var pairToRemove = ApplicationListeners.FirstOrDefault(p => p.Key == cc);
-            ApplicationListeners.Remove(pairToRemove.Key);
+            if (pairToRemove.Key != null)
+                ApplicationListeners.Remove(pairToRemove.Key);
             UpdateWriteData();
         }
 
         /****************
          * UPDATE WRITE DATA
-         * If WriteData is currently set, re-reads what the user has set WriteData. 
+         * Re-reads what the user has set WriteData. 
          * Then checks if a listener has been added that has 
          * stopwrite flag set. If so, temporarily set WriteData = false. 
          * ****************/
         private void UpdateWriteData()
         {
-            if (writeData)
-            {
-                RegistryKey rKey;
-                rKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\LanviTo\\VELLENO\\Receiver\\StoragePaths");
+            RegistryKey rKey;
+            rKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\LanviTo\\VELLENO\\Receiver\\StoragePaths");
 
-                Boolean.TryParse((string)rKey.GetValue("WriteData", "True"), out writeData);
-                rKey.Close();
+            Boolean.TryParse((string)rKey.GetValue("WriteData", "True"), out writeData);
+            rKey.Close();
 
-                foreach (KeyValuePair<CAClientConnection, bool> listener in ApplicationListeners)
-                    if (listener.Value == true)
-                        writeData = false;
-            }
+            foreach (KeyValuePair<CAClientConnection, bool> listener in ApplicationListeners)
+                if (listener.Value == true)
+                    writeData = false;
         }
         
 
@@ -281,7 +279,7 @@ namespace DataReceiver
                 }
 
                 // Add the socket to our connections
-                dataSockets.Add(SocketRef);
+                lock (dataSockets) dataSockets.Add(SocketRef);
                 ControlSocket = SocketRef;
                 FlexLog.WriteLine(dataDeviceID + ": socket added " + dataSockets.Count.ToString(), FlexLog.LogLevel.I, "Data Receiver");
 
@@ -374,7 +372,7 @@ namespace DataReceiver
                 // because the correct adapter replied
 
                 // and add it to our list of available sockets
-                dataSockets.Add(SocketRef);
+                lock (dataSockets) dataSockets.Add(SocketRef);
                 FlexLog.WriteLine(dataDeviceID + ": socket added " + dataSockets.Count.ToString(), FlexLog.LogLevel.I, "Data Receiver");
 
                 // and start a receiver thread for this connection
@@ -403,7 +401,7 @@ namespace DataReceiver
                 FlexLog.WriteLine(dataDeviceID + " Starting Receiver Socket Fail " + x.Message, FlexLog.LogLevel.E, "Device Interface");
                 FlexLog.WriteLine("Socket Closing Exception Handler Start Receiver", FlexLog.LogLevel.E, "Device Interface");
                 SocketRef.Close();
-                dataSockets.Remove(SocketRef);
+                lock (dataSockets) dataSockets.Remove(SocketRef);
             }
         }
         /// <summary>
@@ -414,30 +412,36 @@ namespace DataReceiver
             // closing the sockets will throw an exception on the other thread
             FlexLog.WriteLine("StopSockets : " + dataDeviceID, FlexLog.LogLevel.W, "Data Receiver");
 
-            foreach (Socket sock in dataSockets.ToArray())
+            lock (dataSockets)
             {
-                try
+                foreach (Socket sock in dataSockets.ToArray())
                 {
-                    if (sock.Connected)
+                    try
                     {
+                        if (sock.Connected)
+                        {
 
-                        FlexLog.WriteLine(dataDeviceID + " closing socket " + ((IPEndPoint)sock.RemoteEndPoint).Address.ToString(), FlexLog.LogLevel.E, "DataReceiver");
+                            FlexLog.WriteLine(dataDeviceID + " closing socket " + ((IPEndPoint)sock.RemoteEndPoint).Address.ToString(), FlexLog.LogLevel.E, "DataReceiver");
 
-                        FlexLog.WriteLine("Socket Closing Stop Sockets", FlexLog.LogLevel.E, "Device Interface");
-                        sock.Close();
+                            FlexLog.WriteLine("Socket Closing Stop Sockets", FlexLog.LogLevel.E, "Device Interface");
+                            sock.Close();
+                        }
+                        else
+                            sock.Close();
                     }
-                }
-                catch (Exception x)
-                {
-                    FlexLog.WriteLine(dataDeviceID + " StopSockets socket error " + x.Message, FlexLog.LogLevel.E, "DataReceiver");
-                }
+                    catch (Exception x)
+                    {
+                        FlexLog.WriteLine(dataDeviceID + " StopSockets socket error " + x.Message, FlexLog.LogLevel.E, "DataReceiver");
+                    }
 
+                }
+                dataSockets.Clear();
             }
-            dataSockets.Clear();
 
             foreach (Thread thr in CommThreads.ToArray())
             {
-                thr.Abort();
+                if (thr != Thread.CurrentThread)
+                    thr.Abort();
             }
 
             if (Writer1 != null)
@@ -731,7 +735,7 @@ namespace DataReceiver
                     if (SocketRef == ControlSocket)
                         StopSockets();
                     else
-                        dataSockets.Remove(SocketRef);
+                        lock (dataSockets) dataSockets.Remove(SocketRef);
                 }
                 catch (Exception x)
                 {
