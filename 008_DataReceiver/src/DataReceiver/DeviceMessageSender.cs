@@ -114,6 +114,9 @@ namespace DataReceiver
                         {
                             Monitor.Enter(this.theLock, ref lockTaken);
 
+                            if (queueLength <= QUEUE_HIGH_WM)
+                                return;
+
                             if (this.QueueFullEvent != null && !this.processingPaused)
                             {
                                 QueueFullEvent();
@@ -155,6 +158,8 @@ namespace DataReceiver
                             DraviTia.FlexLog.WriteComms("Removed Image. Queue size: " + queueLength);
                             FlexLog.WriteLine("Removed Image. Queue size: " + queueLength, FlexLog.LogLevel.Info, sDeviceID);
 
+                            lock (this.theLock)
+                            {
                             if (this.processingPaused && queueLength <= QUEUE_LOW_WM)
                             {
                                 if (this.QueueEmptyEvent != null)
@@ -164,6 +169,7 @@ namespace DataReceiver
 
                                 FlexLog.WriteLine("Queue low water mark reached, sending resume message.", FlexLog.LogLevel.Warning, sDeviceID);
                                 DraviTia.FlexLog.WriteComms("Queue low water mark reached, resuming processing.");
+                            }
                             }
                         }
 
