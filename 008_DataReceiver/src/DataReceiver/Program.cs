@@ -26,6 +26,7 @@ namespace DataReceiver
         List<DeviceInterface> devices = new List<DeviceInterface>();
         List<SocketInWaiting> waitingSocketsInfo = new List<SocketInWaiting>();
         bool pflag = false;
+        System.Timers.Timer time;
 
         public void StartListening()
         {
@@ -93,7 +94,7 @@ namespace DataReceiver
 
             Licensing.Instance.CheckLicensing();
 
-            System.Timers.Timer time = new System.Timers.Timer(10000);
+            time = new System.Timers.Timer(10000);
             time.Elapsed += time_Elapsed;
             time.Enabled = true;
             
@@ -138,6 +139,12 @@ namespace DataReceiver
                 siw.ShutDown();
             }
 
+            if (time != null)
+            {
+                time.Stop();
+                time.Dispose();
+                time = null;
+            }
             host.ShutDown();
         }
 
@@ -380,6 +387,7 @@ namespace DataReceiver
                                     FlexLog.WriteLine("Seeking Owner GetSocketAddress fail " + e.Message,FlexLog.LogLevel.Warning, "Data Receiver");
                                     FlexLog.WriteLine("Socket Closing Exception Handler Seek Owner", FlexLog.LogLevel.Always, "Device Interface");
                                     siwSender.GetSocket().Close();
+                                    return false;
                                 }
 
                                 string deviceName = ((IPEndPoint)deviceInterface.ControlSocket.RemoteEndPoint).Address.ToString() + ((IPEndPoint)deviceInterface.ControlSocket.RemoteEndPoint).Port.ToString();
@@ -524,7 +532,7 @@ namespace DataReceiver
         private CAMessage processListAllDevices(ListAllDev msg, CAClientConnection client)
         {
             List<string> deviceList = new List<string>();
-            foreach (DeviceInterface device in devices)
+            foreach (DeviceInterface device in devices.ToArray())
             {
                 deviceList.Add(device.DeviceName());
             }
@@ -536,7 +544,7 @@ namespace DataReceiver
         {
 
             List<string> availDeviceList = new List<string>();
-            foreach (DeviceInterface device in devices)
+            foreach (DeviceInterface device in devices.ToArray())
             {
                 if (!device.ApplicationListeners.Any())
                 {
@@ -946,6 +954,7 @@ namespace DataReceiver
                                 rk.SetValue("StoragePath0", ((CAPathsMessage)msg).Path);
                                 host.Broadcast(new CAPathsMessage(OperationMode.Broadcast, ((CAPathsMessage)msg).Path));
                             }
+                            rk.Close();
                             break;
                         }
                         //Query
@@ -965,6 +974,7 @@ namespace DataReceiver
                                         paths.Add((string)rk.GetValue(name));
                                     }
                                 }
+                                rk.Close();
 
                                 if (paths.Count == 1)
                                 {
