@@ -185,7 +185,7 @@ namespace DataReceiver
 
         public override string ToString()
         {
-            return string.Concat(MySocket.RemoteEndPoint.ToString(), ":" , ((IPEndPoint)(MySocket.RemoteEndPoint)).Port);
+            return string.Concat(((IPEndPoint)(MySocket.RemoteEndPoint)).Address.ToString(), ":" , ((IPEndPoint)(MySocket.RemoteEndPoint)).Port);
         }
 
         private bool SocketOwned()
