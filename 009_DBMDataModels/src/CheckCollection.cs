@@ -42,10 +42,11 @@ namespace DBMDataModels
         protected override void InsertItem(int index, CheckInfoModel item)
         {
             // Positions are 1-based, so inserting at index 0 gives Position 1. Items after the
-            // insertion point keep their old numbers.
+            // insertion point each move up by one.
             item.Position = index + 1;
             item.PropertyChanged += contentItemListener;
             base.InsertItem(index, item);
+            incrementPositionsAfter(index + 1);
         }
         protected override void RemoveItem(int index)
         {
