@@ -208,6 +208,7 @@ namespace DBMDataModels
 				bottomPosition = value;
 				OnPropertyChanged("BottomPosition");
 				OnPropertyChanged("Position");
+				OnPropertyChanged("PocketPosition");
 			}
 		}
 
@@ -245,6 +246,7 @@ namespace DBMDataModels
 			{
 				percentconfidence = value;
 				OnPropertyChanged("BGColorValue");
+				OnPropertyChanged("AmountConfidence");
 			}
 		}
 
@@ -342,6 +344,7 @@ namespace DBMDataModels
 			{
 				modified = value;
 				OnPropertyChanged("BGColorValue");
+				OnPropertyChanged("AmountConfidence");
 				OnPropertyChanged("DisplayAmount");
 			}
 		}
@@ -592,8 +595,9 @@ namespace DBMDataModels
                 // The logo file is looked up beside the executing assembly, not in the batch
                 // folder.
                 string basePath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                BinaryReader reader = new BinaryReader(File.OpenRead(Path.Combine(basePath, stampinfo.LogoFilename)));
-                byte[] bytes = reader.ReadBytes((int)reader.BaseStream.Length);
+                byte[] bytes;
+                using (BinaryReader reader = new BinaryReader(File.OpenRead(Path.Combine(basePath, stampinfo.LogoFilename))))
+                    bytes = reader.ReadBytes((int)reader.BaseStream.Length);
 
                 ret = Stamper.Stamp(image, bytes, stampinfo.XLogoDrawCoordinate, stampinfo.YLogoDrawCoordinate);
             }
@@ -686,6 +690,12 @@ namespace DBMDataModels
             if (path == null)
                 return;
 
+			// Read any images not yet in memory from the current folder before it changes
+			if (_frontImageData == null)
+				_frontImageData = LoadImageData(frontImageFileName);
+			if (_backImageData == null)
+				_backImageData = LoadImageData(backImageFileName);
+
 			// Set the ContainingBatchPath
 			BatchPath = path;
 
@@ -705,8 +715,8 @@ namespace DBMDataModels
             string tempFrontFile = Path.Combine(path, frontImageFileName);
             string tempBackFile = Path.Combine(path, backImageFileName);
 
-            // Only images already held in memory are written; an image never loaded is not touched
-            // on disk.
+            // Only images held in memory are written; an image that could not be loaded from the
+            // previous folder is not touched on disk.
             if (_frontImageData != null)
                 FileManager.WriteAllBytes(tempFrontFile, _frontImageData);
             if (_backImageData != null)
