@@ -71,7 +71,8 @@ namespace DBMDataModels
 		    try
 		    {
                 //set starttime to the earliest start time of all batches
-		        StartTime = Batches.Min(el => el.StartTime);
+		        if (Batches.Any())
+		            StartTime = Batches.Min(el => el.StartTime);
 
                 //serialize to a .day file
 		        ObjectSerializer.SerializeDataContract(Path.Combine(path, TimeStamp.ToString("MM-dd-yyyy-hh-mm-ss")) + ".day", this);
