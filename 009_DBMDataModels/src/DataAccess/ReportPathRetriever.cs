@@ -49,6 +49,8 @@ namespace DBMDataModels.DataAccess
         public override IEnumerable<FileInfo> GetAll()
         {
             var directoryInfo = new DirectoryInfo(_reportBasePath);
+            if (!directoryInfo.Exists)
+                return Enumerable.Empty<FileInfo>();
             return directoryInfo.GetFiles("*." + _fileExtension);
         }
 
