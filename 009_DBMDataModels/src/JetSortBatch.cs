@@ -112,6 +112,12 @@ namespace DBMDataModels
 
         public void add(JetSortBatch batch)
         {
+            if (FakeBatch || batch.FakeBatch)
+            {
+                PennyCount = (long)(Total * 100) + (long)(batch.Total * 100);
+                setFakeBatch();
+                return;
+            }
             PennyCount += batch.PennyCount;
             if (!batch.FakeBatch)
             {
