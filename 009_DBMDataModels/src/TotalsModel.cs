@@ -65,8 +65,8 @@ namespace DBMDataModels
                 }
                 // Any failure here falls through to the catch and gives USD. That covers a missing
                 // key, because OpenSubKey then returns null, and it also covers a refused
-                // write-access open.
-                using (RegistryKey registry = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\LanviTo\VELLENO\Deposit", true))
+                // open.
+                using (RegistryKey registry = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\LanviTo\VELLENO\Deposit", false))
                 {
                     checkType = (string)registry.GetValue("DepositCurrency", "USD");
                     // Only a three-letter value is kept, so a value of length 2 or 4 becomes USD;
@@ -146,7 +146,7 @@ namespace DBMDataModels
 
         public decimal DeclaredGenericTotal
         {
-            get { return declaredGenericDataElements.TotalAmount; }
+            get { return declaredGenericDataElements != null ? declaredGenericDataElements.TotalAmount : 0; }
         }
 
         [DataMember]
@@ -165,7 +165,7 @@ namespace DBMDataModels
         }
         public decimal CountedGenericTotal
         {
-            get { return countedGenericDataElements.TotalAmount; }
+            get { return countedGenericDataElements != null ? countedGenericDataElements.TotalAmount : 0; }
         }
 
         [DataMember]
@@ -236,7 +236,7 @@ namespace DBMDataModels
                 // A different overall figure clears the per-category values and the generic
                 // amounts, so the getter then returns the figure as set. E.g. setting 250 zeroes
                 // cash, cheques and coins, and DeclaredTotal reads 250.
-                if(declaredTotal != value)
+                if(DeclaredTotal != value)
                 {
                     DeclaredCashTotal = 0;
                     DeclaredCheckTotal = 0;
@@ -431,7 +431,7 @@ namespace DBMDataModels
         }
 
         /// <summary>
-        /// Appends each incoming batch under a key equal to the current number of batches and
+        /// Appends each incoming batch under a key one above the highest key held (0 when none) and
         /// ignores the incoming keys; e.g. with batches 0 and 1 held, two incoming batches become 2
         /// and 3. Inner dictionaries are stored by reference and are not copied.
         /// </summary>
@@ -442,7 +442,7 @@ namespace DBMDataModels
             removeDefaultBatch();
             foreach (int index in currencyBatches.Keys)
             {
-                _cashTotals[_cashTotals.Count] = currencyBatches[index];
+                _cashTotals[_cashTotals.Count == 0 ? 0 : _cashTotals.Keys.Max() + 1] = currencyBatches[index];
             }
             OnPropertyChanged("CountedCashTotal");
             OnPropertyChanged("CountedTotal");
@@ -474,6 +474,10 @@ namespace DBMDataModels
         {
             CoinDenominations.add(batch);
             OnPropertyChanged("CountedCoinTotal");
+            OnPropertyChanged("CountedTotal");
+            OnPropertyChanged("Difference");
+            OnPropertyChanged("DifferenceText");
+            OnPropertyChanged("Balanced");
         }
 
         private void removeDefaultBatch()
