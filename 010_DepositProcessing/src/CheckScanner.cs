@@ -204,8 +204,11 @@ namespace DepositProcessing
         /// </summary>
         public void cancelChecks()
         {
-            Console.WriteLine("Cleared " + checks.Count + " checks in the orbograph queue");
-            checks.Clear();
+            lock (checks)
+            {
+                Console.WriteLine("Cleared " + checks.Count + " checks in the orbograph queue");
+                checks.Clear();
+            }
         }
 
         /// <summary>
@@ -228,10 +231,6 @@ namespace DepositProcessing
                     KillActive();
                 }
                 catch { }
-            }
-            if (UseWatchdog)
-            {
-                Thread wot = new Thread(Watchdog);
             }
             // A failure while preparing the engine folder or rewriting its config is only logged
             // with its stack trace. The open is still attempted with whatever configuration is
@@ -274,6 +273,11 @@ namespace DepositProcessing
             // sends its first check.
             InitEltalin();
             startOCR();
+            if (UseWatchdog)
+            {
+                Thread wot = new Thread(Watchdog);
+                wot.Start();
+            }
 
             return iRetcode;
         }
@@ -421,7 +425,10 @@ namespace DepositProcessing
             check.imageName = imageName;
             check.micr = micr;
             check.imageData = imageData;
-            checks.Enqueue(check);
+            lock (checks)
+            {
+                checks.Enqueue(check);
+            }
         }
 
         /// <summary>
@@ -551,7 +558,14 @@ namespace DepositProcessing
                 XmlTextReader xNonValidatingReader = new XmlTextReader(file.FullName);
                 xNonValidatingReader.XmlResolver = null;
 
-                xDoc.Load(xNonValidatingReader);
+                try
+                {
+                    xDoc.Load(xNonValidatingReader);
+                }
+                finally
+                {
+                    xNonValidatingReader.Close();
+                }
 
                 //Now we have the document. Loop through the tags until we find the Fields node.
                 int iFields = 0;
@@ -567,13 +581,12 @@ namespace DepositProcessing
                 templateIQADoc.iqa_reco_disabled_mask = e_IQAField.E_IQAF_AMOUNT | e_IQAField.E_IQAF_LEGAL_AMOUNT | e_IQAField.E_IQAF_MICR | e_IQAField.E_IQAF_PAYEE | e_IQAField.E_IQAF_PAYER | e_IQAField.E_IQAF_SIGNATURE | e_IQAField.E_IQAF_QUALITY | e_IQAField.E_IQAF_DATE | e_IQAField.E_IQAF_ENDORSEMENT;
 
                 // Only direct children of the root are examined, in document order, and unknown
-                // element names are ignored. Quality writes into fields_buf[iFields] and does not
-                // advance iFields, so its detectors go into whichever slot UsabilityFields has
-                // reached when Quality appears.
+                // element names are ignored. Quality writes into fields_buf[iFields] and then
+                // advances iFields, so its detectors keep a slot of their own.
+                int EltalinDollarValue = -1;
                 foreach (XmlNode node in xDoc.DocumentElement.ChildNodes)
                 {
                     string element = node.Name.ToString();
-                    int EltalinDollarValue = -1;
                     switch (element)
                     {
                         // Each child of Quality names a detector in its first attribute, and its
@@ -1446,6 +1459,7 @@ namespace DepositProcessing
                             // example, children too_dark, skew and one unrecognised name give 2.
                             // It is stored in the slot iFields points at.
                             templateIQADoc.fields_buf[iFields].num_active_detectors = detectorIndex;
+                            iFields++;
                             break;
                         // Reads the first attribute as an integer. An element without attributes
                         // is skipped, and non-numeric text throws and aborts the file.
@@ -1915,8 +1929,8 @@ namespace DepositProcessing
         /// </summary>
         private void beginOCR()
         {
-            // Set here as well as in connect, so the loop condition holds on its first test.
-            running = true;
+            // running is set by connect before this thread starts and is not set again here, so
+            // a disconnect or a failed run mode ends the loop at its first test.
             byte[] imageData = null;
             int fd = 0;
             int watermark = 0;
@@ -1960,7 +1974,13 @@ namespace DepositProcessing
                     {
                         do
                         {
-                            Check current = checks.Dequeue();
+                            Check current;
+                            lock (checks)
+                            {
+                                if (checks.Count == 0)
+                                    break;
+                                current = checks.Dequeue();
+                            }
                             check_file_name = current.imageName;
                             // Images of 1,048,576 bytes or more are re-encoded as TIFF before
                             // sending, and smaller ones go as they are. If decoding fails,
@@ -2001,7 +2021,7 @@ namespace DepositProcessing
                                 {
                                     checksInTransit.Add(current.imageName, current); //needed for cid
                                 }
-                                else
+                                else if (CheckEvent != null)
                                 {
                                     CheckEvent(new ProcessedCheck(current.imageName, current.micr, current.imageData));
                                 }
@@ -2015,7 +2035,10 @@ namespace DepositProcessing
                                 // Prints the message, then the engine's text for any error number
                                 // after '=' in it.
                                 printError(e.Message);
-                                CheckEvent( new ProcessedCheck(current.imageName, current.micr, current.imageData));
+                                if (CheckEvent != null)
+                                {
+                                    CheckEvent( new ProcessedCheck(current.imageName, current.micr, current.imageData));
+                                }
                                 break;
                             }
                             // The watermark read after each send decides whether the burst
@@ -2174,12 +2197,14 @@ namespace DepositProcessing
                     }
                     if (CheckEvent != null)
                     {
-                        // If the reply names a check that is not in transit, the indexer throws
-                        // KeyNotFoundException, and that exception leaves this method.
-                        Check check = checksInTransit[check_file_name];
-                        // The engine's results are joined with the MICR text and the original
-                        // image bytes kept at send time.
-                        CheckEvent(new ProcessedCheck(pAdv, pRets, check.micr, check.imageData, pDoc));
+                        // If the reply names a check that is not in transit, no event is raised.
+                        Check check;
+                        if (checksInTransit.TryGetValue(check_file_name, out check))
+                        {
+                            // The engine's results are joined with the MICR text and the original
+                            // image bytes kept at send time.
+                            CheckEvent(new ProcessedCheck(pAdv, pRets, check.micr, check.imageData, pDoc));
+                        }
                     }
                     // Removed even when nobody subscribes to CheckEvent, so OutstandingCheckCount
                     // still goes down.
