@@ -134,7 +134,7 @@ namespace DepositProcessing.Devices
         }
         public void OnCarLarReady()
         {
-            if (stat.State == ConnectionState.Connecting && isReady)
+            if ((stat.State == ConnectionState.Connecting && isReady) || (stat.State == ConnectionState.Connected && !isReady))
                 stat.State = (isReady ? ConnectionState.Connected : ConnectionState.Disconnected);
             if (checkRecognitionReady != null)
                 checkRecognitionReady(isReady);
