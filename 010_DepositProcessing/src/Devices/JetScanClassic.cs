@@ -124,10 +124,20 @@ namespace DepositProcessing.Devices
         {
             try
             {
-                // Blocks until ETX arrives and returns the text before it, leaving any later bytes
-                // for the next event.
-                var batchDataBlock = _serialPort.ReadTo(ETX);
-                ProcessMessage(batchDataBlock);
+                // Blocks until ETX arrives and returns the text before it, repeating while bytes
+                // are still buffered.
+                do
+                {
+                    var batchDataBlock = _serialPort.ReadTo(ETX);
+                    try
+                    {
+                        ProcessMessage(batchDataBlock);
+                    }
+                    catch (Exception exception)
+                    {
+                        Console.WriteLine(exception);
+                    }
+                } while (_serialPort.BytesToRead > 0);
             }
             catch (Exception exception)
             {
