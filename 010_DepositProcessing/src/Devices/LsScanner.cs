@@ -31,6 +31,8 @@ namespace DepositProcessing.Devices
 
         private int _scannerId;
         private bool _userStop;
+        private readonly object _pollLock = new object();
+        private bool _pollingEnabled;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="LsScanner"/> class.
@@ -117,7 +119,11 @@ namespace DepositProcessing.Devices
                 SetScannerDisconnected(connectionResult);
             }
             // Check for faults periodically
-            _connectivityPoller.Start();
+            lock (_pollLock)
+            {
+                _pollingEnabled = true;
+                _connectivityPoller.Start();
+            }
         }
 
         /// <summary>
@@ -125,7 +131,11 @@ namespace DepositProcessing.Devices
         /// </summary>
         public void Disconnect()
         {
-            _connectivityPoller.Stop();
+            lock (_pollLock)
+            {
+                _pollingEnabled = false;
+                _connectivityPoller.Stop();
+            }
             StopCounting();
             _welvanixScanner.LSDisconnect(_scannerId, 0);
             Status.State = ConnectionState.Disconnected;
@@ -145,6 +155,8 @@ namespace DepositProcessing.Devices
                 (
                     () =>
                         {
+                            try
+                            {
                             _userStop = false;
 
                             int returnCode;
@@ -184,7 +196,11 @@ namespace DepositProcessing.Devices
                                 }
                             }
 
-                            _scannerMutex.Set(); // Release device for use
+                            }
+                            finally
+                            {
+                                _scannerMutex.Set(); // Release device for use
+                            }
                         }
                 );
         }
@@ -203,16 +219,21 @@ namespace DepositProcessing.Devices
 
         private void PollForConnectivity()
         {
-            if (IsScannerConnected)
+            lock (_pollLock)
             {
-                Status.State = ConnectionState.Connected;
-            }
-            else
-            {
-                SetScannerDisconnected(LsReply.LS_USB_ERROR);
-            }
+                if (!_pollingEnabled) return;
 
-            _connectivityPoller.Start();
+                if (IsScannerConnected)
+                {
+                    Status.State = ConnectionState.Connected;
+                }
+                else
+                {
+                    SetScannerDisconnected(LsReply.LS_USB_ERROR);
+                }
+
+                _connectivityPoller.Start();
+            }
         }
 
         private bool IsFeedError(int returnCode)
@@ -340,6 +361,13 @@ namespace DepositProcessing.Devices
                     StopCounting();
                     ExceptionEvent(new RangerException(DocumentError, "Scanner"));
                     FlushBuffer();
+                }
+                finally
+                {
+                    if (frontBitmap != null) frontBitmap.Dispose();
+                    if (backBitmap != null) backBitmap.Dispose();
+                    frontBitmap = null;
+                    backBitmap = null;
                 }
             }
 
