@@ -88,7 +88,7 @@ namespace DepositProcessing.Devices
 
             try
             {
-                using (var fileStream = File.Open(scannerFile, FileMode.Create))
+                using (var fileStream = File.Open(scannerFile, FileMode.CreateNew))
                 {
                     serializer.Serialize(fileStream, hardCode);
                 }
