@@ -138,7 +138,7 @@ namespace DepositManager
                 {
                     ddb.Payee = "Credit for Batch to: " + uniqueDepositKey;
                 }
-                cim = DocConverter.vDocToCheckInfo(VirtualDocGen.MakeSyviriaCreditDCN(b.Totals.DeclaredTotal - b.Totals.CountedCheckTotal, ddb, true));
+                cim = DocConverter.vDocToCheckInfo(VirtualDocGen.MakeSyviriaCreditDCN(b.Totals.CountedCheckTotal - b.Totals.DeclaredTotal, ddb, true));
                 cim.ReasonCode = reason;
                 cim.ReasonText = addlInfo;
                 return cim;
@@ -262,9 +262,11 @@ namespace DepositManager
                 try
                 {
                     DataContractSerializer ser = new DataContractSerializer(typeof(RTLookupDictionary));
-                    FileStream fs = File.OpenRead(loc);
-                    rtd = (RTLookupDictionary)ser.ReadObject(fs);
-                    fs.Close();
+                    using (FileStream fs = File.OpenRead(loc))
+                    {
+                        rtd = (RTLookupDictionary)ser.ReadObject(fs);
+                        fs.Close();
+                    }
                 }
                 catch
                 {
