@@ -147,15 +147,22 @@ namespace DepositManager
             {
                 throw new WrongPasswordException("Incorrect PGP Private Key Password.", ex.InnerException);
             }
-            
-            FileManager.EncryptFile(filePath);
+            finally
+            {
+                FileManager.EncryptFile(filePath);
+            }
             
             var SSFTP = (SFTPtransfer)transfer;
             var connection = GetConnectionInfo(cfg.SftpAddress, cfg.SftpPort, cfg.SftpUserName, cfg.SftpPassword, "aes128-cbc");
             var fileName = Path.GetFileName(filePath);
-            SSFTP.Upload(connection, signedFilepath, cfg.SftpDestinationPath, fileName, true);
-
-            File.Delete(signedFilepath);
+            try
+            {
+                SSFTP.Upload(connection, signedFilepath, cfg.SftpDestinationPath, fileName, true);
+            }
+            finally
+            {
+                File.Delete(signedFilepath);
+            }
         }
 
         public override string ToString()
