@@ -25,9 +25,15 @@ namespace DepositManager
             else
             {
                 client.UploadProgressChanged += client_UploadProgressChanged;
-                byte[] resp = client.UploadDataAndFile(form.Uri, form.FileUpload, form.Inputs); 
-                result = Encoding.ASCII.GetString(resp);
-                client.UploadProgressChanged -= client_UploadProgressChanged;
+                try
+                {
+                    byte[] resp = client.UploadDataAndFile(form.Uri, form.FileUpload, form.Inputs); 
+                    result = Encoding.ASCII.GetString(resp);
+                }
+                finally
+                {
+                    client.UploadProgressChanged -= client_UploadProgressChanged;
+                }
             }
             
             return result;
@@ -65,7 +71,7 @@ namespace DepositManager
             
             foreach(String part in parts)
             {
-                String[] keyValue = part.Split('=');
+                String[] keyValue = part.Split(new char[] { '=' }, 2);
 
                 if(keyValue.Length > 1)
                 {
