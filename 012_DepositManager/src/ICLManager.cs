@@ -253,15 +253,17 @@ namespace DepositManager
 
         private int GetNextItemID()
         {
-            RegistryKey ICLData = Registry.LocalMachine.CreateSubKey(@"Software\LanviTo\VELLENO\DEposit\Deposits");
-            int seqNum = int.Parse(ICLData.GetValue("ICLItemSeqNum", 0).ToString());
-            seqNum++;
-            if (seqNum < 0)
+            using (RegistryKey ICLData = Registry.LocalMachine.CreateSubKey(@"Software\LanviTo\VELLENO\DEposit\Deposits"))
             {
-                seqNum = 1; //avoid a negative (usually zero'th) value after wrapping.
+                int seqNum = int.Parse(ICLData.GetValue("ICLItemSeqNum", 0).ToString());
+                seqNum++;
+                if (seqNum < 0)
+                {
+                    seqNum = 1; //avoid a negative (usually zero'th) value after wrapping.
+                }
+                ICLData.SetValue("ICLItemSeqNum", seqNum);
+                return seqNum; 
             }
-            ICLData.SetValue("ICLItemSeqNum", seqNum);
-            return seqNum; 
         }
 
         public static Renci.SshNet.PasswordConnectionInfo GetConnectionInfo(string address, int port, string username, string password, string encryptionKey = null)
