@@ -191,7 +191,7 @@ namespace DepositManager
 
         protected override List<string> GetHiddenProperties()
         {
-            var paths = new List<string> { "ERT", "OpseudoRT", "RRT", "BofD", "BofdIndicator", "ReturnAcceptanceIndicator" };
+            var paths = new List<string> { "ERT", "OpseudoRT", "RRT", "BoFD", "BofdIndicator", "ReturnAcceptanceIndicator" };
             if (include26)
             {
                 paths.Clear();
