@@ -146,7 +146,9 @@ namespace DuplicateDetection
     {
       if(ready)
       {
+        mu.WaitOne();
         suspectDocuments.Add(doc);
+        mu.ReleaseMutex();
         return true;
       }
       return false;
