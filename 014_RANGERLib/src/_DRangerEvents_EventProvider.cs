@@ -1447,12 +1447,25 @@ namespace RANGERLib
         }
         
         /// <summary>
-        /// Calls Finalize directly, then GC.SuppressFinalize, so the runtime does not run the
-        /// finalizer again when it collects the object.
+        /// Unadvises every helper and releases the connection point, then calls GC.SuppressFinalize,
+        /// so the runtime does not run the finalizer when it collects the object.
         /// </summary>
         public void Dispose()
         {
-            this.Finalize();
+            lock (this)
+            {
+                if ((this.m_ConnectionPoint != null))
+                {
+                    int intIndex;
+                    for (intIndex = 0; (intIndex < this.m_aEventSinkHelpers.Count); intIndex = (intIndex + 1))
+                    {
+                        this.m_ConnectionPoint.Unadvise(((_DRangerEvents_SinkHelper)(this.m_aEventSinkHelpers[intIndex])).m_dwCookie);
+                    }
+                    Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
             GC.SuppressFinalize(this);
         }
     }
