@@ -40,7 +40,11 @@ namespace ICLBuilder
         public override void readData(Stream stream)
         {
             var data = new byte[length];
-            stream.Read(data, 0, Convert.ToInt32(length));
+            int total = 0, n;
+            while (total < data.Length && (n = stream.Read(data, total, data.Length - total)) > 0)
+            {
+                total += n;
+            }
             value = fixedValue = Encoding.ASCII.GetString(data, 0, Convert.ToInt32(length));
         }
     }
