@@ -126,13 +126,13 @@ namespace ICLBuilder
 
             get
             {
-                return ((ASCIIANField)fields[6]).getValue();
+                return ((ASCIIANField)fields[7]).getValue();
             }
 
             set
             {
 
-                ((ASCIIANField)fields[6]).setValue(value);
+                ((ASCIIANField)fields[7]).setValue(value);
             }
 
         }
