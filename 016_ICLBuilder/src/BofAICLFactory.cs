@@ -91,6 +91,7 @@ namespace ICLBuilder
             Int32 bundleCnt = 0;
             Int32 checkItems = 0;
             Int32 otherItems = 0;
+            Int32 addendumRecords = 0;
             foreach (CashLetter cashLetter in activeICLFile.CashLetters)
             {
                 totalItems += Convert.ToInt32(cashLetter.ClControl.ItemsWithinCashLetterCount);
@@ -106,6 +107,7 @@ namespace ICLBuilder
                         if (item is CheckItem)
                         {
                             checkItems++;
+                            addendumRecords += Convert.ToInt32(((CheckItem)item).CheckHeader.CheckDetailRecordAddendumCount);
                         }
                         else
                         {
@@ -123,6 +125,7 @@ namespace ICLBuilder
 
             Int32 numRecords = otherItems * 5                               //other items x 5
                 + checkItems * 5                                            //check items x 5
+                + addendumRecords                                           //check addendum records
                 + bundleCnt * 2                                             //bundle x 2  (header and footer/control)
                 + activeICLFile.CashLetters.Count * 2                       //cash letter x 2   (header and control)
                 + 2;                                                        //file x 2          (header and control)
@@ -406,6 +409,7 @@ namespace ICLBuilder
             if (((activeCashLetter.ItemCount + activeBundle.Items.Count) == MAX_ITEMS_CASHLETTER))
             {
                 endCashLetter();
+                activeCashLetter = new CashLetter();
                 activeBundle = new Bundle();
             }
 
