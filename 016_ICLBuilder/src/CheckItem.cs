@@ -23,7 +23,12 @@ namespace ICLBuilder
 
         public void addAddendumC(CheckAddendumC addendum)
         {
-            records.Insert(2, addendum);
+            int index = 1;
+            while (index < records.Count && (records[index] is CheckAddendumA || records[index] is CheckAddendumC))
+            {
+                index++;
+            }
+            records.Insert(index, addendum);
         }
 
         public CheckItem(CheckDetail checkHeader, List<ImageView> imageViews)
