@@ -6,7 +6,7 @@ namespace ICLBuilder
     {
         public static string ToImpliedDecimal(this decimal number)
         {
-            return number.ToString("F2").Replace(".", string.Empty);
+            return number.ToString("F2", System.Globalization.CultureInfo.InvariantCulture).Replace(".", string.Empty);
         }
     }
 }
