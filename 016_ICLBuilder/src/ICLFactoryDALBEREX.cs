@@ -160,7 +160,7 @@ namespace ICLBuilder
                 RoutingNumber = routing,
                 CreditOnUs = deposit + "/",
                 AmountOfCredit = amount.ToImpliedDecimal(),
-                ItemSequenceNumber = activeCashLetter.Bundles.Count.ToString(),
+                ItemSequenceNumber = seqNum.ToString(),
                 DocumentationTypeIndicator = "G",
                 AccountTpye = " ",
                 WorkSource = "3",
