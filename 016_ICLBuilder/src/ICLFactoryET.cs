@@ -36,7 +36,7 @@ namespace ICLBuilder
                 OnUs = mrcLine.OnUs,
                 ItemAmount = amount.ToImpliedDecimal(),
                 ECEInstitutionItemSequenceNumber = seqNum,
-                DocumentationTypeIndicator = getValue(Section.Item, "DocumentationTypeIndicator "),
+                DocumentationTypeIndicator = getValue(Section.Item, "DocumentationTypeIndicator"),
                 ReturnAcceptanceIndicator = getValue(Section.Item, "ReturnAcceptanceIndicator"),
                 MICRValidIndicator = getValue(Section.Item, "MICRValidIndicator"),
                 BOFDIndicator = getValue(Section.Item, "BOFDIndicator"),
