@@ -11,7 +11,7 @@ namespace ICLBuilder
         {
             if (activeBundle != null)
             {
-                if (activeBundle.Items.Count == MAX_ITEMS_BUNDLE)
+                if (activeBundle.Items.Count >= MAX_ITEMS_BUNDLE)
                 {
                     endBundle();
                     activeBundle = new Bundle();
