@@ -320,6 +320,7 @@ namespace ICLBuilder
             if ((activeCashLetter.ItemCount + activeBundle.Items.Count) == MAX_ITEMS_CASHLETTER)
             {
                 endCashLetter();
+                activeCashLetter = new CashLetter();
                 activeBundle = new Bundle();
             }
             if (activeBundle.Items.Count == MAX_ITEMS_BUNDLE)
