@@ -50,6 +50,7 @@ namespace ICLBuilder.IclData {
 			IsLocked = false;
 
 			IclDataEntryCollection = new ObservableCollection<IclDataEntry>();
+			IclDataEntryCollection.CollectionChanged -= IclDataEntryCollectionChanged;
 			IclDataEntryCollection.CollectionChanged += IclDataEntryCollectionChanged;
 		}
 
@@ -74,6 +75,7 @@ namespace ICLBuilder.IclData {
 			IsLocked = false;
 
 			IclDataEntryCollection = new ObservableCollection<IclDataEntry>();
+			IclDataEntryCollection.CollectionChanged -= IclDataEntryCollectionChanged;
 			IclDataEntryCollection.CollectionChanged += IclDataEntryCollectionChanged;
 			// Each entry is added as a new IclDataEntry copy, and each Add raises
 			// CollectionChanged, which hooks that copy's PropertyChanged.
@@ -321,6 +323,7 @@ namespace ICLBuilder.IclData {
 		private void OnDeserialized(StreamingContext streamingContext) {
 			// Deserialization does not run the constructors, so the list and entry handlers are
 			// attached again here.
+			IclDataEntryCollection.CollectionChanged -= IclDataEntryCollectionChanged;
 			IclDataEntryCollection.CollectionChanged += IclDataEntryCollectionChanged;
 			foreach (var iclDataEntry in IclDataEntryCollection) {
 				iclDataEntry.PropertyChanged += IclDataEntryPropertyChanged;
