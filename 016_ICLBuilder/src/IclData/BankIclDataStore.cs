@@ -43,7 +43,7 @@ namespace ICLBuilder.IclData
 
         internal BankIclDataStore()
         {
-            BankIclDataCollection = new ObservableCollection<BankIclData>();
+            _bankIclDataCollection = new ObservableCollection<BankIclData>();
             BankIclDataCollection.CollectionChanged += new NotifyCollectionChangedEventHandler(BankIclDataCollectionChanged);
         }
 
