@@ -46,7 +46,7 @@ namespace ICLBuilder
             //15
             fields.Add(new ANSField(8, Usage.Conditional, false));
             //16
-            fields.Add(new ANField(1, Usage.Mandatory, false));
+            fields.Add(new ANField(1, Usage.Conditional, false));
             //17
             fields.Add(new ANField(1, Usage.Conditional, false));
             //18
