@@ -237,8 +237,8 @@ namespace ICLBuilder
         {
             get
             {
-                int test;
-                return int.TryParse(Amount, out test);
+                long test;
+                return long.TryParse(Amount, out test);
             }
         }
     }
