@@ -33,6 +33,7 @@ namespace ICLBuilder
 
         private static byte[] getNextRecordBytes(Stream stream, bool readLength)
         {
+            long originalPosition = stream.Position;
             byte[] buffer;
             if (readLength)
             {
@@ -42,7 +43,7 @@ namespace ICLBuilder
 
             buffer = new byte[2];
             stream.Read(buffer, 0, 2); // read recordType
-            stream.Position = stream.Position - (2 + (readLength ? 4 : 0)); // push back to original position
+            stream.Position = originalPosition; // push back to original position
 
             return buffer;
         }
