@@ -9,7 +9,7 @@ namespace ApiDefs
         {
             MessageBox.Show("Error " + errorCode + "\n" + errorMessage, "briraRa API Error");
             
-            Environment.Exit(0);
+            Environment.Exit(1);
         
         }
     }
