@@ -570,7 +570,14 @@ namespace VELLENODataBase
 			RegistryKey Reg = Registry.LocalMachine.CreateSubKey("SOFTWARE\\LanviTo\\VELLENO\\Inserter\\Database");
 			string DstPath;
 
-			DstPath = Reg.GetValue("DBFreeOutputRoot", "C:\\DBFreeOut").ToString();
+			try
+			{
+				DstPath = Reg.GetValue("DBFreeOutputRoot", "C:\\DBFreeOut").ToString();
+			}
+			finally
+			{
+				Reg.Close();
+			}
 
 			try
 			{
