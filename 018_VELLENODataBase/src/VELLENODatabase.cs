@@ -143,23 +143,25 @@ namespace VELLENODataBase
 
         public virtual string GetImageFileFormat()
         {
-            RegistryKey OurKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LanviTo\VELLENO\Inserter\Database");
-            return OurKey.GetValue("ImageOutType", "JPEG").ToString().ToUpper();
+            using (RegistryKey OurKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LanviTo\VELLENO\Inserter\Database"))
+                return OurKey.GetValue("ImageOutType", "JPEG").ToString().ToUpper();
         }
 
         public virtual string GetImageFileCompression()
         {
-            RegistryKey OurKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LanviTo\VELLENO\Inserter\Database");
-            return OurKey.GetValue("ImageOutCompression", "70").ToString().ToUpper();
+            using (RegistryKey OurKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LanviTo\VELLENO\Inserter\Database"))
+                return OurKey.GetValue("ImageOutCompression", "70").ToString().ToUpper();
         }
 
         public bool RetrieveDocumentStorageDirPath()
         {
             try
             {
-                RegistryKey OurKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\LanviTo\VELLENO\Inserter\StoragePath", true);
-                sDocumentStorageDirPath = (string)OurKey.GetValue(@"DocumentStoragePath", @"C:\temp");
-                OurKey.SetValue("DocumentStoragePath", sDocumentStorageDirPath);
+                using (RegistryKey OurKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\LanviTo\VELLENO\Inserter\StoragePath", true))
+                {
+                    sDocumentStorageDirPath = (string)OurKey.GetValue(@"DocumentStoragePath", @"C:\temp");
+                    OurKey.SetValue("DocumentStoragePath", sDocumentStorageDirPath);
+                }
 
                 return true;
             }
@@ -174,9 +176,11 @@ namespace VELLENODataBase
         {
             try
             {
-                RegistryKey OurKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\LanviTo\VELLENO\Inserter\StoragePath", true);
-                sDocumentReferencePath = (string)OurKey.GetValue(@"DocumentReferencePath", @"http://" + System.Environment.MachineName + "/images/");
-                OurKey.SetValue("DocumentReferencePath", sDocumentReferencePath);
+                using (RegistryKey OurKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\LanviTo\VELLENO\Inserter\StoragePath", true))
+                {
+                    sDocumentReferencePath = (string)OurKey.GetValue(@"DocumentReferencePath", @"http://" + System.Environment.MachineName + "/images/");
+                    OurKey.SetValue("DocumentReferencePath", sDocumentReferencePath);
+                }
 
                 return true;
             }
@@ -201,6 +205,8 @@ namespace VELLENODataBase
         public virtual string WriteImageFile(MemoryStream ms, string sFinalFilePath, string filetype)
         {
             FIBITMAP FiBitmap = new FIBITMAP();
+            FIBITMAP Fib32 = new FIBITMAP();
+            CaUserImpersonation Us = null;
             FREE_IMAGE_FORMAT ImageType;
 
             if (filetype.Equals("TITO"))
@@ -217,7 +223,7 @@ namespace VELLENODataBase
                 string sFileformat = GetImageFileFormat();
                 int iQuality = int.Parse(GetImageFileCompression());
 
-                CaUserImpersonation Us = new CaUserImpersonation();
+                Us = new CaUserImpersonation();
                 if (Us.ImpersonationRequired)
                     Us.BeginImpersonation();
 
@@ -256,7 +262,7 @@ namespace VELLENODataBase
 
                         if (FreeImage.GetBPP(FiBitmap) != 8)
                         {
-                            FIBITMAP Fib32 = FreeImage.ConvertTo8Bits(FiBitmap);
+                            Fib32 = FreeImage.ConvertTo8Bits(FiBitmap);
                             FreeImage.Save(FREE_IMAGE_FORMAT.FIF_JPEG, Fib32, sFinalFilePath + sExtention, flags);
                             FreeImage.Unload(Fib32);
                             Fib32.SetNull();
@@ -350,6 +356,18 @@ namespace VELLENODataBase
             catch (Exception e)
             {
                 FlexLog.WriteLine("Error writing to image file " + e.Message, FlexLog.LogLevel.Exception, "IMSMSSQL");
+                if (!Fib32.IsNull)
+                {
+                    FreeImage.Unload(Fib32);
+                    Fib32.SetNull();
+                }
+                if (!FiBitmap.IsNull)
+                {
+                    FreeImage.Unload(FiBitmap);
+                    FiBitmap.SetNull();
+                }
+                if (Us != null && Us.ImpersonationRequired)
+                    Us.EndImpersonation();
             }
             return null;
         }
