@@ -241,7 +241,7 @@ namespace EvbeVio
                             if (files.Count() > 0)
                             {
                                 subDirsSorted = from file in files orderby System.IO.File.GetCreationTime(file) select file;
-                                lastFileAccessed = subDirsSorted.First();
+                                lastFileAccessed = subDirsSorted.Last();
                                 DataSet ds = new System.Data.DataSet();
 
                                 ds.ReadXml(lastFileAccessed);
