@@ -64,7 +64,7 @@ namespace EvbeVio
                             newAdapter = new ELROLIASimDataAdapter();
                             break;
                         case 2:
-                            newAdapter = new BRIRARA2DataAdapter();
+                            newAdapter = new DBMDataAdapter();
                             break;
                         case 3:
                             newAdapter = new BRIRARA2DataAdapter();
