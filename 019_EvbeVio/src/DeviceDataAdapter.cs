@@ -166,7 +166,9 @@ namespace EvbeVio
                 {
                     FlexLog.WriteLine("Failed to open Database connection " + ex.Message, FlexLog.LogLevel.ERROR,  DeviceID);
                 }
-               
+                // waits a second before the next attempt, so a database that is down is not polled in a tight loop
+                if ((Database == null) || (!Database.Connected))
+                    System.Threading.Thread.Sleep(1000);
             } while ((Database == null) || (!Database.Connected));
             return true;
         }
