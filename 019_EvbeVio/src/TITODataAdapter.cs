@@ -339,7 +339,7 @@ namespace EvbeVio
                 foreach (String dir in dirs)
                 {
 
-                    if (Directory.GetFiles(dir, "*.jpg").Length == 0)
+                    if (Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Length == 0)
                     {
                         Directory.Delete(dir, true);
                     }
@@ -349,7 +349,7 @@ namespace EvbeVio
             }
             catch (Exception)
             {
-
+                return false;
             }
             return true;
         }
