@@ -90,7 +90,7 @@ namespace EvbeVio
                 {
                     return true;
                 }
-                else if (Images.Count() >= 2)
+                else if (ImagesExpected < 3 && Images.Count() >= 2)
                 {
                     return true;
                 }
