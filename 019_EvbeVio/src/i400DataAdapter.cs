@@ -282,6 +282,7 @@ namespace EvbeVio
                     FlexLog.WriteLine("HandleControlMessage : FORCESUB : " + DeviceID, FlexLog.LogLevel.DEBUG, DeviceID);
                     //the subbatch is open, then close it
                     HandleControlMessage("CONTROL,ENDSUB,,,,,-1");
+                    sub = ActiveBatch.ActiveSubBatch;
                 }
             }
 
