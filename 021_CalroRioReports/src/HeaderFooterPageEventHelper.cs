@@ -53,7 +53,7 @@ namespace CalroRio.Reports
             float headerY = document.PageSize.GetTop(document.TopMargin - 10f);
             _contentByte.SetRgbColorFill(100, 100, 100);
           
-            if (!String.IsNullOrEmpty(HeaderLeft) && writer.PageNumber > 1 || ShowFirstPageHeader)
+            if (!String.IsNullOrEmpty(HeaderLeft) && (writer.PageNumber > 1 || ShowFirstPageHeader))
             {
                 _contentByte.BeginText();
                 _contentByte.SetFontAndSize(_baseFont, 8);
@@ -63,7 +63,7 @@ namespace CalroRio.Reports
             }
 
             float textBase = document.PageSize.GetRight(document.RightMargin);
-            if (!String.IsNullOrEmpty(HeaderRight) && writer.PageNumber > 1 || ShowFirstPageHeader)
+            if (!String.IsNullOrEmpty(HeaderRight) && (writer.PageNumber > 1 || ShowFirstPageHeader))
             {
                 _contentByte.BeginText();
                 _contentByte.SetFontAndSize(_baseFont, 8);
@@ -73,7 +73,7 @@ namespace CalroRio.Reports
 
             // footer
             float footerLeftY = document.PageSize.GetBottom(document.BottomMargin - 10f);
-            if (!String.IsNullOrEmpty(FooterLeft) && writer.PageNumber > 1 || ShowFirstPageHeader)
+            if (!String.IsNullOrEmpty(FooterLeft) && (writer.PageNumber > 1 || ShowFirstPageHeader))
             {
                 _contentByte.BeginText();
                 _contentByte.SetFontAndSize(_baseFont, 8);
