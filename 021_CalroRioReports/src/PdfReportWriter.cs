@@ -695,6 +695,7 @@ namespace CalroRio.Reports
             this.Writer = null;
             this.Document = null;
             this.FileStream = null;
+            this.MemoryStream = null;
             this.IsOpen = false;
             return;
         }
