@@ -58,7 +58,16 @@ namespace VELLENOCommon
                 byte[] data = BitConverter.GetBytes(length);
 
                 // Receive the length header from the service.
-                bytesRead = Connection.Receive( data, data.Length, SocketFlags.None );
+                int headerRead = 0;
+                while (headerRead < data.Length)
+                {
+                    bytesRead = Connection.Receive( data, headerRead, data.Length - headerRead, SocketFlags.None );
+                    if (bytesRead == 0)
+                    {
+                        return null;
+                    }
+                    headerRead = headerRead + bytesRead;
+                }
 
                 // Get the length from the bytes
                 length = BitConverter.ToInt32(data, 0);
@@ -98,6 +107,10 @@ namespace VELLENOCommon
         {
             try
             {
+                if (Connection != null)
+                {
+                    Connection.Close();
+                }
                 Connection = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
                 IPAddress ip = null;
@@ -125,11 +138,16 @@ namespace VELLENOCommon
                 }
                 else
                 {
+                    Connection.Close();
                     return false;
                 }
             }
             catch
             {
+                if (Connection != null)
+                {
+                    Connection.Close();
+                }
                 return false;
             }
         }
@@ -151,7 +169,10 @@ namespace VELLENOCommon
                 }
             }
             else
+            {
+                Connection.Close();
                 return false;
+            }
         }
 
         public bool Pause()
@@ -160,7 +181,7 @@ namespace VELLENOCommon
             {
                 Connection.Send(ComposeMessageArray("Pause Activity"));
                 string ret = ReceiveMessage();
-                return true;
+                return ret != null;
             }
             catch
             {
@@ -174,7 +195,7 @@ namespace VELLENOCommon
             {
                 Connection.Send(ComposeMessageArray("Resume Activity"));
                 string ret = ReceiveMessage();
-                return true;
+                return ret != null;
             }
             catch
             {
@@ -189,7 +210,7 @@ namespace VELLENOCommon
             {
                 Connection.Send(ComposeMessageArray("Error," + sError));
                 string ret = ReceiveMessage();
-                return true;
+                return ret != null;
             }
             catch
             {
@@ -203,7 +224,7 @@ namespace VELLENOCommon
             {
                 Connection.Send(ComposeMessageArray("ErrorCleared," + sError));
                 string ret = ReceiveMessage();
-                return true;
+                return ret != null;
             }
             catch
             {
@@ -223,7 +244,7 @@ namespace VELLENOCommon
                 encryptedKey.CopyTo(message, length.Length + text.Length);
                 Connection.Send(message);
                 string ret = ReceiveMessage();
-                return true;
+                return ret != null;
             }
             catch
             {
@@ -236,6 +257,10 @@ namespace VELLENOCommon
             Connection.Send( ComposeMessageArray( "Get Status" ) );
 
             string sResponse = this.ReceiveMessage();
+            if (sResponse == null)
+            {
+                return null;
+            }
             return sResponse.Substring(sResponse.IndexOf(',') + 1);
         }
 
@@ -244,6 +269,10 @@ namespace VELLENOCommon
             Connection.Send(ComposeMessageArray("Get Enhanced Status"));
 
             string sResponse = this.ReceiveMessage();
+            if (sResponse == null)
+            {
+                return null;
+            }
             return sResponse.Substring(sResponse.IndexOf(',') + 1);
         }
     }
