@@ -58,9 +58,10 @@ namespace CalroRio.Reports {
         private ReportType _reportType;
         private PdfReportConfig _reportConfig;
         /// <summary>
-        /// Static, so every report instance in the process shares it: GetFrontImagePath and
-        /// GetBackImagePath set it, and GetImage reads it.
+        /// Thread-static, so every report instance on the same thread shares it: GetFrontImagePath
+        /// and GetBackImagePath set it, and GetImage reads it.
         /// </summary>
+        [ThreadStatic]
         private static Boolean _useUrl;
 
         /// <summary>
@@ -202,8 +203,9 @@ namespace CalroRio.Reports {
         /// <summary>
         /// A fresh PdfReportWriter is made on each call. Initialize and SetPageEventHelper run
         /// before the document is opened, so writer settings and page events are in place for the
-        /// first page. On any exception the error text is written into the still-open document,
-        /// which is then force-closed, and whatever bytes exist are returned instead of rethrowing.
+        /// first page. On any exception after opening, the error text is written into the still-open
+        /// document, which is then force-closed, and whatever bytes exist are returned instead of
+        /// rethrowing; an exception before the document is open is rethrown.
         /// </summary>
         public virtual Byte[] GeneratePdf( String fileName = null ) {
             FileName = fileName;
@@ -218,10 +220,11 @@ namespace CalroRio.Reports {
                 PdfWriter.Close();
                 return PdfWriter.GetRawData();
             } catch( Exception ex ) {
-                if( PdfWriter.IsOpen ) {
-                    WriteException( ex );
-                    PdfWriter.ForceClose();
+                if( PdfWriter == null || !PdfWriter.IsOpen ) {
+                    throw;
                 }
+                WriteException( ex );
+                PdfWriter.ForceClose();
                 return PdfWriter.GetRawData();
             }
         }
@@ -410,9 +413,9 @@ namespace CalroRio.Reports {
             if( UseUrl ) {
                 WebClient webClient = new WebClient();
                 Byte[] imageBytes = webClient.DownloadData( imagePath );
-                using( MemoryStream stream = new MemoryStream( imageBytes ) ) {
-                    imageParameter = System.Drawing.Image.FromStream( stream );
-                }
+                // The stream stays open for the image's lifetime, as FromStream requires.
+                MemoryStream stream = new MemoryStream( imageBytes );
+                imageParameter = System.Drawing.Image.FromStream( stream );
             } else {
                 imageParameter = System.Drawing.Image.FromFile( imagePath );
             }
