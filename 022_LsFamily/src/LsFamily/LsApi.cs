@@ -172,7 +172,7 @@ namespace LsFamily
 				{
 					if (FileFormat == LsDefines.FileType.FILE_BMP)
 					{
-						if ((string.Compare(FileName, FileName.Length - 4, ".bmp", 0, 1) != 0) && (string.Compare(FileName, FileName.Length - 4, ".dib", 0, 1) != 0))
+						if (!FileName.EndsWith(".bmp", StringComparison.OrdinalIgnoreCase) && !FileName.EndsWith(".dib", StringComparison.OrdinalIgnoreCase))
 						{
 							tmpFileName = FileName + ".bmp";
 						}
@@ -186,7 +186,7 @@ namespace LsFamily
 					}
 					else if (FileFormat == LsDefines.FileType.FILE_JPEG)
 					{
-						if (string.Compare(FileName, FileName.Length - 4, ".jpg", 0, 1) != 0)
+						if (!FileName.EndsWith(".jpg", StringComparison.OrdinalIgnoreCase))
 						{
 							tmpFileName = FileName + ".jpg";
 						}
@@ -200,7 +200,7 @@ namespace LsFamily
 					}
 					else if ((FileFormat == LsDefines.FileType.FILE_TIF) || (FileFormat == LsDefines.FileType.FILE_CCITT) || (FileFormat == LsDefines.FileType.FILE_CCITT_GROUP3_1DIM) || (FileFormat == LsDefines.FileType.FILE_CCITT_GROUP3_2DIM) || (FileFormat == LsDefines.FileType.FILE_CCITT_GROUP4))
 					{
-						if (string.Compare(FileName, FileName.Length - 4, ".tif", 0, 1) != 0)
+						if (!FileName.EndsWith(".tif", StringComparison.OrdinalIgnoreCase))
 						{
 							tmpFileName = FileName + ".tif";
 						}
@@ -222,7 +222,7 @@ namespace LsFamily
 				{
 					if (FileFormat == LsDefines.FileType.FILE_BMP)
 					{
-						if ((string.Compare(FileName, FileName.Length - 4, ".bmp", 0, 1) != 0) && (string.Compare(FileName, FileName.Length - 4, ".dib", 0, 1) != 0))
+						if (!FileName.EndsWith(".bmp", StringComparison.OrdinalIgnoreCase) && !FileName.EndsWith(".dib", StringComparison.OrdinalIgnoreCase))
 						{
 							tmpFileName = FileName + ".bmp";
 						}
@@ -236,7 +236,7 @@ namespace LsFamily
 					}
 					else if (FileFormat == LsDefines.FileType.FILE_JPEG)
 					{
-						if (string.Compare(FileName, FileName.Length - 4, ".jpg", 0, 1) != 0)
+						if (!FileName.EndsWith(".jpg", StringComparison.OrdinalIgnoreCase))
 						{
 							tmpFileName = FileName + ".jpg";
 						}
@@ -250,7 +250,7 @@ namespace LsFamily
 					}
 					else if ((FileFormat == LsDefines.FileType.FILE_TIF) || (FileFormat == LsDefines.FileType.FILE_CCITT) || (FileFormat == LsDefines.FileType.FILE_CCITT_GROUP3_1DIM) || (FileFormat == LsDefines.FileType.FILE_CCITT_GROUP3_2DIM) || (FileFormat == LsDefines.FileType.FILE_CCITT_GROUP4))
 					{
-						if (string.Compare(FileName, FileName.Length - 4, ".tif", 0, 1) != 0)
+						if (!FileName.EndsWith(".tif", StringComparison.OrdinalIgnoreCase))
 						{
 							tmpFileName = FileName + ".tif";
 						}
@@ -272,7 +272,7 @@ namespace LsFamily
 				{
 					if (FileFormat == LsDefines.FileType.FILE_BMP)
 					{
-						if ((string.Compare(FileName, FileName.Length - 4, ".bmp", 0, 1) != 0) && (string.Compare(FileName, FileName.Length - 4, ".dib", 0, 1) != 0))
+						if (!FileName.EndsWith(".bmp", StringComparison.OrdinalIgnoreCase) && !FileName.EndsWith(".dib", StringComparison.OrdinalIgnoreCase))
 						{
 							tmpFileName = FileName + ".bmp";
 						}
@@ -286,7 +286,7 @@ namespace LsFamily
 					}
 					else if (FileFormat == LsDefines.FileType.FILE_JPEG)
 					{
-						if (string.Compare(FileName, FileName.Length - 4, ".jpg", 0, 1) != 0)
+						if (!FileName.EndsWith(".jpg", StringComparison.OrdinalIgnoreCase))
 						{
 							tmpFileName = FileName + ".jpg";
 						}
@@ -300,7 +300,7 @@ namespace LsFamily
 					}
 					else if ((FileFormat == LsDefines.FileType.FILE_TIF) || (FileFormat == LsDefines.FileType.FILE_CCITT) || (FileFormat == LsDefines.FileType.FILE_CCITT_GROUP3_1DIM) || (FileFormat == LsDefines.FileType.FILE_CCITT_GROUP3_2DIM) || (FileFormat == LsDefines.FileType.FILE_CCITT_GROUP4))
 					{
-						if (string.Compare(FileName, FileName.Length - 4, ".tif", 0, 1) != 0)
+						if (!FileName.EndsWith(".tif", StringComparison.OrdinalIgnoreCase))
 						{
 							tmpFileName = FileName + ".tif";
 						}
