@@ -15,7 +15,7 @@ namespace GenericData.DataTypes
             get
             {
                 if(columnName == "PieceValue")
-                    return (decimal.ToInt32(PieceValue) < 0) ? "Value cannot be negative." : "";
+                    return (PieceValue < 0) ? "Value cannot be negative." : "";
 
                 if(columnName == "PieceCount")
                     return (decimal.ToInt32(PieceCount) < 0) ? "Count cannot be negative." : "";
