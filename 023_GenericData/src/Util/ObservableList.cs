@@ -27,13 +27,22 @@ namespace GenericData.Util
             }
         }
 
+        protected override void ClearItems()
+        {
+            foreach (var element in this)
+            {
+                element.PropertyChanged -= item_PropertyChanged;
+            }
+            base.ClearItems();
+        }
+
         /// <summary>
         /// Removed items are unsubscribed so they stop reporting. Added items are subscribed and
-        /// given this list for sibling validation. A reset, such as Clear, only raises the event.
+        /// given this list for sibling validation. Items cleared by a reset, such as Clear, are unsubscribed.
         /// </summary>
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == NotifyCollectionChangedAction.Remove)
+            if (e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace)
             {
                 foreach (var item in e.OldItems)
                 {
@@ -41,7 +50,7 @@ namespace GenericData.Util
                     element.PropertyChanged -= item_PropertyChanged;
                 }
             }
-            else if (e.Action == NotifyCollectionChangedAction.Add)
+            if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
             {
                 foreach (var item in e.NewItems)
                 {
