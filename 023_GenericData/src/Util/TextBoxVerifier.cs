@@ -23,8 +23,11 @@ namespace GenericData.Util
             {
                 // Restores the last accepted text and moves the caret to its end, so typing
                 // continues after it.
-                textBox.Text = _previousValues[textBox];
-                textBox.CaretIndex = _previousValues[textBox].Length;
+                string previous;
+                if (!_previousValues.TryGetValue(textBox, out previous))
+                    previous = "";
+                textBox.Text = previous;
+                textBox.CaretIndex = previous.Length;
             }
         }
 
