@@ -28,6 +28,7 @@ namespace VELLENODirectOut
 
                     RegistryKey key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\LanviTo\\VELLENO\\Inserter\\Database");
 			        string outdir = key.GetValue("DBFreeOutputRoot", @"C:\DBFreeOut").ToString();
+			        key.Close();
 
 
                     outdir = Path.Combine(outdir, ds.DataSetName + ".xml");
