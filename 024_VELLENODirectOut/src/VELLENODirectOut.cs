@@ -67,6 +67,7 @@ namespace VELLENODirectOut
 
 				//start the write thread - this thread blocks on a queue waiting for write requests
 				WriteThread = new Thread(new ThreadStart(WriteThreadMain));
+				WriteThread.IsBackground = true;
 				WriteThread.Start();
 				
 				//set output specific attributes
@@ -113,8 +114,10 @@ namespace VELLENODirectOut
 			{
 				if(interimFilePath==null)
 				{
-					RegistryKey key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\LanviTo\\VELLENO\\Inserter\\Database");
-					interimFilePath = key.GetValue("DBFreeOutputRoot", @"C:\DBFreeOut").ToString();
+					using (RegistryKey key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\LanviTo\\VELLENO\\Inserter\\Database"))
+					{
+						interimFilePath = key.GetValue("DBFreeOutputRoot", @"C:\DBFreeOut").ToString();
+					}
 				}
 				return interimFilePath;
 			}
