@@ -7,8 +7,11 @@ namespace VELLENODirectOut
     {
         public static VELLENODirectOut GetDirectOut()
         {
-            RegistryKey key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\LanviTo\\VELLENO\\Inserter\\Database");
-            string fileMatch = key.GetValue("OUTFileType", "IMSNESTEDXMLOUT").ToString().ToUpper();
+            string fileMatch;
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey("SOFTWARE\\LanviTo\\VELLENO\\Inserter\\Database"))
+            {
+                fileMatch = key.GetValue("OUTFileType", "IMSNESTEDXMLOUT").ToString().ToUpper();
+            }
             switch (fileMatch)
             {
                 case "IMSNESTEDXMLOUT":
