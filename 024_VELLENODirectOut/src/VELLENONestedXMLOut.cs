@@ -35,16 +35,21 @@ namespace VELLENODirectOut
                         ImpersonationObj.BeginImpersonation();
                     }
 
+                    try
+                    {
                     // check that the directory exists
                     if (!Directory.Exists(Path.GetDirectoryName(dataSetPath)))
                     {
                         Directory.CreateDirectory(Path.GetDirectoryName(dataSetPath));
                     }
-
+                    }
+                    finally
+                    {
                     // if impersonating revert now
                     if (ImpersonationObj.ImpersonationRequired)
                     {
                         ImpersonationObj.EndImpersonation();
+                    }
                     }
 
                     DataTable BatchTable = XMLDataset.Tables["Batch"];
@@ -61,6 +66,8 @@ namespace VELLENODirectOut
                             ImpersonationObj.BeginImpersonation();
                         }
 
+                        try
+                        {
                         using (Stream s = FileManager.OpenWrite(dataSetPath))
                         using (XmlWriter outputwriter = XmlWriter.Create(s))
                         {
@@ -200,10 +207,13 @@ namespace VELLENODirectOut
                             outputwriter.Flush();
                             outputwriter.Close();
                         }
-
+                        }
+                        finally
+                        {
                         if (ImpersonationObj.ImpersonationRequired)
                         {
                             ImpersonationObj.EndImpersonation();
+                        }
                         }
                     }
                 }
