@@ -14,14 +14,15 @@ namespace SftpTransfer
         public void Upload(string host, int port, string userName, string password, string filePath, string destPath, string fileName, string encryptionType, bool forwardSlash = false)
         {
             _cancelRequested = false;
+            previousPercent = 0;
             _xfer = new SftpClient(host, port, userName, password);
-
-            CipherInfo ci = _xfer.ConnectionInfo.Encryptions[encryptionType];
-            _xfer.ConnectionInfo.Encryptions.Clear();
-            _xfer.ConnectionInfo.Encryptions[encryptionType] = ci;
 
             try
             {
+                CipherInfo ci = _xfer.ConnectionInfo.Encryptions[encryptionType];
+                _xfer.ConnectionInfo.Encryptions.Clear();
+                _xfer.ConnectionInfo.Encryptions[encryptionType] = ci;
+
                 _xfer.OperationTimeout = TimeSpan.FromSeconds(5);
                 _xfer.ConnectionInfo.Timeout = TimeSpan.FromSeconds(5);
                 _xfer.Connect();
@@ -40,11 +41,12 @@ namespace SftpTransfer
             }
             finally
             {
+                SftpClient xfer = _xfer;
                 Task.Factory.StartNew(() =>
                 {
                     try
                     {
-                        _xfer.Disconnect();
+                        xfer.Disconnect();
                     }
                     catch (Exception ex)
                     {
@@ -53,7 +55,7 @@ namespace SftpTransfer
 
                     try
                     {
-                        _xfer.Dispose();
+                        xfer.Dispose();
                     }
                     catch (Exception ex)
                     {
