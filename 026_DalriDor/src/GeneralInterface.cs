@@ -120,6 +120,11 @@ namespace DalriDor
 						break;
 					}
 
+					if((retVal = m_OnlineEltalinInst.orbocar_get_watermark(m_OnlineEltalinInst.GetFd(), out hWM)) != 0)
+					{
+						break;
+					}
+
 					while(bActiveSession && (m_OnlineEltalinInst.orbocar_get_watermark(m_OnlineEltalinInst.GetFd(), out hWM) == 0 && hWM > 16))
 					{
 						processedFiles--;
@@ -137,7 +142,7 @@ namespace DalriDor
 		
 			catch(Exception)
 			{
-				return retVal;
+				return retVal != 0 ? retVal : -1;
 			}
 		}
 
