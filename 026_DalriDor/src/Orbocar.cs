@@ -207,9 +207,9 @@ namespace DalriDor
              e_IQAField IQUARecoDisabledMask, 
              uint flags)
         {
+            int rc = 0;
             try
             {
-                int rc = 0;
                  inner_s_aiqadoc_cnfg aiqadoc1 = new inner_s_aiqadoc_cnfg() ;
                 Convert_s_aiqadoc_cnfg(aiqadoc, aiqadoc1);
                 rc = Orbocapi.orbocar_set_aiqadoc_by_parameters(m_cfd,aiqadoc1,thresholds,IQAMode,DetectMode,PerformanceMode,IQUAFieldsMask,IQUARecoDisabledMask,flags);
@@ -223,6 +223,7 @@ namespace DalriDor
             catch (Exception ex)
             {
                 string x = ex.Message;
+                return rc != 0 ? rc : -1;
             }
              return 0;
         }
@@ -250,6 +251,7 @@ namespace DalriDor
             catch (Exception ex)
             {
                 string x = ex.Message;
+                return rc != 0 ? rc : -1;
             }
             return 0;
         }
@@ -274,6 +276,7 @@ namespace DalriDor
             catch (Exception ex)
             {
                 string x = ex.Message;
+                return rc != 0 ? rc : -1;
             }
             return 0;
         }
@@ -507,14 +510,15 @@ namespace DalriDor
 	    recodoc.num_wins = num_wins;
 	    s_recowin conf_win = new s_recowin();
 	    s_recowin[] recowins = new s_recowin[num_wins];
-	    wins[0] = GetRecoWin();
-	    wins[1] = GetRecoWin();
 	    for (int i = 0; i < num_wins; i++)
 	    {
 		    recowins[i] = wins[i];
 	    }
 	    recodoc.win = Marshal.AllocHGlobal(num_wins * Marshal.SizeOf(conf_win));
-	    Marshal.StructureToPtr(recowins[0], recodoc.win, false);
+	    for (int i = 0; i < num_wins; i++)
+	    {
+		    Marshal.StructureToPtr(recowins[i], new IntPtr(recodoc.win.ToInt64() + i * Marshal.SizeOf(conf_win)), false);
+	    }
 	    recodoc.img = Encoding.Default.GetString(imgBuf);
 	    recodoc.fmask = "";
 	    return recodoc;
@@ -540,6 +544,11 @@ namespace DalriDor
 	{
 	    if (recodoc != null)
 	    {
+		    int win_size = Marshal.SizeOf(typeof(s_recowin));
+		    for (int i = 0; i < recodoc.num_wins; i++)
+		    {
+			    Marshal.DestroyStructure(new IntPtr(recodoc.win.ToInt64() + i * win_size), typeof(s_recowin));
+		    }
 		    Marshal.FreeHGlobal(recodoc.win);
 	    }
 	}
@@ -691,6 +700,7 @@ namespace DalriDor
             {
                 match_bufize = MIN_AMOUNT_BUF_SIZE;
             }
+            local_match_buf.EnsureCapacity(match_bufize);
             num_matches = 0;
             rc = Orbocapi.orbocar_verify_amount(s_regexp,
                                                 ref_Buffer,
@@ -1021,7 +1031,8 @@ namespace DalriDor
         public int orbocar_adv_to_payer(s_advres advres, s_p_payer precord)
         {
             int rc = 0;
-            precord = new s_p_payer();
+            if (precord == null)
+                precord = new s_p_payer();
             try
             {
                 rc = Orbocapi.orbocar_adv_to_Payer(advres, precord);
@@ -1469,6 +1480,7 @@ namespace DalriDor
             {
 			    amount_bufize = MIN_AMOUNT_BUF_SIZE;
             }
+            local_amount_buf.EnsureCapacity(amount_bufize);
             num_amounts = 0;
             rc = Orbocapi.orbocar_icr_amount(	s_regexp,
 									    local_amount_buf,	
@@ -1503,6 +1515,7 @@ namespace DalriDor
             {
                 paper_bufsize = MIN_PAPER_BUF_SIZE;
             }
+            local_paper_buf.EnsureCapacity(paper_bufsize);
             try
             {
                 rc = Orbocapi.orbocar_get_paper_by_micr(p_cfd, micr, local_paper_buf, paper_bufsize);
@@ -1540,6 +1553,8 @@ namespace DalriDor
             string engineResultXml;
             string docName;
             string functionName = GetFunctionNameByCode(multiResultFunctions);
+            try
+            {
             pXMLdatabuff = Marshal.AllocCoTaskMem(XMLDATABUFF_SZ);
             pDocNameBuf = Marshal.AllocCoTaskMem(DOCNAME_SZ);
             p_FunctiontName = Marshal.StringToCoTaskMemAnsi(functionName);
@@ -1571,11 +1586,15 @@ namespace DalriDor
             else
                 GetXmlPayeeField(p_fullres[i], engineResultXml);
 
+            }
+            finally
+            {
             Marshal.FreeCoTaskMem(pXMLdatabuff);
             Marshal.FreeCoTaskMem(pDocNameBuf);
             Marshal.FreeCoTaskMem(p_FunctiontName);
             if (engineResults != null)
                 engineResults.Close();
+            }
             return 0;
 
         }
@@ -1788,8 +1807,10 @@ namespace DalriDor
             p_engineData = Marshal.AllocCoTaskMem(XMLDATABUFF_SZ);
             p_docnameBuf = Marshal.AllocCoTaskMem(DOCNAME_SZ);
             p_sourceStr = Marshal.StringToCoTaskMemAnsi(resultFunction);
+            Marshal.WriteByte(p_engineData, 0);
+            Marshal.WriteByte(p_docnameBuf, 0);
 
-            Orbocapi.OrbocarXmlMultiRecv(fd,
+            int rc = Orbocapi.OrbocarXmlMultiRecv(fd,
                   mode,
                   p_engineData,
                   XMLDATABUFF_SZ,
@@ -1798,8 +1819,8 @@ namespace DalriDor
                   p_sourceStr);
 
 
-            engineResult = Marshal.PtrToStringAnsi(p_engineData);
-            docName = Marshal.PtrToStringAnsi(p_docnameBuf);
+            engineResult = rc == 0 ? Marshal.PtrToStringAnsi(p_engineData) : "";
+            docName = rc == 0 ? Marshal.PtrToStringAnsi(p_docnameBuf) : "";
 
             Marshal.FreeCoTaskMem(p_engineData);
             Marshal.FreeCoTaskMem(p_docnameBuf);
@@ -1839,7 +1860,7 @@ namespace DalriDor
          query_mode = GetFunctionNameByCode(ResultFunction);
          p_sourceStr = Marshal.StringToCoTaskMemAnsi(query_mode);
 
-         Orbocapi.OrbocarOfflineApexXmlMultiRecv(  m_cfd, 
+         int rc = Orbocapi.OrbocarOfflineApexXmlMultiRecv(  m_cfd, 
 												batch_id,
 												batch_id_size,
 												docname,
@@ -1853,8 +1874,8 @@ namespace DalriDor
                                                 p_sourceStr);
 
 
-         engineResult = Marshal.PtrToStringAnsi(p_engineData);
-         p_docOutBuf = Marshal.PtrToStringAnsi(p_docNameBuf);
+         engineResult = rc == 0 ? Marshal.PtrToStringAnsi(p_engineData) : "";
+         p_docOutBuf = rc == 0 ? Marshal.PtrToStringAnsi(p_docNameBuf) : "";
 				
          Marshal.FreeCoTaskMem(p_engineData);
          Marshal.FreeCoTaskMem(p_docNameBuf);
