@@ -42,15 +42,16 @@ namespace WICInfo
             get
             {
                 index = index > 0 ? index - 1 : 0;
-                return stamps[index];
+                return Current;
             }
         }
         public WICCheckStampInfo Next
         {
             get
             {
-                index = index + 1 == stamps.Count ? stamps.Count - 1 : index + 1;
-                return stamps[index];
+                index = index + 1 >= stamps.Count ? stamps.Count - 1 : index + 1;
+                if (index < 0) index = 0;
+                return Current;
             }
         }
 
@@ -63,13 +64,15 @@ namespace WICInfo
             try
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(List<WICCheckStampInfo>));
-                FileStream fs = File.OpenRead(F);
                 XmlReaderSettings settings = new XmlReaderSettings();
                 settings.DtdProcessing = DtdProcessing.Prohibit;
                 settings.XmlResolver = null;
-                XmlReader reader = XmlReader.Create(fs, settings);
-                stamps = (List<WICCheckStampInfo>)serializer.Deserialize(reader);
-                fs.Close();
+                using (FileStream fs = File.OpenRead(F))
+                using (XmlReader reader = XmlReader.Create(fs, settings))
+                {
+                    stamps = (List<WICCheckStampInfo>)serializer.Deserialize(reader);
+                    fs.Close();
+                }
                 index = 0;
                 return Current;
             }
