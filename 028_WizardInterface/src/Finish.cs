@@ -59,6 +59,7 @@ namespace Wizard_Interface
                         this.checkBoxPanel.Show();
                     }
                 }
+                key.Close();
             }
 
             return true;
@@ -84,9 +85,11 @@ namespace Wizard_Interface
             ProcessStartInfo info = new ProcessStartInfo();
             info.FileName = "iexplore.exe";
             info.Arguments = "http://localhost/imsweb";
-            Process process = new Process();
-            process.StartInfo = info;
-            process.Start();
+            using (Process process = new Process())
+            {
+                process.StartInfo = info;
+                process.Start();
+            }
         }
 
         /// <summary>
