@@ -83,6 +83,8 @@ namespace Wizard_Interface
         /// </summary>
         private void collect_Click(object sender, EventArgs e)
         {
+            bool loggerClosed = false;
+            bool zipStarted = false;
             try
             {
                 this.saveLog.Filter = "Zip File|*.zip";
@@ -98,12 +100,14 @@ namespace Wizard_Interface
 
                 SimpleLogger.writeLog("Zipping installation files to " + this.saveLog.FileName);
                 SimpleLogger.closeUpShop();
+                loggerClosed = true;
 
                 // Takes only the files directly in this folder; subfolders are not searched.
                 String[] filenames = System.IO.Directory.GetFiles(SimpleLogger.LogFolder);
 
                 using (ZipOutputStream OutputStream = new ZipOutputStream(File.Create(this.saveLog.FileName)))
                 {
+                    zipStarted = true;
                     // Level 0 stores the entries without compression.
                     OutputStream.SetLevel(0);
 
@@ -138,8 +142,23 @@ namespace Wizard_Interface
                     LogDoneTreeTime?.Invoke(9);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                if (loggerClosed)
+                {
+                    SimpleLogger.reopen();
+                }
+                if (zipStarted)
+                {
+                    try
+                    {
+                        File.Delete(this.saveLog.FileName);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+                SimpleLogger.writeLog("Failed to zip installation files: " + ex.ToString());
                 this.logStatus.Visible = true;
                 this.logStatus.Text = "Failed to successfully zip log files.";
                 this.logFailTreeTime(9);
