@@ -261,18 +261,18 @@ namespace Wizard_Interface
 				// Ethernet-type interface gets listed.
 				string adaptersKey = @"SYSTEM\CurrentControlSet\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}";
 
-				RegistryKey connectionKey = Registry.LocalMachine.OpenSubKey(adaptersKey);
+				using(RegistryKey connectionKey = Registry.LocalMachine.OpenSubKey(adaptersKey))
 
 				if(connectionKey != null)
 				{
 					foreach(string subkeyName in connectionKey.GetSubKeyNames())
 					{
-						RegistryKey subKey = Registry.LocalMachine.OpenSubKey(adaptersKey + "\\" + subkeyName);
+						using(RegistryKey subKey = Registry.LocalMachine.OpenSubKey(adaptersKey + "\\" + subkeyName))
 						if(subKey != null)
 						{
 							foreach(string subsubKeyName in subKey.GetSubKeyNames())
 							{
-								RegistryKey subsubKey = Registry.LocalMachine.OpenSubKey(adaptersKey + "\\" + subkeyName + "\\" + subsubKeyName);
+								using(RegistryKey subsubKey = Registry.LocalMachine.OpenSubKey(adaptersKey + "\\" + subkeyName + "\\" + subsubKeyName))
 								if(subsubKey != null)
 								{
 									foreach(string key in subsubKey.GetValueNames())
@@ -307,7 +307,7 @@ namespace Wizard_Interface
 					netadapters.Items.Add(nic.Name);
 
 					IPInterfaceProperties ipprop = nic.GetIPProperties();
-					IPv4InterfaceProperties ipprop2 = ipprop.GetIPv4Properties();
+					IPv4InterfaceProperties ipprop2 = nic.Supports(NetworkInterfaceComponent.IPv4) ? ipprop.GetIPv4Properties() : null;
 
 					// Selection precedence: inside the loop the last up adapter with DHCP off is
 					// selected, after the loop the last adapter reporting Down overrides that, and
@@ -319,7 +319,7 @@ namespace Wizard_Interface
 					}
 					else
 					{
-						if(ipprop2.IsDhcpEnabled.Equals(false))
+						if(ipprop2 != null && ipprop2.IsDhcpEnabled.Equals(false))
 						{
 							netadapters.SelectedIndex = netadapters.FindStringExact(nic.Name);
 							instructionLabel.Text = "The highlighted adapter is best suited to use for briraRa Communication. It is recommended that you use the highlighted adapter.";
