@@ -43,7 +43,7 @@ namespace Wizard_Interface {
 
     class SetIP {
         public delegate void IPComplete(bool result);
-        public event IPComplete threadComplete;
+        public event IPComplete threadComplete = delegate { };
         string adapter;
         string ip;
         string subnet;
@@ -112,14 +112,16 @@ namespace Wizard_Interface {
                 processInfo.Verb = "runas";
                 processInfo.FileName = "netsh";
                 processInfo.CreateNoWindow = true;
-                processInfo.UseShellExecute = false;
-                processInfo.RedirectStandardOutput = true;
+                processInfo.UseShellExecute = true;
+                processInfo.RedirectStandardOutput = false;
                 Process process = new Process();
                 process.StartInfo = processInfo;
                 process.Start();
                 process.WaitForExit();
+                int exitCode = process.ExitCode;
+                process.Dispose();
 
-                if(process.ExitCode == 0) {
+                if(exitCode == 0) {
                     //sleep for about 5 seconds (not on XP) while the adapter takes the new ip. if
                     //it is not given time to take the address, it'll fail to resolve addresses and count won't
                     //increment
