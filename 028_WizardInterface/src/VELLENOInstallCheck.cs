@@ -385,13 +385,15 @@ namespace Wizard_Interface
 		{
 			try
 			{
-				Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-				s.Connect("localhost",5156);
-
-				if(s.Connected)
+				using(Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
 				{
-					s.Close();
-					return true;
+					s.Connect("localhost",5156);
+
+					if(s.Connected)
+					{
+						s.Close();
+						return true;
+					}
 				}
 			}
 			catch(Exception e)
