@@ -57,6 +57,23 @@ namespace Enterprise.Tests
             }
         }
 
+        [Fact]
+        public void SavedTotalsKeepTheirDeclaredPartsAndInsertedChecksRenumberTheRest()
+        {
+            var totals = new DBMDataModels.TotalsModel { DeclaredCashTotal = 80, DeclaredCheckTotal = 20 };
+            var serializer = new System.Runtime.Serialization.DataContractSerializer(typeof(DBMDataModels.TotalsModel));
+            var stream = new MemoryStream();
+            serializer.WriteObject(stream, totals);
+            stream.Position = 0;
+            var loaded = (DBMDataModels.TotalsModel)serializer.ReadObject(stream);
+            Assert.Equal(80, loaded.DeclaredCashTotal);
+            Assert.Equal(20, loaded.DeclaredCheckTotal);
+
+            var checks = new DBMDataModels.CheckCollection { new DBMDataModels.CheckInfoModel(), new DBMDataModels.CheckInfoModel() };
+            checks.Insert(0, new DBMDataModels.CheckInfoModel());
+            Assert.Equal(new[] { 1, 2, 3 }, checks.Select(c => c.Position));
+        }
+
         /// <summary>Black pixels of a G4 (MINISWHITE) TIFF.</summary>
         static int Ink(byte[] tif)
         {

@@ -56,6 +56,43 @@ namespace Enterprise.Tests
             Assert.ThrowsAny<System.Xml.XmlException>(() => CAMessageArbitrator.CreateMessage(System.Text.Encoding.UTF8.GetBytes("<CAMessage><Nope/></CAMessage>")));
         }
 
+        [Fact]
+        public void MessagesCarryTheirValuesThroughTheXml()
+        {
+            // a sub-batch total written on a machine with a decimal comma is read back the same elsewhere
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            EndSub sent;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                sent = new EndSub(OperationMode.Broadcast, "1", "1", 3, 20.25m, 2, 0, 1, "USD",
+                    new System.Collections.Generic.SortedDictionary<decimal, int> { { 0.25m, 1 }, { 20m, 1 } });
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            EndSub received = new EndSub(Xml(sent));
+            Assert.Equal(20.25m, received.TotalNoteValue);
+            Assert.Equal(new[] { 0.25m, 20m }, received.Denominations);
+
+            var raw = new RawDocument(OperationMode.L1_UPGRADE, new byte[] { 1, 2, 3 }, 7);
+            RawDocument rawReceived = new RawDocument(Xml(raw));
+            Assert.Equal(7u, rawReceived.SequenceNumber);
+            Assert.Equal(new byte[] { 1, 2, 3 }, rawReceived.DocumentData);
+
+            var machines = new CAConnectedMachineMessage(OperationMode.Broadcast, new System.Collections.Generic.List<string> { "JS1", "JS2" });
+            Assert.Equal(new[] { "JS1", "JS2" }, machines.machineNames);
+            Assert.Equal(new[] { "JS1", "JS2" }, new CAConnectedMachineMessage(Xml(machines)).machineNames);
+        }
+
+        static System.Xml.XmlDocument Xml(CAMessage message)
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml(message.Message);
+            return doc;
+        }
+
         static CAHost NewHost(int port)
         {
             CAHost host = new CAHost(port);
