@@ -50,7 +50,7 @@ namespace Examples
             int outputs = databaseType.ToUpper() != "IMSDBFREE" ? 0 : batches * (outFileType.ToUpper() == "IMSELAVONOUT" ? 2 : outFileType.ToUpper() == "NONE" ? 0 : 1);
             bool written = WaitForOutput(outDir, outputs);
             Console.WriteLine(batches + " batches completed, " + (written ? "output written to " : "output missing in ") + outDir);
-            // the DirectOut writer thread runs for as long as the process
+            // the exit code tells whether the output was written
             Environment.Exit(written ? 0 : 1);
             return 0;
         }

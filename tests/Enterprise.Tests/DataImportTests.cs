@@ -217,7 +217,7 @@ namespace Enterprise.Tests
             }
         }
 
-        // the DirectOut writer thread runs for as long as the process: let the test run end without it
+        // the DirectOut writer thread must not keep the test run alive: make sure it is a background thread
         static void ReleaseWriter(object database)
         {
             if (database is DeviceDataAdapter)
