@@ -179,7 +179,7 @@ namespace ICLBuilder
                             frontImgDta52.readData(stream);
 
                             byte[] frontImageData = new byte[frontImgDta52.ImageDataLength];
-                            readFully(stream, frontImageData);
+                            readAssistant.readFully(stream, frontImageData);
                             frontImgDta52.ImageData = frontImageData;
 
                             frontImgVw.Image50 = frontImgDtl50;
@@ -193,7 +193,7 @@ namespace ICLBuilder
                             backImgDta52.readData(stream);
 
                             byte[] backImageData = new byte[backImgDta52.ImageDataLength];
-                            readFully(stream, backImageData);
+                            readAssistant.readFully(stream, backImageData);
                             backImgDta52.ImageData = backImageData;
 
                             backImgVw.Image50 = backImgDtl50;
@@ -219,18 +219,6 @@ namespace ICLBuilder
             }
 
             activeICLFile.Control.readData(stream);
-        }
-
-        private static void readFully(Stream stream, byte[] buffer)
-        {
-            int offset = 0;
-            while (offset < buffer.Length)
-            {
-                int n = stream.Read(buffer, offset, buffer.Length - offset);
-                if (n <= 0)
-                    throw new EndOfStreamException();
-                offset += n;
-            }
         }
 
         /// <summary>

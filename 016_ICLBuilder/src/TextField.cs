@@ -151,14 +151,7 @@ namespace ICLBuilder
         public override void readData(Stream stream)
         {
             byte[] bytes = new byte[length];
-            int read = 0;
-            while (read < bytes.Length)
-            {
-                int count = stream.Read(bytes, read, bytes.Length - read);
-                if (count == 0)
-                    throw new EndOfStreamException("Stream ended before field data was fully read.");
-                read += count;
-            }
+            readAssistant.readFully(stream, bytes);
             value = fixedValue = ebcdic.GetString(bytes, 0, Convert.ToInt32(length));
             setAndValid = true;
         }

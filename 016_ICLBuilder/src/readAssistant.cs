@@ -31,6 +31,21 @@ namespace ICLBuilder
             return returnString;
         }
 
+        /// <summary>
+        /// Fills the buffer from the stream, throwing EndOfStreamException when the stream ends first
+        /// </summary>
+        internal static void readFully(Stream stream, byte[] buffer)
+        {
+            int offset = 0;
+            while (offset < buffer.Length)
+            {
+                int n = stream.Read(buffer, offset, buffer.Length - offset);
+                if (n <= 0)
+                    throw new EndOfStreamException();
+                offset += n;
+            }
+        }
+
         private static byte[] getNextRecordBytes(Stream stream, bool readLength)
         {
             long originalPosition = stream.Position;
