@@ -348,16 +348,17 @@ namespace DrataTix
             string oldName = profile.Name;
 
             profile.Name = newName;
-            profile.Save();
+            if (profile.Save())
+            {
+                // Reloading from that file gives the copy its own instance, with nothing shared with
+                // the source, before it is added to the dictionary.
+                Profile p2 = Profile.Load(profile.ProfilePath);
 
-            // Reloading from that file gives the copy its own instance, with nothing shared with
-            // the source, before it is added to the dictionary.
-            Profile p2 = Profile.Load(profile.ProfilePath);
-
-            profiles[p2.Name] = p2;
+                profiles[p2.Name] = p2;
+            }
 
             // Restoring the name leaves the source under its old key; the copy replaces any
-            // existing profile with the same new name.
+            // existing profile with the same new name. When the save fails no copy is added.
             profile.Name = oldName;
         }
 

@@ -268,10 +268,10 @@ namespace DepositManager
                         fs.Close();
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
-                    // do nothing and let things happen
-                    return null;
+                    // without the list no adjustment routing number can be found, not even the default
+                    throw new InvalidDataException("Routing lookup list " + loc + " could not be read: " + ex.Message, ex);
                 }
             }
             return rtd.Lookup(s);

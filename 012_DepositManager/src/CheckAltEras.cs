@@ -134,7 +134,7 @@ namespace DepositManager
             data.Attributes.Append(attribute);
 
             var child = doc.CreateElement("trans_time");
-            child.InnerText = b.StartTime.ToString("yyyyMMddhhmmss");
+            child.InnerText = b.StartTime.ToString("yyyyMMddHHmmss");
             data.AppendChild(child);
 
             child = doc.CreateElement("pan");
@@ -329,7 +329,7 @@ namespace DepositManager
                                 if (result != 0)
                                 {
                                     bytesTransfered += result;
-                                    OnUploadProgress(10 + 0.85 * ((double)bytesTransfered / totalBytes));
+                                    OnUploadProgress(10 + 85 * ((double)bytesTransfered / totalBytes));
                                     chunk = reader.ReadBytes(4096);
                                 }
                                 else
@@ -358,7 +358,7 @@ namespace DepositManager
                                 if (result != 0)
                                 {
                                     bytesTransfered += result;
-                                    OnUploadProgress(10 + 0.85 * ((double)bytesTransfered / totalBytes));
+                                    OnUploadProgress(10 + 85 * ((double)bytesTransfered / totalBytes));
                                     chunk = reader.ReadBytes(4096);
                                 }
                                 else

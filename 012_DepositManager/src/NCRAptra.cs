@@ -141,7 +141,7 @@ using System.Threading;
             xmle.AppendChild(element);
 
             element = doc.CreateElement("TranTime");
-            element.InnerText = b.StartTime.ToString("hhmmss");
+            element.InnerText = b.StartTime.ToString("HHmmss");
             xmle.AppendChild(element);
 
             element = doc.CreateElement("PAN");

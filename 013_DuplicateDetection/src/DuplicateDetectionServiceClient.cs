@@ -165,7 +165,8 @@ namespace DuplicateDetection
       if(duplicateServer.Connected)
       {
         duplicateServer.Send(new DuplicateDetectBatch(BatchAction.End));
-        batchEndWait.WaitOne();
+        // no acknowledgement comes once the connection is lost
+        while (!batchEndWait.WaitOne(100) && duplicateServer.Connected) { }
       }
     }
 

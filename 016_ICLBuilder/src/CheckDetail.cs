@@ -23,7 +23,7 @@ namespace ICLBuilder
             ((NField)fields[0]).setValue(recordType);
         }
         public string AuxiliaryOnUS { get { return ((NBSMField)fields[1]).getValue(); } set { ((NBSMField)fields[1]).setValue(value); } }
-        public string ExternalProcessingCode { get { return ((NSField)fields[2]).getValue(); } set { ((NSField)fields[2]).setValue(value); } }
+        public virtual string ExternalProcessingCode { get { return ((NSField)fields[2]).getValue(); } set { ((NSField)fields[2]).setValue(value); } }
         public string PayorBankRoutingNumber { get { return ((NField)fields[3]).getValue(); } set { ((NField)fields[3]).setValue(value); } }
         public string PayorBankRoutingNumberCheckDigit { get { return ((NField)fields[4]).getValue(); } set { ((NField)fields[4]).setValue(value); } }
         public string OnUs { get { return ((NBSMOSField)fields[5]).getValue(); } set { ((NBSMOSField)fields[5]).setValue(value); } }
@@ -31,7 +31,7 @@ namespace ICLBuilder
         public string ECEInstitutionItemSequenceNumber { get { return ((NBField)fields[7]).getValue(); } set { ((NBField)fields[7]).setValue(value); } }
         public string DocumentationTypeIndicator { get { return ((ANField)fields[8]).getValue(); } set { ((ANField)fields[8]).setValue(value); } }
         public string ReturnAcceptanceIndicator { get { return ((ANField)fields[9]).getValue(); } set { ((ANField)fields[9]).setValue(value); } }
-        public string MICRValidIndicator { get { return ((NField)fields[10]).getValue(); } set { ((NField)fields[10]).setValue(value); } }
+        public virtual string MICRValidIndicator { get { return ((NField)fields[10]).getValue(); } set { ((NField)fields[10]).setValue(value); } }
         public string BOFDIndicator { get { return ((AField)fields[11]).getValue(); } set { ((AField)fields[11]).setValue(value); } }
         public string CheckDetailRecordAddendumCount { get { return ((NField)fields[12]).getValue(); } set { ((NField)fields[12]).setValue(value); } }
         public string CorrectionIndicator { get { return ((NField)fields[13]).getValue(); } set { ((NField)fields[13]).setValue(value); } }

@@ -12,7 +12,7 @@ namespace ICLBuilder
             this.fields.Insert(10, new NBField(1, Usage.Conditional));
         }
         
-        public string ExternalProcessingCode
+        public override string ExternalProcessingCode
         {
             get
             {
@@ -24,7 +24,7 @@ namespace ICLBuilder
             }
         }
 
-        public string MICRValidIndicator
+        public override string MICRValidIndicator
         {
             get
             {

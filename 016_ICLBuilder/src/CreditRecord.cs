@@ -43,7 +43,7 @@ namespace ICLBuilder
         /// <summary>
         /// ABA
         /// </summary>
-        public String RoutingNumber
+        public virtual String RoutingNumber
         {
             get { return ((NSField)fields[3]).getValue(); }
             set { ((NSField)fields[3]).setValue(value); }

@@ -66,7 +66,7 @@ namespace ICLBuilder
             }
         }
 
-        public string RoutingNumber
+        public override string RoutingNumber
         {
             get
             {

@@ -146,16 +146,19 @@ namespace ICLBuilder
         public virtual void readICLFile(Stream stream)
         {
             activeICLFile = new ICLFile();
+            activeICLFile.Header = new FileHeader();
             activeICLFile.Header.readData(stream);
 
             while (readAssistant.peakNextRecordTypeE(stream, activeICLFile.Header.readLength).Equals("10"))
             {
                 CashLetter cl = new CashLetter();
+                cl.ClHeader = new CashLetterHeader();
                 cl.ClHeader.readData(stream);
 
                 while (readAssistant.peakNextRecordTypeE(stream, activeICLFile.Header.readLength).Equals("20"))
                 {
                     Bundle b = new Bundle();
+                    b.BundleHeader = new BundleHeader();
                     b.BundleHeader.readData(stream);
 
                     String recordType = readAssistant.peakNextRecordTypeE(stream, activeICLFile.Header.readLength);
@@ -166,7 +169,15 @@ namespace ICLBuilder
                             CheckDetail cd = new CheckDetail();
                             cd.readData(stream);
 
-                            readAssistant.peakNextRecordTypeE(stream, activeICLFile.Header.readLength);
+                            //Addendum records (26 and 28) come between the check detail and its images
+                            List<Record> addenda = new List<Record>();
+                            for (String next = readAssistant.peakNextRecordTypeE(stream, activeICLFile.Header.readLength); next.Equals("26") || next.Equals("28");
+                                 next = readAssistant.peakNextRecordTypeE(stream, activeICLFile.Header.readLength))
+                            {
+                                Record addendum = next.Equals("26") ? (Record)new CheckAddendumA() : new CheckAddendumC();
+                                addendum.readData(stream);
+                                addenda.Add(addendum);
+                            }
 
                             ImageView frontImgVw = new ImageView();
                             ImageView backImgVw = new ImageView();
@@ -200,8 +211,34 @@ namespace ICLBuilder
                             backImgVw.Image52 = backImgDta52;
 
                             CheckItem chkItem = new CheckItem(cd, new List<ImageView> { frontImgVw, backImgVw });
+                            foreach (Record addendum in addenda)
+                            {
+                                if (addendum is CheckAddendumA)
+                                    chkItem.addAddendumA((CheckAddendumA)addendum);
+                                else
+                                    chkItem.addAddendumC((CheckAddendumC)addendum);
+                            }
 
                             b.addItem(chkItem);
+                        }
+                        else if (recordType.Equals("61"))//Deposit Item, with the images that follow it
+                        {
+                            CreditRecord cr = new CreditRecord();
+                            cr.readData(stream);
+
+                            List<ImageView> imgVws = new List<ImageView>();
+                            while (readAssistant.peakNextRecordTypeE(stream, activeICLFile.Header.readLength).Equals("50"))
+                            {
+                                ImageView imgVw = new ImageView { Image50 = new ImageDetail50(), Image52 = new ImageDetail52() };
+                                imgVw.Image50.readData(stream);
+                                imgVw.Image52.readData(stream);
+                                byte[] imageData = new byte[imgVw.Image52.ImageDataLength];
+                                readAssistant.readFully(stream, imageData);
+                                imgVw.Image52.ImageData = imageData;
+                                imgVws.Add(imgVw);
+                            }
+
+                            b.addItem(new DepositItem(cr, imgVws));
                         }
 
                         recordType = readAssistant.peakNextRecordTypeE(stream, activeICLFile.Header.readLength);
@@ -212,12 +249,14 @@ namespace ICLBuilder
                     cl.Bundles.Add(b);
                 }
                 //Read the cash letter control
+                cl.ClControl = new CashLetterControl();
                 cl.ClControl.readData(stream);
 
                 //Add the cash letter
                 activeICLFile.CashLetters.Add(cl);
             }
 
+            activeICLFile.Control = new FileControl();
             activeICLFile.Control.readData(stream);
         }
 

@@ -1057,7 +1057,7 @@ namespace EvbeVio
             SendEndBatch(ActiveBatch.BatchNumber, msgElements);
             WriteDeviceDatXML();
 
-            DeleteDataFromDisk(ActiveBatch.sBatchDirPath);
+            doDeleteDataFromDisk(ActiveBatch.sBatchDirPath);
             ActiveBatch.End();
             return "ACK;";
         }
@@ -1272,7 +1272,7 @@ namespace EvbeVio
                 FlexLog.WriteLine("HandleControlMessage : STARTBATCH : Bad Message : " + messageIn, FlexLog.LogLevel.ERROR, DeviceID);
                 return "NAK,STARTBATCH," + Convert.ToInt32(BatchRejection.MissingParam) + ";";
             }
-            BatchRejection result = BatchStartEvent();
+            BatchRejection result = doBatchStartEvent();
             if (result != BatchRejection.Allowed)
             {
                 return "NAK,STARTBATCH," + Convert.ToInt32(result) + ";";

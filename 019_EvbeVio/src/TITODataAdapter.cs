@@ -202,6 +202,8 @@ namespace EvbeVio
                 //  </SubBatch>
 
                 List<String> listImageFilesInBatch = new List<String>();
+                // The tickets follow one another in sub-batch order; each sub-batch takes its TicketCount of them
+                int ticketsTaken = 0;
 
                 foreach (DataRow drSub in ds.Tables["SubBatch"].Rows)
                 {
@@ -214,7 +216,7 @@ namespace EvbeVio
 
                     i64CurrentSubBatch = Database.SetSubBatchInfo(DeviceID, i64CurrentBatch, 0, SubBatchNumber, SubBatchStartTime, SubBatchEndTime, TicketCount, new string[6]);
                     Dictionary<long,int> ticketSeqDict= new Dictionary<long,int>();
-                    foreach (DataRow drTicket in ds.Tables["Ticket"].Rows)
+                    foreach (DataRow drTicket in ds.Tables["Ticket"].Rows.Cast<DataRow>().Skip(ticketsTaken).Take(int.Parse(TicketCount)))
                     {
 
 
@@ -320,6 +322,7 @@ namespace EvbeVio
                     }
                         
                         i64CurrentSubBatch = Database.SetSubBatchInfo(DeviceID, i64CurrentBatch, i64CurrentSubBatch, SubBatchNumber, SubBatchStartTime, SubBatchEndTime, TicketCount, new string[6]);
+                        ticketsTaken += int.Parse(TicketCount);
 
 
                 }

@@ -239,9 +239,9 @@ namespace CalroRio.Reports
         }
 
         /// <summary>
-        /// Set by the width-based StartTable overloads and SetTableWidths. While it is non-null,
-        /// RestartTable uses it instead of CellNumColumns, and the column-count overloads do not
-        /// clear it.
+        /// Set by the width-based StartTable overloads and SetTableWidths, and cleared by the
+        /// column-count overloads. While it is non-null, RestartTable uses it instead of
+        /// CellNumColumns.
         /// </summary>
         public float[] CellRelativeWidths
         {
@@ -1163,10 +1163,11 @@ namespace CalroRio.Reports
         public void StartTable(int numColumns)
         {
             // Throws TableAlreadyStartedException while a table is pending. No document is needed
-            // yet, because the table is added only at EndTable. CellRelativeWidths is not cleared,
-            // so RestartTable still prefers an earlier widths array.
+            // yet, because the table is added only at EndTable. CellRelativeWidths is cleared, so
+            // RestartTable uses this count and not an earlier widths array.
             this.CheckIfTableStarted();
             this.CellNumColumns = numColumns;
+            this.CellRelativeWidths = null;
             // WidthPercentage is copied from TableWidthPercentage now, so later changes to the
             // property do not affect this table.
             this.Table = new PdfPTable(numColumns)
@@ -1190,6 +1191,7 @@ namespace CalroRio.Reports
             // DefaultTableSpacing.
             this.CheckIfTableStarted();
             this.CellNumColumns = numColumns;
+            this.CellRelativeWidths = null;
             this.Table = new PdfPTable(numColumns)
             {
                 SpacingBefore = spacingBefore,

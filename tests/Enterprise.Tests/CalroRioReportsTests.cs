@@ -145,6 +145,23 @@ namespace Enterprise.Tests
             Assert.Contains("/Courier", Encoding.ASCII.GetString(writer.GetRawData()));
         }
 
+        [Fact]
+        public void RestartedTableTakesTheColumnsOfTheTableItEnds()
+        {
+            var writer = new PdfReportWriter();
+            writer.Open();
+            writer.StartTable(new float[] { 1, 3 });
+            writer.AddTextCell("a");
+            writer.AddTextCell("b");
+            writer.EndTable();
+            writer.StartTable(3);
+            writer.AddTextCell("c");
+            writer.AddTextCell("d");
+            writer.AddTextCell("e");
+            writer.RestartTable();
+            Assert.Equal(3, writer.GetTable().NumberOfColumns);
+        }
+
         /// <summary>The paragraph exceptions are internal to CalroRio.Reports, so they are told by name.</summary>
         static void Raises(string exception, Action action)
         {

@@ -388,8 +388,9 @@ namespace Enterprise.Tests
             }
             string batchFile = Path.Combine(deviceDir, "WS01_20261218.xml");
             File.WriteAllText(batchFile, "<TITOBatch><Batch><BatchStartTime>2026-12-18T09:05:00</BatchStartTime><BatchEndTime>2026-12-18T09:06:00</BatchEndTime>" +
-                "<BatchNumber>1766048700000</BatchNumber><BatchSubBatchCount>1</BatchSubBatchCount></Batch><SubBatch><SubBatchStartTime>2026-12-18T09:05:00</SubBatchStartTime>" +
-                "<SubBatchEndTime>2026-12-18T09:06:00</SubBatchEndTime><SubBatchNumber>1</SubBatchNumber><TicketCount>3</TicketCount></SubBatch>" +
+                "<BatchNumber>1766048700000</BatchNumber><BatchSubBatchCount>2</BatchSubBatchCount></Batch><SubBatch><SubBatchStartTime>2026-12-18T09:05:00</SubBatchStartTime>" +
+                "<SubBatchEndTime>2026-12-18T09:05:30</SubBatchEndTime><SubBatchNumber>1</SubBatchNumber><TicketCount>2</TicketCount></SubBatch>" +
+                "<SubBatch><SubBatchStartTime>2026-12-18T09:05:30</SubBatchStartTime><SubBatchEndTime>2026-12-18T09:06:00</SubBatchEndTime><SubBatchNumber>2</SubBatchNumber><TicketCount>1</TicketCount></SubBatch>" +
                 "<Ticket><TicketSequenceNumber>1</TicketSequenceNumber><TicketNumber>001234567890123456</TicketNumber><TicketFrontImage>\\images\\T1.jpg</TicketFrontImage></Ticket>" +
                 "<Ticket><TicketSequenceNumber>2</TicketSequenceNumber><TicketNumber>009876543210987654</TicketNumber><TicketFrontImage>\\images\\T2.jpg</TicketFrontImage></Ticket>" +
                 "<Ticket><TicketSequenceNumber>3</TicketSequenceNumber><TicketNumber>005555555555555555</TicketNumber><TicketFrontImage>\\images\\T3.jpg</TicketFrontImage></Ticket></TITOBatch>");

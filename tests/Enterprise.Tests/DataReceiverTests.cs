@@ -453,5 +453,72 @@ namespace Enterprise.Tests
                 Assert.Equal(ApiResultCode.Success, api.API_DisconnectDev("API1"));
             }
         }
+
+        [Fact]
+        public void BriraraApiKeepsItsSubscriberWhenTheReceiverIsLostAndConnectsAgain()
+        {
+            List<CAMessage> events = new List<CAMessage>();
+            CAHost first = new CAHost(36013), second = null;
+            using (BriraraApi api = new BriraraApi())
+            {
+                try
+                {
+                    api.apiMsgEvent += msg => { lock (events) events.Add(msg); };
+                    int accepted = 0;
+                    first.ClientConnected += client => Interlocked.Increment(ref accepted);
+                    Listening(36013);
+                    Assert.Equal(ApiResultCode.Success, api.API_ClientInit("127.0.0.1", 36013));
+                    // the host closes only the connections it has taken in
+                    for (int wait = 0; wait < 50 && accepted < 2; wait++)
+                        Thread.Sleep(100);
+                    first.ShutDown();
+                    for (int wait = 0; wait < 50 && !Seen<CAErrorMessage>(events); wait++)
+                        Thread.Sleep(100);
+                    Assert.True(Seen<CAErrorMessage>(events), "no loss reported");
+                    // without a subscriber the next init is a fatal error that ends the process
+                    Assert.NotNull(typeof(BriraraApi).GetField("apiMsgEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(api));
+
+                    second = new CAHost(36014);
+                    accepted = 0;
+                    second.ClientConnected += client => Interlocked.Increment(ref accepted);
+                    Listening(36014);
+                    Assert.Equal(ApiResultCode.Success, api.API_ClientInit("127.0.0.1", 36014));
+                    for (int wait = 0; wait < 50 && accepted < 2; wait++)
+                        Thread.Sleep(100);
+                    second.Broadcast(new Error(OperationMode.Broadcast, "E1"));
+                    for (int wait = 0; wait < 50 && !Seen<Error>(events); wait++)
+                        Thread.Sleep(100);
+                    Assert.True(Seen<Error>(events), "no message after the new init");
+                }
+                finally
+                {
+                    if (second != null)
+                        second.ShutDown();
+                }
+            }
+        }
+
+        static bool Seen<T>(List<CAMessage> events)
+        {
+            lock (events)
+                return events.OfType<T>().Any();
+        }
+
+        /// <summary>Waits until a host listens on the port: the API gives up after one failed connect.</summary>
+        static void Listening(int port)
+        {
+            for (int wait = 0; wait < 50; wait++)
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", port).Close();
+                    return;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
     }
 }

@@ -66,7 +66,7 @@ namespace Enterprise.Tests
         {
             string images = Path.Combine(servers.Root, "examples", "data", "checks");
             string batchFolder = Path.Combine(folder, "saved", "Batch_" + id);
-            Batch batch = new Batch { BatchID = id };
+            Batch batch = new Batch { BatchID = id, StartTime = new DateTime(2026, 12, 18, 15, 4, 5) };
             for (int i = 1; i <= 3; i++)
             {
                 CheckInfoModel check = new CheckInfoModel
@@ -162,7 +162,8 @@ namespace Enterprise.Tests
             string checkAlt = Path.Combine(servers.Folder, "CheckAltErasConfig"), ncr = Path.Combine(servers.Folder, "NCRAptraConfig");
             Assert.Contains("<MICR>*101* T011000015T 123451*</MICR>", File.ReadAllText(Directory.GetFiles(checkAlt, "31-trans.*.xml").Single()));
             Assert.Equal(6, Directory.GetFiles(checkAlt, "Ckimg.31.*.tif").Length);
-            Assert.Single(Directory.GetFiles(ncr, "TXN*#31.xml"));
+            Assert.Contains("<trans_time>20261218150405</trans_time>", File.ReadAllText(Directory.GetFiles(checkAlt, "31-trans.*.xml").Single()));
+            Assert.Contains("<TranTime>150405</TranTime>", File.ReadAllText(Directory.GetFiles(ncr, "TXN*#31.xml").Single()));
             Assert.Equal(8, Directory.GetFiles(ncr, "TXN*#31?0?.tif").Length);
         }
 

@@ -13,13 +13,13 @@ namespace Enterprise.Tests
     {
         const int CentralPort = 36011;
 
-        static DuplicateDetection.DuplicateDetection Detector(bool central, int itemsLimit)
+        static DuplicateDetection.DuplicateDetection Detector(bool central, int itemsLimit, int port = CentralPort)
         {
             RegistryKey settings = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LanviTo\DuplicateDetect");
             settings.SetValue("CentralDuplicateDetect", central);
             settings.SetValue("itemsLimit", itemsLimit);
             settings.SetValue("server", "127.0.0.1");
-            settings.SetValue("port", CentralPort.ToString());
+            settings.SetValue("port", port.ToString());
             settings.Close();
             return DuplicateFactory.GetDuplicateDetection();
         }
@@ -75,6 +75,29 @@ namespace Enterprise.Tests
                 ((CAClient)typeof(DuplicateDetectionServiceClient).GetField("duplicateServer", BindingFlags.NonPublic | BindingFlags.Instance)
                     .GetValue(detection)).ShutDown();
                 server.ShutDown();
+            }
+        }
+
+        [Fact]
+        public void BatchCompleteReturnsWhenTheServerIsLostBeforeItAcknowledges()
+        {
+            // a host that takes the batch end and never answers it
+            var silent = new CAHost(CentralPort + 1);
+            var detection = Detector(true, 50000, CentralPort + 1);
+            try
+            {
+                for (int wait = 0; !detection.IsReady && wait < 100; wait++)
+                    Thread.Sleep(100);
+                Thread complete = new Thread(detection.BatchComplete) { IsBackground = true };
+                complete.Start();
+                Assert.False(complete.Join(500));
+                silent.ShutDown();
+                Assert.True(complete.Join(5000));
+            }
+            finally
+            {
+                ((CAClient)typeof(DuplicateDetectionServiceClient).GetField("duplicateServer", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(detection)).ShutDown();
             }
         }
     }

@@ -32,7 +32,10 @@ namespace Enterprise.Tests
             Assert.Equal("Category cannot be empty.", gas["Category"]);
             Assert.Equal("", card["Category"]);
             gas.Category = "Gas";
+            int totalNotices = 0;
+            coin.Data.PropertyChanged += (sender, e) => totalNotices += e.PropertyName == "TotalAmount" ? 1 : 0;
             ((DenomAmountData)coin.Data).DenomList[0].PieceCount = -1;
+            Assert.Equal(1, totalNotices);
             Assert.Equal("Count cannot be negative.", coin["Data"]);
             Assert.True(items.GetHasErrors("Category", "Data"));
             ((DenomAmountData)coin.Data).DenomList[0].PieceCount = 8;

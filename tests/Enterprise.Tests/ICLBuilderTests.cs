@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using ICLBuilder;
 using Xunit;
@@ -28,6 +29,48 @@ namespace Enterprise.Tests
                 records.ConvertAll(r => r.Substring(0, 2)));
             Assert.StartsWith("700002000000016750", records[13]);
             Assert.StartsWith("99000001000000160000000200000000000167", records[15]);
+        }
+
+        [Fact]
+        public void AFileReadBackKeepsItsDepositSlipAndCheckAddenda()
+        {
+            ICLFactory factory = new ICLFactoryUSB(Path.Combine(Path.GetDirectoryName(Ini), "USBICL.ini"));
+            byte[] front = { 0x49, 0x49, 0x2A, 0x00, 1, 2, 3 }, back = { 0x49, 0x49, 0x2A, 0x00, 4 };
+            // no image reference keys: a 52 record's variable-length fields are read with the length they were built with
+            factory.AddDepositSlip("<1234< :011000015:555666777<", front, back, 0m, "", "1");
+            factory.addCheck("<1234< 4:011000015:123456789<1001", front, back, 125.50m, "", "2");
+            var written = new MemoryStream();
+            factory.writeICLFile(written);
+
+            Assert.Equal(new[] { "01", "10", "20", "61", "50", "52", "50", "52", "25", "26", "28", "50", "52", "50", "52", "70", "90", "99" },
+                Records(written.ToArray()).ConvertAll(r => r.Substring(0, 2)));
+
+            var reader = new FileReader(Ini);
+            reader.readICLFile(new MemoryStream(written.ToArray()));
+            Bundle bundle = reader.File.CashLetters.Single().Bundles.Single();
+            Assert.Equal("555666777/", ((DepositItem)bundle.Items[0]).DepositDetails.CreditOnUs.Trim());
+            Assert.Equal("12550", ((CheckItem)bundle.Items[1]).CheckHeader.ItemAmount.TrimStart('0'));
+            Assert.Equal("2", reader.File.Control.TotalItemCount.TrimStart('0'));
+        }
+
+        /// <summary>The factory keeps the file it read to itself.</summary>
+        class FileReader : ICLFactory
+        {
+            public FileReader(string ini) : base(ini) { }
+            public ICLFile File { get { return activeICLFile; } }
+        }
+
+        [Fact]
+        public void BankRecordsAreReachedThroughTheBaseRecordTheirFieldsReplace()
+        {
+            CreditRecord credit = new CreditRecordFCW();
+            credit.RoutingNumber = "011000015";
+            Assert.Equal("011000015", ((CreditRecordFCW)credit).RoutingNumber);
+            CheckDetail check = new CheckDetailWF();
+            check.ExternalProcessingCode = "5";
+            check.MICRValidIndicator = "1";
+            Assert.Equal("5", check.ExternalProcessingCode);
+            Assert.Equal("1", check.MICRValidIndicator);
         }
 
         [Fact]

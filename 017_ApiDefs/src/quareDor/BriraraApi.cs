@@ -759,8 +759,10 @@ namespace quareDor
             // This event handler will be invoked only if there is a subscriber
             if (apiMsgEvent != null)
                 apiMsgEvent(msg);
-            // Now, return to the initial class state
+            // Now, return to the initial class state, keeping the application's subscription
+            API_MsgReceived subscribers = apiMsgEvent;
             InitClassVariables();
+            apiMsgEvent = subscribers;
             return false;
         }
 

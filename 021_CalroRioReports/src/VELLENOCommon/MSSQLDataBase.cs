@@ -144,6 +144,8 @@ namespace VELLENOCommon
 					sqlConn = new System.Data.SqlClient.SqlConnection(sConnString);
 					sqlConn.Open();
 				}
+				else
+					throw new ArgumentException("Failed to open registry key");
 			}
             catch (Exception ex)
             {
@@ -331,15 +333,13 @@ namespace VELLENOCommon
                 {
                     //There is at least one '
                     StringBuilder sOut = new StringBuilder();
-                    Boolean bReplace = false;
-                    //bReplace is made true if the string has an even number of '
                     foreach (string sPart in sParts)
                     {
                         sOut.Append(sPart);
-                        bReplace = !bReplace;
                         sOut.Append("''");
                     }
-                    if (bReplace) sOut.Remove(sOut.Length - 2, 2);
+                    //No ' followed the last part
+                    sOut.Remove(sOut.Length - 2, 2);
                     return sOut.ToString();
                 }
                 else { return (""); }

@@ -31,6 +31,7 @@ namespace GenericData.DataTypes
             set
             {
                 _pieceValue = value;
+                OnPropertyChanged("PieceValue");
             }
         }
         private decimal _pieceValue;
@@ -42,6 +43,7 @@ namespace GenericData.DataTypes
             set
             {
                 _pieceCount = value;
+                OnPropertyChanged("PieceCount");
             }
         }
         private decimal _pieceCount;
