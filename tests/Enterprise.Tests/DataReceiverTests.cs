@@ -95,19 +95,26 @@ namespace Enterprise.Tests
 
         private void WaitListening(int port)
         {
+            if (!Listening(port))
+                throw new Exception("receiver not listening on " + port + ":\n" + Output);
+        }
+
+        /// <summary>Waits up to 10 s until something listens on the port.</summary>
+        public static bool Listening(int port)
+        {
             for (int i = 0; i < 100; i++)
             {
                 try
                 {
                     using (TcpClient probe = new TcpClient("127.0.0.1", port))
-                        return;
+                        return true;
                 }
                 catch (SocketException)
                 {
                     Thread.Sleep(100);
                 }
             }
-            throw new Exception("receiver not listening on " + port + ":\n" + Output);
+            return false;
         }
 
         public ScannerDevice Device(string id, string controlIp, string dataIp, string type = "BRIRARA2")
@@ -464,13 +471,7 @@ namespace Enterprise.Tests
                 try
                 {
                     api.apiMsgEvent += msg => { lock (events) events.Add(msg); };
-                    int accepted = 0;
-                    first.ClientConnected += client => Interlocked.Increment(ref accepted);
-                    Listening(36013);
-                    Assert.Equal(ApiResultCode.Success, api.API_ClientInit("127.0.0.1", 36013));
-                    // the host closes only the connections it has taken in
-                    for (int wait = 0; wait < 50 && accepted < 2; wait++)
-                        Thread.Sleep(100);
+                    Init(api, first, 36013);
                     first.ShutDown();
                     for (int wait = 0; wait < 50 && !Seen<CAErrorMessage>(events); wait++)
                         Thread.Sleep(100);
@@ -479,12 +480,7 @@ namespace Enterprise.Tests
                     Assert.NotNull(typeof(BriraraApi).GetField("apiMsgEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(api));
 
                     second = new CAHost(36014);
-                    accepted = 0;
-                    second.ClientConnected += client => Interlocked.Increment(ref accepted);
-                    Listening(36014);
-                    Assert.Equal(ApiResultCode.Success, api.API_ClientInit("127.0.0.1", 36014));
-                    for (int wait = 0; wait < 50 && accepted < 2; wait++)
-                        Thread.Sleep(100);
+                    Init(api, second, 36014);
                     second.Broadcast(new Error(OperationMode.Broadcast, "E1"));
                     for (int wait = 0; wait < 50 && !Seen<Error>(events); wait++)
                         Thread.Sleep(100);
@@ -498,27 +494,24 @@ namespace Enterprise.Tests
             }
         }
 
+        /// <summary>
+        /// Inits the API against a plain host once it listens (the API gives up after one failed connect), then waits
+        /// until the host has taken the connection in (it shuts down and broadcasts to those alone): the probe and the API.
+        /// </summary>
+        static void Init(BriraraApi api, CAHost host, int port)
+        {
+            int accepted = 0;
+            host.ClientConnected += client => Interlocked.Increment(ref accepted);
+            Assert.True(ReceiverProcess.Listening(port));
+            Assert.Equal(ApiResultCode.Success, api.API_ClientInit("127.0.0.1", port));
+            for (int wait = 0; wait < 50 && accepted < 2; wait++)
+                Thread.Sleep(100);
+        }
+
         static bool Seen<T>(List<CAMessage> events)
         {
             lock (events)
                 return events.OfType<T>().Any();
-        }
-
-        /// <summary>Waits until a host listens on the port: the API gives up after one failed connect.</summary>
-        static void Listening(int port)
-        {
-            for (int wait = 0; wait < 50; wait++)
-            {
-                try
-                {
-                    new TcpClient("127.0.0.1", port).Close();
-                    return;
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(100);
-                }
-            }
         }
     }
 }
