@@ -20,7 +20,7 @@ namespace Examples
     ///                                  MICR to ValidateMicr, Upload by each manager (in the WPF UploadDialog with --dialog, Windows
     ///                                  only), PGP checks, then SendViaProxy of each deposit
     ///   bankdeposit sftp HOST PORT USER PASSWORD FILE CIPHER   025 SftpTransfer2.Upload into the login folder
-    ///   bankdeposit mail PROFILE SERVERS PORTBASE   BriroRo notification mail to aiosmtpd; prints the message it stored
+    ///   bankdeposit mail PROFILE SERVERS PORTBASE   BriroRo notification mail and a report attachment to aiosmtpd; prints the messages it stored
     /// </summary>
     static class DepositExample
     {
@@ -238,9 +238,15 @@ namespace Examples
             string[] before = Directory.GetFiles(maildir);
             bool sent = new BriroRo(profile).SendMessage(1234.56M, 3);
             Console.WriteLine("SendMessage: " + sent);
+            // a report as the desk hands it over: a stream with room to spare beyond what was written
+            MemoryStream report = new MemoryStream(1024);
+            byte[] pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4\n% deposit report\n%%EOF\n");
+            report.Write(pdf, 0, pdf.Length);
+            bool reportSent = new BriroRo(profile).SendMessage(report);
+            Console.WriteLine("SendMessage(report): " + reportSent + ", DepositReport.pdf " + Convert.ToBase64String(pdf));
             foreach (string path in Directory.GetFiles(maildir).Except(before))
                 Console.WriteLine(path + ":\n" + File.ReadAllText(path));
-            return sent ? 0 : 1;
+            return sent && reportSent ? 0 : 1;
         }
     }
 }

@@ -424,10 +424,12 @@ namespace PribeDex
                     // handled individually
                     outTiffImage.SetField(TiffTag.ROWSPERSTRIP, inTif.GetField(TiffTag.IMAGELENGTH)[0]);
                     outTiffImage.SetField(TiffTag.STRIPOFFSETS, 1);
-                    // The output is always fax 4 with MINISWHITE, with no bit-depth check and no
-                    // inversion, so decoded bits are encoded exactly as read.
-                    outTiffImage.SetField(TiffTag.COMPRESSION, Compression.CCITTFAX4);
-                    outTiffImage.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISWHITE);
+                    // A bitonal image is written as fax 4 with MINISWHITE and no inversion, so decoded
+                    // bits are encoded exactly as read. Fax 4 takes one bit per sample only, so a
+                    // grayscale or colour image keeps its photometric and is written uncompressed.
+                    bool bitonal = inTif.GetFieldDefaulted(TiffTag.BITSPERSAMPLE)[0].ToInt() == 1;
+                    outTiffImage.SetField(TiffTag.COMPRESSION, bitonal ? Compression.CCITTFAX4 : Compression.NONE);
+                    outTiffImage.SetField(TiffTag.PHOTOMETRIC, bitonal ? Photometric.MINISWHITE : (Photometric)inTif.GetField(TiffTag.PHOTOMETRIC)[0].ToInt());
                     outTiffImage.SetField(TiffTag.STRIPBYTECOUNTS, 1);
                     // These lines come after the copy loop, so they override the copied resolution
                     // and orientation: 200 in both directions and orientation 1 in every result.

@@ -271,7 +271,7 @@ namespace DrataTix
 
                 string filePath = Path.Combine(Environment.CurrentDirectory, "DepositReport.pdf");
                 BinaryWriter binWriter = new BinaryWriter(File.Create(filePath));
-                binWriter.Write(ms.GetBuffer());
+                binWriter.Write(ms.ToArray());
                 binWriter.Close();
                 object dummy = Type.Missing;
                 message.Attachments.Add(filePath, dummy, dummy, dummy);
@@ -327,7 +327,7 @@ namespace DrataTix
                 message.From = new System.Net.Mail.MailAddress(myProfile.EmailUsername);
                 message.Subject = myProfile.Subject;
                 
-                MemoryStream x = new MemoryStream(ms.GetBuffer());
+                MemoryStream x = new MemoryStream(ms.ToArray());
                 message.Attachments.Add(new Attachment(x, "DepositReport.pdf"));
                 
 

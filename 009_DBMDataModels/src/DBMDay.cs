@@ -75,7 +75,7 @@ namespace DBMDataModels
 		            StartTime = Batches.Min(el => el.StartTime);
 
                 //serialize to a .day file
-		        ObjectSerializer.SerializeDataContract(Path.Combine(path, TimeStamp.ToString("MM-dd-yyyy-hh-mm-ss")) + ".day", this);
+		        ObjectSerializer.SerializeDataContract(Path.Combine(path, TimeStamp.ToString("MM-dd-yyyy-HH-mm-ss")) + ".day", this);
 		        return true;
 		    }
 		    catch (Exception)

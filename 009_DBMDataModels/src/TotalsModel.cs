@@ -383,9 +383,9 @@ namespace DBMDataModels
 
 
         /// <summary>
-        /// A currency is chosen only when the counted denominations are exactly one of these lists,
-        /// in this order. Any other set, including the placeholder's 1 to 100, gives USD. E.g. only
-        /// 5, 10, 20 and 50, enumerated in that order, give GBP, but one extra 100 gives USD.
+        /// A currency is chosen only when the counted denominations are exactly one of these sets,
+        /// in any order. Any other set, including the placeholder's 1 to 100, gives USD. E.g. only
+        /// 5, 10, 20 and 50 give GBP, but one extra 100 gives USD.
         /// </summary>
         public string CurrencyType
         {
@@ -492,9 +492,9 @@ namespace DBMDataModels
 
         private bool DenomsExist(params decimal[] denoms)
         {
-            // SequenceEqual compares element by element, so the keys must match both the set and
-            // the order of denoms.
-            return Denominations.Keys.SequenceEqual(denoms);
+            // The keys are sorted first, so they must match the set of denoms (listed in ascending
+            // order) whatever order they were counted in.
+            return Denominations.Keys.OrderBy(denom => denom).SequenceEqual(denoms);
         }
 
         /// <summary>

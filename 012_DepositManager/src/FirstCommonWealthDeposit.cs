@@ -30,7 +30,7 @@ namespace DepositManager
             string fileName = getFullDepositFilePath(currentIclUpload);
             FCWConfig cfg = (FCWConfig)currentIclUpload.Profiles[0];
 
-            ftp.upload(cfg.Address, cfg.UserName, cfg.Password, fileName, cfg.Port, cfg.DestinationPath);
+            ftp.upload(cfg.Address, cfg.UserName, cfg.Password, fileName, cfg.Port, cfg.DestinationPath, System.IO.Path.GetFileName(fileName), true);
         }
 
         private void overrideICLValues(FCWConfig cfg)

@@ -468,7 +468,7 @@ namespace EvbeVio
                         if (CurrentSubBatch == null)
                         {
                             FlexLog.WriteLine(DeviceID + " Writing Image to Active Batch", FlexLog.LogLevel.DEBUG, DeviceID);
-                            if (ActiveBatch.ActiveSubBatch.DocumentBelongs(sequenceNumber))
+                            if (ActiveBatch.ActiveSubBatch != null && ActiveBatch.ActiveSubBatch.DocumentBelongs(sequenceNumber))
                             {
                                 CurrentSubBatch = ActiveBatch.ActiveSubBatch;
                             }
@@ -1158,6 +1158,8 @@ namespace EvbeVio
             {
                 FlexLog.WriteLine("HandleControlMessage : FORCESUB : " + DeviceID, FlexLog.LogLevel.DMPKT, DeviceID);
                 HandleControlMessage("CONTROL,ENDSUB,,,,,-1");
+                // the forced end may have closed the sub-batch read above
+                CurrentSubBatch = ActiveBatch == null ? null : ActiveBatch.ActiveSubBatch ?? ActiveBatch.WaitingSubBatch;
             }
 
             FlexLog.WriteLine("HandleControlMessage : STARTSUB : " + DeviceID, FlexLog.LogLevel.DMPKT, DeviceID);
@@ -1480,11 +1482,11 @@ namespace EvbeVio
             }
 
             CurrentBatch.batchMessage = ds;
-            if (ActiveBatch.BatchEndTime != null)
+            if (CurrentBatch.BatchEndTime != null)
             {
-                if (ActiveBatch.BatchEndTime.Equals(""))
+                if (CurrentBatch.BatchEndTime.Equals(""))
                 {
-                    CurrentBatch_BatchDone(ds, null, ActiveBatch.sBatchDirPath, null);
+                    CurrentBatch_BatchDone(ds, null, CurrentBatch.sBatchDirPath, null);
                 }
             }
         }
@@ -2380,8 +2382,8 @@ namespace EvbeVio
                 dr["DocumentNumber"] = msgElements[2];
                 dr["DocumentType"] = msgElements[3];
                 dr["Value1"] = msgElements[4];
-                dr["Value2"] = msgElements[5];
-                dr["Value3"] = msgElements[6];
+                dr["Value2"] = msgElements.Length > 5 ? msgElements[5] : "";
+                dr["Value3"] = msgElements.Length > 6 ? msgElements[6] : "";
                 dt.Rows.Add(dr);
                 ds.Tables.Add(dt);
 

@@ -122,7 +122,7 @@ namespace VELLENODirectOut
             byte[] date = ebcdic.GetBytes(DateTime.Now.ToString("yyyyMMdd"));
             ms.Write(date, 0, date.Length);
 
-            byte[] time = ebcdic.GetBytes(DateTime.Now.ToString("hhmmsshh"));
+            byte[] time = ebcdic.GetBytes(DateTime.Now.ToString("HHmmssff"));
             ms.Write(time, 0, time.Length);
 
             filler = new byte[20];

@@ -208,6 +208,12 @@ namespace VELLENODirectOut
                             outputwriter.Close();
                         }
                         }
+                        catch
+                        {
+                        // a file cut short by the error is not left behind as output
+                        File.Delete(dataSetPath);
+                        throw;
+                        }
                         finally
                         {
                         if (ImpersonationObj.ImpersonationRequired)

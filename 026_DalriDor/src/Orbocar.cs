@@ -1579,6 +1579,9 @@ namespace DalriDor
                 if (p_fullres[i].DocName == docName)
                     break;
             }
+            // a result for a document that is not in the list has nowhere to go
+            if (i == p_fullres.Length)
+                return -1;
             if (multiResultFunctions == MultiResultFunctions.AiqaAdv)
                 GetXmlRegularFields(p_fullres[i], engineResultXml);
             else if (multiResultFunctions == MultiResultFunctions.AdvRecv)

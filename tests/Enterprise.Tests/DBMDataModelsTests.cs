@@ -33,6 +33,14 @@ namespace Enterprise.Tests
                 Assert.Contains("labels saved and loaded: A(Manual)='', B(Batch)='Route 9', C(Day)='Morning', D(Profile)='Default ANSI ICL'", output);
                 Assert.Contains("labels end of batch: A(Manual)='', B(Batch)='', C(Day)='Morning'", output);
                 Assert.Contains("labels end of day: A(Manual)='', B(Batch)='', C(Day)='', D(Profile)=''; prompt needed True", output);
+
+                // day reports of one later day: the afternoon one is the most recent
+                string reports = Path.Combine(example.Folder, "Reports");
+                string saved = Directory.GetFiles(reports, "*.day").Single();
+                File.Copy(saved, Path.Combine(reports, "01-05-2099-10-00-00.day"));
+                File.Copy(saved, Path.Combine(reports, "01-05-2099-15-00-00.day"));
+                output = example.Run("batch " + Path.Combine(Checks, "checks.txt") + " 23");
+                Assert.Contains("day " + Path.Combine(reports, "01-05-2099-15-00-00.day") + ":", output);
             }
         }
 
@@ -72,6 +80,10 @@ namespace Enterprise.Tests
             var checks = new DBMDataModels.CheckCollection { new DBMDataModels.CheckInfoModel(), new DBMDataModels.CheckInfoModel() };
             checks.Insert(0, new DBMDataModels.CheckInfoModel());
             Assert.Equal(new[] { 1, 2, 3 }, checks.Select(c => c.Position));
+
+            // the currency is told by the set of counted denominations, whatever order they came in
+            totals.addCashTotals(1, 1, new System.Collections.Generic.Dictionary<decimal, int> { { 20, 2 }, { 5, 1 }, { 50, 1 }, { 10, 3 } });
+            Assert.Equal("GBP", totals.CurrencyType);
         }
 
         /// <summary>Black pixels of a G4 (MINISWHITE) TIFF.</summary>

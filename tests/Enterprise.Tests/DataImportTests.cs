@@ -319,6 +319,58 @@ namespace Enterprise.Tests
             Assert.Contains("2       TRAILER", notes);
             Assert.Contains("USBECSOSI BAT", checks);
             Assert.Contains("2       TRAILER", checks);
+            // the header's date and 24-hour time (with hundredths) are when it was written
+            DateTime written = DateTime.ParseExact(notes.Substring(28, 16), "yyyyMMddHHmmssff", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.True(Math.Abs((DateTime.Now - written).TotalMinutes) < 10);
+        }
+
+        static string Reply(DeviceDataAdapter adapter, string control)
+        {
+            byte[] reply = adapter.ProcessMessage(Encoding.UTF8.GetBytes("CONTROL," + control + ";"));
+            return Encoding.UTF8.GetString(reply, 4, reply.Length - 4);
+        }
+
+        [Fact]
+        public void ElroliaSubBatchesAreForcedClearedAndGivenTheirLateMessages()
+        {
+            DeviceDataAdapter adapter = Receive("CONTROL,DEVINIT,DEV7,ELROLIA,127.0.0.1,127.0.0.1,127.0.0.1;");
+            string now = "12/18/2026 10:00:00";
+            Assert.Equal("ACK;", Reply(adapter, "STARTBATCH,DEV7," + now + ",1001"));
+            // an image before any sub-batch has started has nowhere to go and is dropped
+            Assert.Null(adapter.ProcessMessage(Packet(1, 1, 0, 2, "USD", "5", "AB12345678C")));
+            Assert.Equal("ACK;", Reply(adapter, "STARTSUB,DEV7," + now + ",1001,1"));
+            // FORCESUB ends the open sub-batch and starts the next
+            Assert.Equal("ACK;", Reply(adapter, "FORCESUB,DEV7," + now + ",1001,2"));
+            // a ticket's virtual document carries one value
+            Assert.Equal("ACK;", Reply(adapter, "VIRTUALDOC,3,TICKET,123456789012345678"));
+            Assert.Contains("<Value1>123456789012345678</Value1>", File.ReadAllText(Directory.GetFiles(receiver, "VirtualDocument*.xml", SearchOption.AllDirectories).Single()));
+            // document 3 is valid but its images never come: sub-batch and batch wait for them
+            Assert.Equal("ACK;", Reply(adapter, "VALDOC,DEV7,3"));
+            Assert.Equal("ACK;", Reply(adapter, "ENDSUB,DEV7," + now + ",1001,2,1"));
+            Assert.Equal("ACK;", Reply(adapter, "ENDBATCH,DEV7," + now + ",1001,2"));
+            // until an ENDSUB with count -1 clears the waiting sub-batch
+            Assert.Equal("ACK;", Reply(adapter, "ENDSUB,DEV7," + now + ",1001,2,-1"));
+        }
+
+        [Fact]
+        public void NestedXmlWriterLeavesNoFileForADataSetItCannotWrite()
+        {
+            OutputRoot();
+            VELLENODirectOut.VELLENODirectOut writer = VELLENODirectOut.VELLENODirectOutArbitrator.GetDirectOut();
+            writer.initializeOutput();
+            foreach (string name in new[] { "broken", "whole" })
+            {
+                DataSet data = new DataSet(name);
+                data.Tables.Add("Batch").Columns.AddRange(new[] { new DataColumn("Parameter"), new DataColumn("Value") });
+                data.Tables["Batch"].Rows.Add("BatchNumber", "1001");
+                // the broken set's sub-batch row lacks the columns the writer reads
+                data.Tables.Add("Subbatch").Columns.Add("SubbatchID");
+                if (name == "broken")
+                    data.Tables["Subbatch"].Rows.Add("1");
+                writer.Write(data);
+            }
+            Assert.Single(WaitForOutput(output, "whole.xml", 1));
+            Assert.False(File.Exists(Path.Combine(output, "broken.xml")));
         }
 
         [Fact]

@@ -186,6 +186,10 @@ namespace Enterprise.Tests
             Assert.Contains("SendMessage: True", output);
             Assert.Contains("X-RcptTo: treasury@deposit.test, audit@deposit.test", output);
             Assert.Contains("Total = 1234.56", output);
+            // the report attachment holds the bytes written to the stream, not the stream's spare room
+            Assert.Contains("SendMessage(report): True", output);
+            string pdf = Regex.Match(output, "DepositReport.pdf (\\S+)").Groups[1].Value;
+            Assert.Matches("(?m)^" + Regex.Escape(pdf) + "\r?$", output);
         }
     }
 

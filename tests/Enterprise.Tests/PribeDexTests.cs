@@ -56,6 +56,29 @@ namespace Enterprise.Tests
             var single = Read(TiffCompress.MakeSingleStrip(scanned));
             Assert.Equal(1, single.strips);
             Assert.Equal(Read(scanned).black, single.black);
+
+            // fax 4 takes one bit per sample: an 8-bit grayscale image in two strips keeps its grey levels
+            byte[] grey = Enumerable.Range(0, 64 * 20).Select(i => (byte)(i * 7)).ToArray();
+            MemoryStream greyFile = new MemoryStream();
+            using (Tiff tiff = Tiff.ClientOpen("g", "w", greyFile, new TiffStream()))
+            {
+                tiff.SetField(TiffTag.IMAGEWIDTH, 64);
+                tiff.SetField(TiffTag.IMAGELENGTH, 20);
+                tiff.SetField(TiffTag.BITSPERSAMPLE, 8);
+                tiff.SetField(TiffTag.SAMPLESPERPIXEL, 1);
+                tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISBLACK);
+                tiff.SetField(TiffTag.ROWSPERSTRIP, 10);
+                tiff.WriteEncodedStrip(0, grey, 640);
+                tiff.WriteEncodedStrip(1, grey.Skip(640).ToArray(), 640);
+            }
+            using (Tiff tiff = Tiff.ClientOpen("s", "r", new MemoryStream(TiffCompress.MakeSingleStrip(greyFile.ToArray())), new TiffStream()))
+            {
+                Assert.Equal(1, tiff.NumberOfStrips());
+                Assert.Equal((int)Photometric.MINISBLACK, tiff.GetField(TiffTag.PHOTOMETRIC)[0].ToInt());
+                byte[] back = new byte[grey.Length];
+                Assert.Equal(grey.Length, tiff.ReadEncodedStrip(0, back, 0, back.Length));
+                Assert.Equal(grey, back);
+            }
         }
 
         [Fact]

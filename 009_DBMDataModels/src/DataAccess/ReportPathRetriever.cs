@@ -81,7 +81,7 @@ namespace DBMDataModels.DataAccess
                 try
                 {
                     return DateTime.ParseExact(Path.GetFileNameWithoutExtension(info.Name),
-                        "MM-dd-yyyy-hh-mm-ss",
+                        "MM-dd-yyyy-HH-mm-ss",
                         CultureInfo.InvariantCulture);
                 }
                 catch

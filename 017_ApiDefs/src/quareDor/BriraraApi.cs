@@ -772,8 +772,9 @@ namespace quareDor
         {
             CountingStopped msg = new CountingStopped(OperationMode.Count);
 
-            // Always post an event from here
-            apiMsgEvent(msg);
+            // Always post an event from here, unless the application has disposed the API
+            if (apiMsgEvent != null)
+                apiMsgEvent(msg);
             // Ready to place next scanner job
             scannerIdle = true;
         }

@@ -110,7 +110,7 @@ namespace DalriDor.Utils
             }
             else
             {
-                int j, rlen = adv.rexp.Length;                
+                int j, rlen = adv.rexp == null ? 0 : adv.rexp.Length;                
                  short[] map = adv.cmap;
                 buf = ""; 
                  
