@@ -313,16 +313,9 @@ namespace PribeDex
                 Byte[] rawBuffer = new Byte[numStrips * inTiffImage.StripSize()];
                 for(int strip = 0; strip < numStrips; strip++)
                 {
-                    if(compression_in == (int)Compression.CCITTFAX4)
-                    { // needs depression first
-                        // Fax 4 strips are decoded so that the bytes can be rearranged pixel by
-                        // pixel. Any other compression is decoded by ReadEncodedStrip as well.
-                        offset += inTiffImage.ReadEncodedStrip(strip, rawBuffer, offset, rawBuffer.Length - offset);
-                    }
-                    else
-                    {
-                        offset += inTiffImage.ReadEncodedStrip(strip, rawBuffer, offset, rawBuffer.Length - offset);
-                    }
+                    // Every strip is decoded, fax 4 or not, so that the bytes can be rearranged
+                    // pixel by pixel.
+                    offset += inTiffImage.ReadEncodedStrip(strip, rawBuffer, offset, rawBuffer.Length - offset);
                 }
 
                 Array.Resize(ref rawBuffer, offset);

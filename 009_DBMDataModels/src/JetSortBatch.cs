@@ -119,17 +119,11 @@ namespace DBMDataModels
                 return;
             }
             PennyCount += batch.PennyCount;
-            if (!batch.FakeBatch)
-            {
-                NickelCount += batch.NickelCount;
-                DimeCount += batch.DimeCount;
-                QuarterCount += batch.QuarterCount;
-                HalfDollarCount += batch.HalfDollarCount;
-                DollarCount += batch.DollarCount;
-                FakeBatch = false;
-            }
-            else
-                setFakeBatch();
+            NickelCount += batch.NickelCount;
+            DimeCount += batch.DimeCount;
+            QuarterCount += batch.QuarterCount;
+            HalfDollarCount += batch.HalfDollarCount;
+            DollarCount += batch.DollarCount;
 
         }
 

@@ -265,7 +265,6 @@ namespace DepositManager
                     using (FileStream fs = File.OpenRead(loc))
                     {
                         rtd = (RTLookupDictionary)ser.ReadObject(fs);
-                        fs.Close();
                     }
                 }
                 catch (Exception ex)

@@ -71,7 +71,6 @@ namespace WICInfo
                 using (XmlReader reader = XmlReader.Create(fs, settings))
                 {
                     stamps = (List<WICCheckStampInfo>)serializer.Deserialize(reader);
-                    fs.Close();
                 }
                 index = 0;
                 return Current;

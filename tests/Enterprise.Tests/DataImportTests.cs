@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
@@ -217,19 +216,6 @@ namespace Enterprise.Tests
             }
         }
 
-        // the DirectOut writer thread must not keep the test run alive: make sure it is a background thread
-        static void ReleaseWriter(object database)
-        {
-            if (database is DeviceDataAdapter)
-                database = typeof(DeviceDataAdapter).GetField("Database", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(database);
-            if (!(database is IMSDBFree))
-                return;
-            object writer = typeof(IMSDBFree).GetField("Output", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(database);
-            Thread thread = (Thread)typeof(VELLENODirectOut.VELLENODirectOut).GetField("WriteThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(writer);
-            if (thread.IsAlive)
-                thread.IsBackground = true;
-        }
-
         // the writer works on its own thread: wait until the files are there and no longer grow
         static string[] WaitForOutput(string dir, string pattern, int count)
         {
@@ -256,7 +242,7 @@ namespace Enterprise.Tests
         {
             OutputRoot();
             WriteElroliaBatch("DEV1", 1, 5, true);
-            ReleaseWriter(Import("DEV1", true));
+            Import("DEV1", true);
 
             string[] written = WaitForOutput(output, "*.xml", 1);
             Assert.Single(written);
@@ -286,7 +272,7 @@ namespace Enterprise.Tests
             OutputRoot();
             Settings("IMSDBFree", outFileType, "JPEG", "70", "");
             WriteElroliaBatch("DEV2", 1, 5, true);
-            ReleaseWriter(Import("DEV2", true));
+            Import("DEV2", true);
 
             string[] written = WaitForOutput(output, pattern, count);
             Assert.Equal(count, written.Length);
@@ -378,7 +364,6 @@ namespace Enterprise.Tests
         {
             OutputRoot();
             VELLENODatabase database = DatabaseArbitrator.GetDatabaseConnection();
-            ReleaseWriter(database);
             database.FindDevice("IMG1");
             long batch = database.SetBatchInfo("IMG1", 0, "2002", "t0", "", "1", new string[6], null);
             database.SetSubBatchInfo("IMG1", batch, 0, "1", "t0", "", "6", new string[6]);
@@ -451,7 +436,6 @@ namespace Enterprise.Tests
             Assert.Equal("TITO", adapter.GetDeviceType());
             adapter.LoadFile(Path.Combine(deviceDir, "TITO1.xml"));
             Assert.True(adapter.LoadFile(batchFile));
-            ReleaseWriter(adapter);
             Complete(adapter);
 
             string[] written = WaitForOutput(output, "*.xml", 1);
@@ -491,7 +475,6 @@ namespace Enterprise.Tests
             receiving.ProcessMessage(Encoding.UTF8.GetBytes("CONTROL,ENDBATCH,LCS1," + now + ",B7,1"));
 
             DeviceDataAdapter adapter = Import("LCS1", false);
-            ReleaseWriter(adapter);
             Assert.True(adapter.LoadFile(Path.Combine(receiver, "LCS1", "B7", "B7.xml")));
             Complete(adapter);
 
@@ -558,10 +541,10 @@ namespace Enterprise.Tests
             // the packets of documents 1 and 2 come before a restart of the inserter, the rest after it
             string[] packets = Files(Path.Combine(receiver, "DEV3"), "*.dat");
             DateTime restart = File.GetLastWriteTimeUtc(packets[6]);
-            ReleaseWriter(Import("DEV3", false, f => f.EndsWith(".dat") && File.GetLastWriteTimeUtc(f) < restart));
+            Import("DEV3", false, f => f.EndsWith(".dat") && File.GetLastWriteTimeUtc(f) < restart);
             Assert.Single(Directory.GetFiles(Path.Combine(root, "interim", "DEV3"), "Batch*.xml"));
 
-            ReleaseWriter(Import("DEV3", true, f => File.GetLastWriteTimeUtc(f) >= restart));
+            Import("DEV3", true, f => File.GetLastWriteTimeUtc(f) >= restart);
 
             XElement batch = XDocument.Load(WaitForOutput(output, "*.xml", 1).Single()).Root;
             Assert.Single(batch.Elements("SubBatch"));

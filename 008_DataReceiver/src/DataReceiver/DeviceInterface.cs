@@ -424,10 +424,8 @@ namespace DataReceiver
                             FlexLog.WriteLine(dataDeviceID + " closing socket " + ((IPEndPoint)sock.RemoteEndPoint).Address.ToString(), FlexLog.LogLevel.E, "DataReceiver");
 
                             FlexLog.WriteLine("Socket Closing Stop Sockets", FlexLog.LogLevel.E, "Device Interface");
-                            sock.Close();
                         }
-                        else
-                            sock.Close();
+                        sock.Close();
                     }
                     catch (Exception x)
                     {

@@ -1,7 +1,7 @@
 /*
  * Holds one bank's exchange-file settings together with a list of section/key/value entries, and
  * relays changes from the list and from each entry as PropertyChanged on the bank. The
- * constructors and the IclDataEntryCollection setter subscribe to CollectionChanged; that handler
+ * IclDataEntryCollection setter, which the constructors use, subscribes to CollectionChanged; that handler
  * then subscribes to each added entry's PropertyChanged and unsubscribes from each removed one.
  * Validation runs through the indexer: CheckForErrors covers the bank's own names, and
  * DeepCheckForErrors also checks each entry. GetIclDataEntryDictionary turns the entries into
@@ -50,8 +50,6 @@ namespace ICLBuilder.IclData {
 			IsLocked = false;
 
 			IclDataEntryCollection = new ObservableCollection<IclDataEntry>();
-			IclDataEntryCollection.CollectionChanged -= IclDataEntryCollectionChanged;
-			IclDataEntryCollection.CollectionChanged += IclDataEntryCollectionChanged;
 		}
 
 		/// <summary>
@@ -75,8 +73,6 @@ namespace ICLBuilder.IclData {
 			IsLocked = false;
 
 			IclDataEntryCollection = new ObservableCollection<IclDataEntry>();
-			IclDataEntryCollection.CollectionChanged -= IclDataEntryCollectionChanged;
-			IclDataEntryCollection.CollectionChanged += IclDataEntryCollectionChanged;
 			// Each entry is added as a new IclDataEntry copy, and each Add raises
 			// CollectionChanged, which hooks that copy's PropertyChanged.
 			foreach (IclDataEntry iclDataEntry in iclDataEntryList)
